@@ -1,0 +1,10 @@
+namespace QuataTro.Automation
+{
+    /// <summary>
+    /// Hold event, carrying the reason code.
+    /// </summary>
+    public interface IHoldEvent : IEvent
+    {
+        AlarmReasonCode Reason {get;}
+    }
+}

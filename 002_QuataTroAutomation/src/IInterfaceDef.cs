@@ -1,0 +1,11 @@
+namespace QuataTro.Automation
+{
+    /// <summary>
+    /// Names an interface definition.
+    /// </summary>
+    public interface IInterfaceDef
+    {
+        // Interface def name.
+        string Name { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace QuataTro.Automation
+{
+    public interface IMultiVectorable
+    {
+        /// <summary>
+        /// Reports whether the named instance is a valid vector target.
+        /// </summary>
+        bool CanVectorTo(string sInstance);
+    }
+}

@@ -1,0 +1,10 @@
+namespace QuataTro.Automation
+{
+    public interface ISymbolBrowseAble 
+    {
+        /// <summary>
+        /// Reports whether the symbol shows up when browsing.
+        /// </summary>
+        bool IsBrowseable { get; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace QuataTro.Automation
+{
+    /// <summary>
+    /// Implicit values make Local zero and the default.
+    /// </summary>
+    public enum Scope
+	{
+		Local,
+		Global
+	}
+}

@@ -1,0 +1,18 @@
+namespace CalleRia.EgdConfig
+{
+    using CalleRia.Utilities;
+
+    /// <summary>
+    /// A named HMI resource; intrinsic ones are flagged through IsIntrinsic.
+    /// </summary>
+    public interface IEgdHmiResource
+    {
+        string Name { get; set; }
+
+        string Description { get; set; }
+
+        string DescriptionAlt { get; set; }
+
+        bool IsIntrinsic { get; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace CalleRia.EgdConfig
+{
+    using CalleRia.Utilities;
+
+    /// <summary>
+    /// Holds the data of several producers in one document.
+    /// </summary>
+    public interface IEgdMultipleProducersData : IHasConfigExtensions
+    {
+        IEgdProducer Add();
+
+        string EgdSpecVersion { get; }
+    }
+}

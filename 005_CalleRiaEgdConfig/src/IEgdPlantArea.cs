@@ -1,0 +1,16 @@
+namespace CalleRia.EgdConfig
+{
+    using EgdCfgClientLibrary;
+
+    using CalleRia.Utilities;
+
+    /// <summary>
+    /// A plant area whose sub-areas form a tree.
+    /// </summary>
+    public interface IEgdPlantArea
+    {
+        string Name { get; set; }
+
+        IEgdPlantAreaCollection Areas { get; }
+    }
+}

@@ -1,0 +1,23 @@
+namespace CalleRia.EgdConfig
+{
+    using System.Collections;
+
+    using QuataTro.Automation;
+    using CalleRia.Utilities;
+
+    /// <summary>
+    /// Joins the EGD symbols and the GE symbols into one table for browsing.
+    /// </summary>
+    public interface IEgdSymbolTableEx : IBrowseNamedVar, IEnumerable
+    {
+        IEgdSymbolTable EgdSymbols { get; }
+        IGeSymbolTable GeSymbols { get; }
+        IEgdSymbol this[string name] { get; }
+
+        bool Contains(string name);
+
+        int Count { get; }
+
+        IEnumerator GetEnumerator();
+    }
+}
