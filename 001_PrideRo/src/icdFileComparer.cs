@@ -38,8 +38,8 @@ namespace PrideRo
 
             // Matches on the first two characters of the culture name only, so any English locale
             // such as en-GB selects the en-US resources; any other locale leaves the UI culture
-            // unchanged.
-            string found = (from strCulture in cultures where strCulture[0] == Thread.CurrentThread.CurrentCulture.ToString()[0] where strCulture[1] == Thread.CurrentThread.CurrentCulture.ToString()[1] select strCulture).FirstOrDefault();
+            // unchanged, and so does the invariant culture, whose name is empty.
+            string found = (from strCulture in cultures where Thread.CurrentThread.CurrentCulture.ToString().Length >= 2 where strCulture[0] == Thread.CurrentThread.CurrentCulture.ToString()[0] where strCulture[1] == Thread.CurrentThread.CurrentCulture.ToString()[1] select strCulture).FirstOrDefault();
 
             if( found != null)
             {
