@@ -64,7 +64,18 @@ namespace QuataTro.Automation
 		ALARMED = 31,
 		LOCKED = 32,
 		OVERRIDE = 33,
-		Unshelve = 34
+		Unshelve = 34,
+		BIT_BYTE = 35,
+		BIT_SHORT = 36,
+		BIT_INT = 37,
+		BYTE_MIN = 38,
+		BYTE_MAX = 39,
+		BYTE_SPREAD = 40,
+		SHORT_MIN = 41,
+		SHORT_MAX = 42,
+		SHORT_SPREAD = 43,
+		INT_MIN = 44,
+		Undefined = 45
 	}
 
 	/// <summary>
@@ -94,7 +105,8 @@ namespace QuataTro.Automation
 	public enum AlarmShelving
 	{
 		Disabled = 0,
-		Enabled = 1
+		Enabled = 1,
+		Undefined = 2
 	}
 
 	public enum AlarmSortMethods
@@ -113,7 +125,8 @@ namespace QuataTro.Automation
 		Star = 5,
 		Yield = 6,
 		HomePlate = 7,
-		None = 8
+		None = 8,
+		CornerTriangle = 9
 	}
 
 	/// <summary>
@@ -168,7 +181,8 @@ namespace QuataTro.Automation
 	public enum AutoReset
 	{
 		Disabled = 0,
-		Enabled = 1
+		Enabled = 1,
+		Undefined = 2
 	}
 
 	/// <summary>
@@ -242,7 +256,16 @@ namespace QuataTro.Automation
 	{
 		Info = 0,
 		Error = 1,
-		Warning = 2
+		Warning = 2,
+		NonFatal = 3,
+		DataImport = 4,
+		ErrorReadingFromColumn = 5,
+		ErrorTypeInvalidColumnValue = 6,
+		ErrorWarning = 7,
+		InvalidRequiredDataItem = 8,
+		MissingValue = 9,
+		Other = 10,
+		ParseError = 11
 	}
 
 	public enum ErrorType
@@ -257,18 +280,20 @@ namespace QuataTro.Automation
 	#region Configuration
 
 	/// <summary>
-	/// Value 2 is unused; No is 3.
+	/// StatusView is 2; No is 3.
 	/// </summary>
 	public enum CareAboutLevel
 	{
 		Yes = 0,
 		StatusOnly = 1,
+		StatusView = 2,
 		No = 3,
 		ByProxy = 4
 	}
 
 	public enum ChangeEffectLevel
 	{
+		Unknown = -1,
 		None = 0,
 		DocumentOnly = 1,
 		Elemental = 2,
@@ -397,7 +422,12 @@ namespace QuataTro.Automation
 		UC2000 = 28,
 		SharedIONet = 29,
 		MDLTranslator = 30,
-		CCGateway = 31
+		CCGateway = 31,
+		ControllerVersaMax = 32,
+		ControllerVersaMaxIp = 33,
+		ControllerVersaMaxModular = 34,
+		GE_VersaMax_IP_Salem = 35,
+		GE_VersaMax_IP_NIU = 36
 	}
 
 	public enum ConfigurationSource
@@ -430,7 +460,8 @@ namespace QuataTro.Automation
 	{
 		False = 0,
 		True = 1,
-		ReadOnly = 2
+		ReadOnly = 2,
+		Undefined = 3
 	}
 
 	public enum ControllerBackupOptions
@@ -468,7 +499,8 @@ namespace QuataTro.Automation
 	{
 		EngineeringUnits = 0,
 		PercentOfRange = 1,
-		RemoveWorkstationOverride = 2
+		RemoveWorkstationOverride = 2,
+		None = 3
 	}
 
 	public enum DeviceManagerApplication
@@ -486,9 +518,11 @@ namespace QuataTro.Automation
 
 	public enum DeviceRedundancy : ushort
 	{
+		None = 0,
 		Single = 1,
 		Dual = 2,
-		Triple = 3
+		Triple = 3,
+		Redundant = 4
 	}
 
 	public enum DiagnosticType

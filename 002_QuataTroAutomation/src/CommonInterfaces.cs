@@ -150,7 +150,13 @@ namespace QuataTro.Automation
         CaughtException = 4,
         ValidationError = 5,
         Informational = 6,
-        Warning = 7
+        Warning = 7,
+        NotStarted = 8,
+        OK = 9,
+        ParseException = 10,
+        RootElement = 11,
+        UnreadElementName = 12,
+        UnrecognizedRootAttribute = 13
     }
 
     public enum WorkstationStFeatureControlAction

@@ -54,6 +54,7 @@ namespace QuataTro.Automation
 		TIME      = 16,
 		STRING    = 17,
 		IPADDR    = 18,
+		TOD       = 19,
 
 		ANY_NUM   = 31,
 		ANY       = 32, //Not Castable - can't assign in either direction

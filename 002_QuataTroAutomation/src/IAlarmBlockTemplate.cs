@@ -16,6 +16,10 @@ namespace QuataTro.Automation
 		string Alias { get; set; }
 	}
 
+	public interface IAlarmBlockTemplateAliasList : IList<IAlarmBlockTemplateAlias>
+	{
+	}
+
 	/// <summary>
 	/// Add takes a name and returns the new template; Save and Open persist the whole list.
 	/// </summary>

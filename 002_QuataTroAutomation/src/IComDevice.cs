@@ -23,7 +23,8 @@ namespace QuataTro.Automation
 	public enum Access
 	{
 		ReadOnly = 0,
-		ReadWrite = 1
+		ReadWrite = 1,
+		WriteOnly = 2
 	}
 	#endregion
 

@@ -1,4 +1,3 @@
-using BusinessLogicLibrary;
 
 namespace QuataTro.Automation
 {

@@ -278,9 +278,9 @@ namespace QuataTro.Automation
 			// True means failure is fatal
 			PropertyModifiableInfo info = modifiable.GetPropertyModifiableInfo(propName, true);
 
-			// A null info and any permission other than DoModify both throw, so a caller that gets
+			// A null info and any permission other than Yes both throw, so a caller that gets
 			// a result back may always modify the property.
-			if(info == null || info.Modifiable != Modifiable.DoModify)
+			if(info == null || info.Modifiable != Modifiable.Yes)
 			{
 				GEException ge = null;
 

@@ -27,5 +27,11 @@ namespace QuataTro.Automation
         HMIAlarmAttributes = 32768,
         VariableMapping = 65536,
         FeaturesStatus = 131072,
+        DGI = 262144,
+        SRTP = 524288,
+        CIP = 1048576,
+        ECSHNET = 2097152,
+        MODBUS = 4194304,
+        UA = 8388608,
     }
 }

@@ -6,6 +6,9 @@ namespace QuataTro.Automation
     public enum Scope
 	{
 		Local,
-		Global
+		Global,
+		Device,
+		Shared,
+		LocalAndMemoryMapped
 	}
 }

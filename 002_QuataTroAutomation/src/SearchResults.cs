@@ -212,7 +212,7 @@ namespace QuataTro.Automation
                         p = srchstring.IndexOf(repstring, nextsearch);
                     }
                 }
-                else if (howTo == HowToSearch.WholeWord)
+                else if (howTo == HowToSearch.MatchWholeWord)
                 {
                     int p = srchstring.IndexOf(repstring);
                     while (p != -1)

@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using ControlLibrary;
-using BusinessLogicLibrary;
 
 
 namespace QuataTro.Automation

@@ -77,7 +77,7 @@ namespace QuataTro.Automation
 
 			// A hit counts only when no letter or digit touches it on either side. For "cat" in
 			// "concat cat", the first hit is refused and the one at index 7 is accepted.
-			if(howTo == HowToSearch.WholeWords)
+			if(howTo == HowToSearch.MatchWholeWord)
 			{
 				// look for it until we get to end of string.
 				while(ncharpos != -1)

@@ -1,5 +1,4 @@
 using System;
-using BusinessLogicLibrary;
 
 
 namespace QuataTro.Automation

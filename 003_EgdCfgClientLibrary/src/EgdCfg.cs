@@ -1,10 +1,12 @@
 namespace EgdCfgClientLibrary
 {
     /// <summary>
-    /// Numbering starts at 1, so the default value 0 is not a valid document type.
+    /// Numbering starts at 1, so the default value 0 (Unknown, the type sent with device-wide
+    /// requests) is not a valid document type.
     /// </summary>
     public enum EgdConfigDocType
     {
+        Unknown = 0,
         ConfigurationSummary = 1,
         ProducedData,
         ConsumedData,
@@ -15,6 +17,8 @@ namespace EgdCfgClientLibrary
         MasterSymbolTable,
         GeSymbolTable,
         FFAlarmTranslationTable,
+        Repository_Properties,
+        VariableAliasDictionary,
     };
 
     /// <summary>

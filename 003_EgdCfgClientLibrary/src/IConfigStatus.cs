@@ -70,6 +70,68 @@ namespace EgdCfgClientLibrary
     /// implicit values up to it.
     /// </summary>
     NotModified                   = 2015,
+
+    // Further local codes of the configuration classes, each its own value (several meet in one
+    // switch). Like the codes from 2000 up they are written to the wire as 0.
+    AuthorizationRequired         = 2100,
+    BadArgument,
+    BadEgdAddress,
+    CSC_RESOURCE_BAD_REQUEST,
+    CSC_RESOURCE_METHOD_NOT_SUPPORTED,
+    CSC_RESOURCE_NOT_FOUND,
+    CSC_RESOURCE_NO_ACCESS,
+    CSC_TO_RESEND_ACTION_CANCELLED,
+    ConfigErrDuplicateExchange,
+    DOCUMENT_PROCESSING_ERROR,
+    DeviceDoesNotExist,
+    DocTypeNotSupported,
+    DocumentDoesNotExist,
+    DocumentInvalid,
+    DuplicateEntryCode,
+    Egd_Import_Validation_Failed,
+    ErrorEgdProducerNotFound,
+    ErrorMessageFormatMismatch,
+    ErrorNoConnectionPath,
+    ErrorProfileMissing,
+    ForcedError,
+    GeneralInvalidArguments,
+    Generic,
+    INSUFFICIENT_PRIVALIDGES,
+    INVALID_DATA,
+    INVALID_PARAM,
+    InvalidDbModifyUrl,
+    InvalidHref,
+    InvalidObject,
+    InvalidXmlParam,
+    MalformedXml,
+    MissingXmlParam,
+    NAMED_OBJECT_NOT_FOUND,
+    NECESSARY_TIME_NOT_PRESENT,
+    NOT_IMPLEMENTED,
+    OBJECT_BAD,
+    OBJECT_BAD_INVALID,
+    OBJECT_BAD_NULL,
+    Param_Type_Invalid,
+    PasswordAuthenticationError,
+    SchemaValidationError,
+    UNSUPPORTED_ENCODING,
+    UnauthorizedUser,
+    UnknownError,
+    UnrecognizedAttribute,
+    UnrecognizedElement,
+    VALID_DATA,
+    VALUE_BAD,
+    WarningElementNotActive,
+
+    // Names for success. They share NO_ERROR's value: IsError() tests against
+    // CSC_INVALID_CONFIGSTATUS_ERROR, Clear() sets ClearState, and ExportXml writes ClearState
+    // (and the repository properties message) as the success code.
+    CSC_INVALID_CONFIGSTATUS_ERROR = NO_ERROR,
+    ClearState                    = NO_ERROR,
+    CSC_INTERNAL_NO_ERROR         = NO_ERROR,
+    StatusOk                      = NO_ERROR,
+    Success                       = NO_ERROR,
+    ListPropertiesNotInitiated    = NO_ERROR,
   }
 
   /// <summary>

@@ -3,12 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using ICSharpCode.SharpZipLib.Checksums;
-using GEUtils;
 using QuataTro.Util;
-using GE.ICSSN.Egd;
-using GE.ICSSN.Common;
-using GE.ICSSN.Egd.Coe;
 using CalleRia.EgdConfig;
 
 using EgdCfgClientLibrary;
@@ -322,7 +317,7 @@ namespace CalleRia.EgdConfig {
 			//
 			// Get the consumer profile
 			//
-			m_ConsumerProfile = (IEgdProfile) GetObject(EgdConfigDocType.Profile, m_Cd.ProducerId, false, m_Cd.Consumer.Name);
+			m_ConsumerProfile = (IEgdProfile) GetObject(EgdConfigDocType.EGDProfile, m_Cd.ProducerId, false, m_Cd.Consumer.Name);
 
 			if (m_ConsumerProfile == null) {
 				EgdValidationResult err = EgdValidationResult.CreateWarning(EgdCoeConfigResources.ErrorMsgBind_NoProfile, m_Cd.ProducerId, m_Cd.Consumer.Name, m_Cd.ProducerId);
@@ -444,11 +439,11 @@ namespace CalleRia.EgdConfig {
 					if (requiredProducer.FindExchange(ep.ExchangeId) == null) {
 						// A page named "_Status" also sets the status page flag on the producer
 						// exchange.
-						bool isStatusPage = (ep.Page == "_Status" || ((EgdExchangeBase) ep).GeExchangeInfo.IsStatusPage);
+						bool isStatusPage = (ep.Page == "_Status" || ((EgdExchangeBase) ep).ZalroTor.IsStatusPage);
 
 						if (!requiredProducer.BindOnlyStatusPage || isStatusPage) {
 							if (isStatusPage)
-								((EgdExchangeBase) ep).GeExchangeInfo.IsStatusPage = true;
+								((EgdExchangeBase) ep).ZalroTor.IsStatusPage = true;
 
 							IEgdConsumedExchg newCe = requiredProducer.AddExchange(ep.ExchangeId);
 
@@ -957,7 +952,7 @@ namespace CalleRia.EgdConfig {
 
 			IEgdRequiredProducer reqProd = consumedExch.Producer;
 
-			SignatureCheckTypes sigtype = SignatureCheckTypes.Matches;
+			SignatureCheckTypes sigtype = SignatureCheckTypes.NotApplicable;
 			if (m_ConsumerProfile != null) {
 				sigtype = m_ConsumerProfile.SignatureCheckMethod;
 			}
@@ -967,19 +962,19 @@ namespace CalleRia.EgdConfig {
 			bool MatchesSignature = true;
 
 			switch(sigtype) {
-				case SignatureCheckTypes.NoCheck :
-				case SignatureCheckTypes.Matches :
+				case SignatureCheckTypes.None :
+				case SignatureCheckTypes.NotApplicable :
 					MatchesSignature = true;
 					break;
 
-				case SignatureCheckTypes.GreaterEqual :
-				case SignatureCheckTypes.SemiVersioned :
-				case SignatureCheckTypes.SemiVersionedEx :
-					// A major of zero on either side passes for GreaterEqual and SemiVersioned and
-					// fails only for SemiVersionedEx. When both majors are non-zero but differ,
+				case SignatureCheckTypes.SignatureOnly :
+				case SignatureCheckTypes.SignatureAndConfigTime :
+				case SignatureCheckTypes.SignatureAndConfigTimeStrict :
+					// A major of zero on either side passes for SignatureOnly and SignatureAndConfigTime
+					// and fails only for SignatureAndConfigTimeStrict. When both majors are non-zero but differ,
 					// MatchesSignature keeps its initial true.
 					if (consumedExch.SigMajor == 0 || producedExchange.SigMajor == 0) {
-						MatchesSignature =	(sigtype != SignatureCheckTypes.SemiVersionedEx); // never ok unless ex.
+						MatchesSignature =	(sigtype != SignatureCheckTypes.SignatureAndConfigTimeStrict); // never ok unless ex.
 					}
 					else {
 						if (consumedExch.SigMajor == producedExchange.SigMajor) {
@@ -991,13 +986,13 @@ namespace CalleRia.EgdConfig {
 					}
 					break;
 
-				case SignatureCheckTypes.Specification :
+				case SignatureCheckTypes.ConfigTimeOnly :
 					MatchesSignature = true;
 					break;
 			}
 
 			EgdValidationResult sigwarn = null;
-			// A GreaterEqual or SemiVersioned check that fails while the signatures are equal
+			// A SignatureOnly or SignatureAndConfigTime check that fails while the signatures are equal
 			// cannot occur, since equal signatures always pass those checks, so this result only
 			// survives when Matches is false.
 			if (!MatchesSignature || (!Matches)) {
@@ -1093,10 +1088,10 @@ namespace CalleRia.EgdConfig {
 		}
 
 		private EgdDataTypes TypeCastWordsAndDwords(EgdDataTypes prodVarDataType) {
-			if (prodVarDataType == EgdDataTypes.Word)
-				return EgdDataTypes.UInt16;
-			if (prodVarDataType == EgdDataTypes.DWord)
-				return EgdDataTypes.UInt32;
+			if (prodVarDataType == EgdDataTypes.WORD)
+				return EgdDataTypes.UINT;
+			if (prodVarDataType == EgdDataTypes.DWORD)
+				return EgdDataTypes.UDINT;
 
 			return prodVarDataType;
 		}

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Text;
 using System.Xml.Serialization;
-using GeUtil.ErrorLogUtilities;
-using GeUtil.XmlUtilities;
 using QuataTro.Automation;
 using System.Linq;
 

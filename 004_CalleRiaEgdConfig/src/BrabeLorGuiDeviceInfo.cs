@@ -494,7 +494,7 @@ namespace CalleRia.EgdConfig
             {
                 m_HasControlSystemHealthFeature = reader.AttrToBoolean();
             }
-            if (this.DeviceType == ComponentType.NetSwitch)
+            if (this.DeviceType == ComponentType.NetworkSwitch)
             {
                 if (reader.HasAttribute("NetSwType"))
                 {
@@ -643,7 +643,7 @@ namespace CalleRia.EgdConfig
                 }
                 // All switch attributes are written together for a switch. Import reads each one
                 // back only under the same DeviceType check.
-                if (this.DeviceType == ComponentType.NetSwitch)
+                if (this.DeviceType == ComponentType.NetworkSwitch)
                 {
                     writer.WriteAttr("NetSwType", m_NetSwitchType);
                     writer.WriteAttr("NetSwNoOfPorts", m_NetSwitchNoOfPorts);

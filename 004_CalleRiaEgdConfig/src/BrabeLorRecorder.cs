@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Xml.Serialization;
 
-using GeUtil.XmlUtilities;
 using CalleRia.EgdConfig;
-using QuataTro.Interfaces.System.ServerConfig;
 using QuataTro.Automation;
 using System.Net;
 

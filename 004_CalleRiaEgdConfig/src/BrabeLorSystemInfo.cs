@@ -6,10 +6,6 @@ using System.Globalization;
 
 using QuataTro.Automation;
 using QuataTro.Util;
-using GEUtils;
-using CommonInterfaces;
-using GeCoreConfig;
-using CalleRia.EgdConfig.Utility;
 
 namespace CalleRia.EgdConfig {
 
@@ -20,7 +16,7 @@ namespace CalleRia.EgdConfig {
     /// accessing values that represent the current processor's system attributes.
     /// This includes variables such as the current date/time and such.
     /// </summary>
-    public class BrabeLorSystemInfo : IXmlSerialize, IEgdSymbolTableEx {
+    public class BrabeLorSystemInfo : IXmlSerialize, IEgdSymbolTableEx, IBrowseListName, IBrowseDisplayNameList {
 
         // For the Application Loader - connecting to an EGD Configuration Server
         private bool m_EgdConfigServerUseIeProxy;            // use system proxy settings
@@ -501,7 +497,7 @@ namespace CalleRia.EgdConfig {
         /// <summary>
         /// 'Family' class that represents symbols within the symbol table.
         /// </summary>
-		public class MasterEgdSymbol : EgdSymbol {
+		public class MasterEgdSymbol : EgdSymbol, ISymbol {
             public MasterEgdSymbol(string name) : base(name) { }
             public new INamedComponent Device { get { return m_Device; } set { m_Device = value; } }
             /// <summary>

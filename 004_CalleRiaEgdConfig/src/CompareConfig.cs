@@ -269,7 +269,7 @@ namespace CalleRia.EgdConfig {
 		/// </summary>
 		private void GetProducedData(string xmlSource, bool sourceIsFile, bool usedoc1) {
 			EgdDocumentAccessor docAccessor = new EgdDocumentAccessor();
-			EgdProducedData pd = docAccessor.LoadDocument(EgdConfigDocType.Producer, 
+			EgdProducedData pd = docAccessor.LoadDocument(EgdConfigDocType.ProducedData, 
 				xmlSource, sourceIsFile) as EgdProducedData;
 			// Loader errors are checked before the null test so the caller sees the loader's own
 			// status rather than the generic bad-object message.
@@ -278,7 +278,7 @@ namespace CalleRia.EgdConfig {
 			}
 			if (pd == null) {
 				this.SetLastError(ConfigStatusCode.BadArgument,
-					EgdCoeConfigResources.ErrorMsg_ObjectBad, EgdConfigDocType.Producer.ToString());
+					EgdCoeConfigResources.ErrorMsg_ObjectBad, EgdConfigDocType.ProducedData.ToString());
 				throw new ConfigStatusException(LastError);
 			}
 			// Only file sources record a path; XML text leaves the file name empty, and the
@@ -302,7 +302,7 @@ namespace CalleRia.EgdConfig {
 		private void GetProducedData(bool useDoc1) {
 			// The server document is looked up by the parsed producer ID, so ConvertProducerId
 			// must run before this call.
-			EgdProducedData d = m_Cfg.GetObject(EgdConfigDocType.Producer, m_ProducerId) as EgdProducedData;
+			EgdProducedData d = m_Cfg.GetObject(EgdConfigDocType.ProducedData, m_ProducerId) as EgdProducedData;
 			if (m_Cfg.IsError()) {
 				throw new ConfigStatusException(m_Cfg.LastError);
 			}
@@ -322,14 +322,14 @@ namespace CalleRia.EgdConfig {
 		/// </summary>
 		private void GetConsumerData(string xmlSource, bool sourceIsFile, bool usedoc1) {
 			EgdDocumentAccessor docAccessor = new EgdDocumentAccessor();
-			EgdConsumedData pd = docAccessor.LoadDocument(EgdConfigDocType.Consumer, 
+			EgdConsumedData pd = docAccessor.LoadDocument(EgdConfigDocType.ConsumedData, 
 				xmlSource, sourceIsFile) as EgdConsumedData;
 			if (docAccessor.IsError()) {
 				throw new ConfigStatusException(docAccessor.LastError);
 			}
 			if (pd == null) {
 				this.SetLastError(ConfigStatusCode.BadArgument,
-					EgdCoeConfigResources.ErrorMsg_ObjectBad, EgdConfigDocType.Consumer.ToString());
+					EgdCoeConfigResources.ErrorMsg_ObjectBad, EgdConfigDocType.ConsumedData.ToString());
 				throw new ConfigStatusException(LastError);
 			}
 			if (usedoc1) {
@@ -351,7 +351,7 @@ namespace CalleRia.EgdConfig {
 		private void GetConsumerData(bool useDoc1) {
 			// Consumer documents are looked up on the server by the same producer ID as producer
 			// documents.
-			EgdConsumedData d = m_Cfg.GetObject(EgdConfigDocType.Consumer, m_ProducerId) as EgdConsumedData;
+			EgdConsumedData d = m_Cfg.GetObject(EgdConfigDocType.ConsumedData, m_ProducerId) as EgdConsumedData;
 			if (m_Cfg.IsError()) {
 				throw new ConfigStatusException(m_Cfg.LastError);
 			}
@@ -372,7 +372,7 @@ namespace CalleRia.EgdConfig {
 		private void CheckDocTypes(EgdConfigDocType docType) {
 			// Only producer and consumer documents can be compared; any other type fails before
 			// any document is loaded.
-			if ((docType != EgdConfigDocType.Consumer) && (docType != EgdConfigDocType.Producer)) {
+			if ((docType != EgdConfigDocType.ConsumedData) && (docType != EgdConfigDocType.ProducedData)) {
 				this.SetLastError(ConfigStatusCode.BadArgument, 
 					EgdCoeConfigResources.ErrorMsg_DiffBadDocType, docType.ToString());
 				throw new ConfigStatusException(LastError);
@@ -414,7 +414,7 @@ namespace CalleRia.EgdConfig {
 			EgdDocumentDifferencesCollection docDifferences = 
 				m_PdDoc1.GetDifferences(m_PdDoc2, out m_IncrementSignatureIndications);
 			
-			docDifferences.DocType = EgdConfigDocType.Producer;
+			docDifferences.DocType = EgdConfigDocType.ProducedData;
 			docDifferences.DifferencesDescription = DocumentDifferencesSummary;
 			docDifferences.Document2Description = Document2Description;
 			docDifferences.Document1Description = Document1Description;
@@ -464,7 +464,7 @@ namespace CalleRia.EgdConfig {
 
 			EgdDocumentDifferencesCollection docDifferences = m_CdDoc1.GetDifferences(m_CdDoc2);
 			
-			docDifferences.DocType = EgdConfigDocType.Consumer;
+			docDifferences.DocType = EgdConfigDocType.ConsumedData;
 			docDifferences.DifferencesDescription = DocumentDifferencesSummary;
 			docDifferences.Document2Description = Document2Description;
 			docDifferences.Document1Description = Document1Description;
@@ -513,8 +513,8 @@ namespace CalleRia.EgdConfig {
 		private void CheckTypesMatch(IStandardEgdXmlDocument docObj, EgdConfigDocType docType) {
 			// An object of neither known type passes this check and is rejected afterwards by
 			// CheckStandardDocType.
-			if (((docObj is EgdProducedData) && (docType != EgdConfigDocType.Producer)) || 
-				((docObj is EgdConsumedData) && (docType != EgdConfigDocType.Consumer))) {
+			if (((docObj is EgdProducedData) && (docType != EgdConfigDocType.ProducedData)) || 
+				((docObj is EgdConsumedData) && (docType != EgdConfigDocType.ConsumedData))) {
 				SetLastError(ConfigStatusCode.BadArgument, EgdCoeConfigResources.ErrorMsg_ObjectBad, docObj.ToString());
 				throw new ConfigStatusException(LastError);
 			}
@@ -540,7 +540,7 @@ namespace CalleRia.EgdConfig {
 
 				CheckDocTypes(docType);
 
-				if (docType == EgdConfigDocType.Producer) {
+				if (docType == EgdConfigDocType.ProducedData) {
 					// do produced data comparison
 					GetProducedData(file1, bIsFileSource, true);
 					GetProducedData(file2, bIsFileSource, false);
@@ -584,7 +584,7 @@ namespace CalleRia.EgdConfig {
 				// without reading the local file.
 				ConvertProducerId(producerId);
 
-				if (docType == EgdConfigDocType.Producer) {
+				if (docType == EgdConfigDocType.ProducedData) {
 					// do produced data comparison
 					GetProducedData(file1, bIsFileSource, true);
 					GetProducedData(false);
@@ -624,7 +624,7 @@ namespace CalleRia.EgdConfig {
 				SetCfgClient(client);
 				ConvertProducerId(producerId);
 
-				if (docType == EgdConfigDocType.Producer) {
+				if (docType == EgdConfigDocType.ProducedData) {
 					// do produced data comparison
 					GetProducedData(xmlContent1, bIsFileSource, true);
 					GetProducedData(false);
@@ -671,7 +671,7 @@ namespace CalleRia.EgdConfig {
 				// comparison.
 				CheckStandardDocType(true, docObj);
 
-				if (docType == EgdConfigDocType.Producer) {
+				if (docType == EgdConfigDocType.ProducedData) {
 					// do produced data comparison
 					GetProducedData(false);
 					ProcessProducerDifferences();
@@ -711,7 +711,7 @@ namespace CalleRia.EgdConfig {
 				CheckStandardDocType(true, docObj1);
 				CheckStandardDocType(false, docObj2);
 				
-				if (docType == EgdConfigDocType.Producer) {
+				if (docType == EgdConfigDocType.ProducedData) {
 					// do produced data comparison
 					ProcessProducerDifferences();
 				} else {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Net;
-using QuavaTia.ComInterfaces.EgdConfig;
 using QuataTro.Util;
 using QuataTro.Automation;
 using System.Xml;

@@ -45,7 +45,7 @@ namespace CalleRia.EgdConfig
                 if(nodeSummary != null)
                 {
                     IEgdNodeDocumentSummary deviceEDT = nodeSummary.Documents[EgdCfgClientLibrary.EgdConfigDocType.SymbolTable];
-                    IEgdNodeDocumentSummary deviceEFS = nodeSummary.Documents[EgdCfgClientLibrary.EgdConfigDocType.Salem];
+                    IEgdNodeDocumentSummary deviceEFS = nodeSummary.Documents[EgdCfgClientLibrary.EgdConfigDocType.GeSymbolTable];
                     IEgdTimeSpec cacheEdtCfgTime = EgdTimeSpec.MinValue;
                     if (deviceEDT != null)
                         cacheEdtCfgTime = deviceEDT.CfgTime;
@@ -77,7 +77,7 @@ namespace CalleRia.EgdConfig
             {
                 uint producerId = nodeSummaryAfter.ProducerId;
                 EgdSymbolTable deviceComponentFormatSpecs = reader.GetObject(EgdConfigDocType.SymbolTable, producerId) as EgdSymbolTable;
-                BrabeLorSymbolTable deviceComponentFormatSpecsSalem = reader.GetObject(EgdConfigDocType.Salem, producerId) as BrabeLorSymbolTable;
+                BrabeLorSymbolTable deviceComponentFormatSpecsSalem = reader.GetObject(EgdConfigDocType.GeSymbolTable, producerId) as BrabeLorSymbolTable;
                 Thread.FreeNamedDataSlot("FormatSpecImportOnly");
                 EgdSymbolTable.ImportFormatSpecsSelect -= new FormatSpecOnlyImportRequestHandler(EgdSymbolTable_ImportFormatSpecsSelect);
                 BrabeLorSymbolTable.ImportFormatSpecsSelect -= new FormatSpecOnlyImportRequestHandler(EgdSymbolTable_ImportFormatSpecsSelect);

@@ -12,7 +12,7 @@ namespace CalleRia.EgdConfig
 	/// their properties; both give the same values.
 	/// </summary>
 	[DebuggerDisplay("EgdAlarmClass Name={Name} AlarmForegroundColor={m_AlarmForegroundColor} AlarmBackgroundColor={AlarmBackgroundColor} AckForegroundColor={AckForegroundColor} AckBackgroundColor={AckBackgroundColor} Priority={Priority}")]
-	public class EgdAlarmClass : EgdCoeExtesionableBase, IEgdAlarmClass
+	public class EgdAlarmClass : EgdCoeExtesionableBase, IEgdAlarmClass, IXmlSerialize
     {
 		#region Attributes
 		public const string XmlElementName = "AlarmClass";

@@ -10,7 +10,8 @@ namespace CalleRia.EgdConfig
     //No properties xml-serialized, but there is the alarm feature list below:
     public class EgdAlarmFeatures : EgdCoeExtesionableBase,
         IAlarmFeatureList,
-        IEnumerable<IAlarmFeature>
+        IEnumerable<IAlarmFeature>,
+        IXmlSerialize
     {
         static EgdAlarmFeatures ()
         {

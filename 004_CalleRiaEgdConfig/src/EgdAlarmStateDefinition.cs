@@ -9,7 +9,7 @@ namespace CalleRia.EgdConfig
     /// <summary>
     /// 
     /// </summary>
-    public class EgdAlarmStateDefinitionsList : IEgdAlarmStateDefinitionsList 
+    public class EgdAlarmStateDefinitionsList : IEgdAlarmStateDefinitionsList, IXmlSerialize
     {
 
         #region IXmlSerialize Members
@@ -299,7 +299,7 @@ namespace CalleRia.EgdConfig
     /// <summary>
     /// 
     /// </summary>
-    public class EgdAlarmStateDefinition : IEgdAlarmStateDefinition 
+    public class EgdAlarmStateDefinition : IEgdAlarmStateDefinition, IXmlSerialize
     {
 
         #region Fields

@@ -8,7 +8,7 @@ namespace CalleRia.EgdConfig
 	/// Holds the alarm sort order and the feature list; symbol list, save, open and tool revision
 	/// have no data of their own here.
 	/// </summary>
-	public class EgdAlarmSymbolsAndFeatures : EgdCoeExtesionableBase, IAlarmSymbolsAndFeatures
+	public class EgdAlarmSymbolsAndFeatures : EgdCoeExtesionableBase, IAlarmSymbolsAndFeatures, IXmlSerialize
 	{
 		public const string XmlConfigExtensionCode = "AlarmSymbolsAndFeatures";
 		public const string XmlElementName = "AlarmSymbolsFeatures";
@@ -102,7 +102,7 @@ namespace CalleRia.EgdConfig
 		}
 	}
 
-	public class EgdAlarmFeature : EgdCoeExtesionableBase, IAlarmFeature
+	public class EgdAlarmFeature : EgdCoeExtesionableBase, IAlarmFeature, IXmlSerialize
 	{
 		public const string XmlElementName = "AlarmFeature";
 

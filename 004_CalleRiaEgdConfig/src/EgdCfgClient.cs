@@ -361,7 +361,7 @@ namespace CalleRia.EgdConfig
     {
       ClearLastError();
 
-      if (docType == EgdConfigDocType.CFG_SUMMARY)
+      if (docType == EgdConfigDocType.ConfigurationSummary)
       {
         this.SetLastError(ConfigStatusCode.INVALID_RESOURCE, EgdCoeConfigResources.ErrorMsg_INVALID_RESOURCE_WriteIsNotAllowed
           , "ConfigurationSummary");
@@ -392,7 +392,7 @@ namespace CalleRia.EgdConfig
 
       // The symbol table may be stored under producerId 0; every other type needs a non-zero id,
       // taken from the header when the caller gave 0.
-      if (producerId == 0 && docType != EgdConfigDocType.CFG_SYMBOL_TABLE)   // Saving against a producerId of 0.
+      if (producerId == 0 && docType != EgdConfigDocType.SymbolTable)   // Saving against a producerId of 0.
       {
         producerId = doc.ProducerId;
         if (producerId == 0)   // Not in the xml.
@@ -691,7 +691,7 @@ namespace CalleRia.EgdConfig
 
         this.StartTimer();
         // Only the configuration summary may be fetched with producerId 0.
-        if (producerId == 0 && docType != EgdConfigDocType.CFG_SUMMARY)
+        if (producerId == 0 && docType != EgdConfigDocType.ConfigurationSummary)
         {
           this.SetLastError(ConfigStatusCode.INVALID_PRODUCER_ID, EgdCoeConfigResources.ErrorMsg_INVALID_PRODUCER_ID, 0);
           return;
@@ -808,9 +808,9 @@ namespace CalleRia.EgdConfig
           if (this.m_Server.IsError())
           {
             this.SetLastError(m_Server.LastError);
-            // FILE_UP_TO_DATE means the cached local file is current, so it is read and returned
+            // NotModified means the cached local file is current, so it is read and returned
             // instead of the server bytes; LastError still holds that code.
-            if (m_Server.LastErrorCode == ConfigStatusCode.FILE_UP_TO_DATE)
+            if (m_Server.LastErrorCode == ConfigStatusCode.NotModified)
             {
               if (returnObjectIfKnownXmlSerializeType)
               {
@@ -996,7 +996,7 @@ namespace CalleRia.EgdConfig
         this.StartTimer();
         // The summary and the symbol table may be read with producerId 0; all other types need a
         // non-zero id.
-        if (producerId == 0 && docType != EgdConfigDocType.CFG_SUMMARY && docType != EgdConfigDocType.CFG_SYMBOL_TABLE)
+        if (producerId == 0 && docType != EgdConfigDocType.ConfigurationSummary && docType != EgdConfigDocType.SymbolTable)
         {
           this.SetLastError(ConfigStatusCode.INVALID_PRODUCER_ID, EgdCoeConfigResources.ErrorMsg_INVALID_PRODUCER_ID, 0);
           return null;
@@ -1020,7 +1020,7 @@ namespace CalleRia.EgdConfig
           }
 
           // The summary is not mirrored because it is never written to the repository.
-          if (m_Mirror && docType != EgdConfigDocType.CFG_SUMMARY)
+          if (m_Mirror && docType != EgdConfigDocType.ConfigurationSummary)
           {
             this.m_Repository.PutString(docType, producerId, xmlContent, incremental, clientsConfigTime);
             if (this.m_Repository.IsError())
@@ -1096,13 +1096,13 @@ namespace CalleRia.EgdConfig
       this.ClearLastError();
 
       // The summary cannot be deleted, and only the symbol table may use producerId 0.
-      if (docType == EgdConfigDocType.CFG_SUMMARY)
+      if (docType == EgdConfigDocType.ConfigurationSummary)
       {
         this.SetLastError(ConfigStatusCode.OBJECT_BAD, EgdCoeConfigResources.ErrorMsgDocumentTypeDeletionNotSupported);
         return false;
       }
 
-      if (producerId == 0 && docType != EgdConfigDocType.CFG_SYMBOL_TABLE)
+      if (producerId == 0 && docType != EgdConfigDocType.SymbolTable)
       {
         this.SetLastError(ConfigStatusCode.INVALID_PRODUCER_ID, EgdCoeConfigResources.ErrorMsg_INVALID_PRODUCER_ID, 0);
         return false;
@@ -1337,7 +1337,7 @@ namespace CalleRia.EgdConfig
       try
       {
         StartTimer();
-        return this.GetString(EgdConfigDocType.CFG_SUMMARY, 0);
+        return this.GetString(EgdConfigDocType.ConfigurationSummary, 0);
       }
       finally
       {
@@ -1526,8 +1526,8 @@ namespace CalleRia.EgdConfig
         return false;
       }
 
-      IEgdConfigurationSummary thisCfg = this.GetObject(EgdConfigDocType.CFG_SUMMARY, 0) as IEgdConfigurationSummary;
-      IEgdConfigurationSummary serverCfg = serverRepositoryReader.GetObject(EgdConfigDocType.CFG_SUMMARY, 0) as IEgdConfigurationSummary;
+      IEgdConfigurationSummary thisCfg = this.GetObject(EgdConfigDocType.ConfigurationSummary, 0) as IEgdConfigurationSummary;
+      IEgdConfigurationSummary serverCfg = serverRepositoryReader.GetObject(EgdConfigDocType.ConfigurationSummary, 0) as IEgdConfigurationSummary;
       // The first node summary of the other side's summary is treated as that repository's own
       // node and dropped before comparing; an empty list leaves nothing to drop.
       IEgdNodeSummary serverSelfCfg = serverCfg == null ? null : serverCfg.NodeSummaries.Count == 0 ? null : serverCfg.NodeSummaries[0u];

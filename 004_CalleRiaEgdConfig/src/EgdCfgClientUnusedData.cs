@@ -9,11 +9,8 @@ using System.Text;
 
 using QuataTro;
 using QuataTro.Util;
-using QuataTro.CssExceptions;
 using QuataTro.Automation;
 using CalleRia.EgdConfig;
-using CalleRia.EgdCfgClientLibrary;
-using QuataTro.Diagnostics;
 
 using EgdCfgClientLibrary;
 
@@ -152,7 +149,7 @@ namespace CalleRia.EgdConfig
 
 		private void GetSummary()
 		{
-			m_Summary = m_Cfg.GetObject( EgdConfigDocType.Summary, 0 ) as EgdCoeConfigurationSummary;
+			m_Summary = m_Cfg.GetObject( EgdConfigDocType.ConfigurationSummary, 0 ) as EgdCoeConfigurationSummary;
 			if( m_Cfg.IsError() )
 				throw new ConfigStatusException( m_Cfg.LastError );
 
@@ -195,10 +192,10 @@ namespace CalleRia.EgdConfig
 			{
 				if( summary.HasDocuments == false ) continue;
 
-				IEgdNodeDocumentSummary consumedSummary = summary.Documents[EgdConfigDocType.Consumed];
+				IEgdNodeDocumentSummary consumedSummary = summary.Documents[EgdConfigDocType.ConsumedData];
 				if( consumedSummary == null ) continue;
 
-				EgdConsumedData	cd = m_Cfg.GetObject( EgdConfigDocType.Consumed, summary.ProducerId ) as EgdConsumedData;
+				EgdConsumedData	cd = m_Cfg.GetObject( EgdConfigDocType.ConsumedData, summary.ProducerId ) as EgdConsumedData;
 				if( m_Cfg.IsError() )
 				{	// Log the error but don't abort.
 					EgdWhereUsedData.ProblemConsumer pc = new EgdWhereUsedData.ProblemConsumer( summary.ProducerId );
@@ -253,7 +250,7 @@ namespace CalleRia.EgdConfig
 				}
 			}
 
-			EgdProducedData pd = m_Cfg.GetObject( EgdConfigDocType.Produced, m_ProducerId ) as EgdProducedData;
+			EgdProducedData pd = m_Cfg.GetObject( EgdConfigDocType.ProducedData, m_ProducerId ) as EgdProducedData;
 			if( m_Cfg.IsError() )
 			{
 				SetLastError( m_Cfg.LastError );
@@ -275,10 +272,10 @@ namespace CalleRia.EgdConfig
 			{
 				if( summary.HasDocuments == false ) continue;
 
-				IEgdNodeDocumentSummary producedSummary = summary.Documents[EgdConfigDocType.Produced];
+				IEgdNodeDocumentSummary producedSummary = summary.Documents[EgdConfigDocType.ProducedData];
 				if( producedSummary == null ) continue;
 
-				EgdProducedData pd = m_Cfg.GetObject( EgdConfigDocType.Produced, summary.ProducerId ) as EgdProducedData;
+				EgdProducedData pd = m_Cfg.GetObject( EgdConfigDocType.ProducedData, summary.ProducerId ) as EgdProducedData;
 				if( m_Cfg.IsError() )
 				{
 					throw new ConfigStatusException( m_Cfg.LastError );
@@ -611,7 +608,7 @@ namespace CalleRia.EgdConfig
 								// bit 5, printed as "0002.5". A 3 for ExchangeId prints as "03".
 								int byteOff = v.ValueOffset / 8;
 								int bitOff	= v.ValueOffset % 8;
-								if( v.DType == EgdDataTypes.BOOLEAN )
+								if( v.DType == EgdDataTypes.BOOL )
 								{
 									html.WriteLine( "<TR><TD>{1}.{0}</TD><TD colspan=2>{1}.{2}.{3}.{4}</TD></TR>",
 										v.Name, p.Name, exc.ExchangeId.ToString("00"), byteOff.ToString("0000"), bitOff );

@@ -32,7 +32,7 @@ namespace CalleRia.EgdConfig
         /// Constructor
         /// </summary>
         public EgdCfgRepository()
-            : this(null)
+            : this((string)null)
         {
         }
 
@@ -401,16 +401,6 @@ namespace CalleRia.EgdConfig
                 return false;
             }
 
-            // Don't do this type 
-            switch (docType)
-            {
-                case EgdConfigDocType.Dynamic_Colors:
-                case EgdConfigDocType.Icon:
-                    return false;
-
-                // otherwise, continue
-            }
-
             // Get the header without the full xml file.
 
             IStandardEgdXmlDocument obj = GetObjectHeaders(docType, producerId);
@@ -701,7 +691,7 @@ namespace CalleRia.EgdConfig
             summary.ConfigTime.Nanoseconds = 0;
 
             RepositoryAccessEventArgs accessArgs =
-                new RepositoryAccessEventArgs(AccessType.Modify, EgdConfigDocType.Egd_Shared_Config, 0, active);
+                new RepositoryAccessEventArgs(AccessType.Modify, EgdConfigDocType.ConfigurationSummary, 0, active);
 
             try
             {
@@ -721,10 +711,10 @@ namespace CalleRia.EgdConfig
                 // The GuiDevice doc is scanned first so that it names the device.
                 EgdConfigDocType[] firstDocTypes = new EgdConfigDocType[]
                 {
-                    EgdConfigDocType.Gui_Device,
-                    EgdConfigDocType.Produced_Data,
-                    EgdConfigDocType.Consumed_Data,
-                    EgdConfigDocType.Symbol_Table
+                    EgdConfigDocType.GuiDevice,
+                    EgdConfigDocType.ProducedData,
+                    EgdConfigDocType.ConsumedData,
+                    EgdConfigDocType.SymbolTable
                 };
 
                 foreach (string devDir in devDirs)
@@ -747,7 +737,7 @@ namespace CalleRia.EgdConfig
 
                     foreach (EgdConfigDocType docType in Enum.GetValues(typeof(EgdConfigDocType)))
                     {
-                        if (docType != EgdConfigDocType.Egd_Shared_Config &&
+                        if (docType != EgdConfigDocType.ConfigurationSummary &&
                             Array.IndexOf(firstDocTypes, docType) < 0)
                         {
                             scanArgs.DocType = docType;
@@ -843,7 +833,7 @@ namespace CalleRia.EgdConfig
             ClearLastError();
 
             // Special case.  Configuration summary file may not be modified directly
-            if (docType == EgdConfigDocType.Egd_Shared_Config)
+            if (docType == EgdConfigDocType.ConfigurationSummary)
             {
                 SetLastError(ConfigStatusCode.INVALID_RESOURCE, EgdCoeConfigResources.ErrorMsg_INVALID_RESOURCE_WriteIsNotAllowed, "ConfigurationSummary");
                 return false;
@@ -880,7 +870,7 @@ namespace CalleRia.EgdConfig
             if (m_WorkstationIsInstalled)
             {
 
-                if (docType == EgdConfigDocType.Symbol_TableB || docType == EgdConfigDocType.Symbol_Table)
+                if (docType == EgdConfigDocType.GeSymbolTable || docType == EgdConfigDocType.SymbolTable)
                 {
                     object oSymTab = null;
                     FileInfo existingInfo = new FileInfo(destFileName);
@@ -1269,7 +1259,7 @@ namespace CalleRia.EgdConfig
                 return null;
             }
 
-            if (docType == EgdConfigDocType.Egd_Shared_Config)
+            if (docType == EgdConfigDocType.ConfigurationSummary)
             {
                 // Special case.  Configuration summary file is generated from the repository
                 IEgdConfigurationSummary summary = GetSummary();
@@ -1801,7 +1791,7 @@ namespace CalleRia.EgdConfig
         {
             ClearLastError();
 
-            if (docType == EgdConfigDocType.Egd_Shared_Config)
+            if (docType == EgdConfigDocType.ConfigurationSummary)
             {
                 // Special case.  Configuration summary file may not be modified directly
                 SetLastError(ConfigStatusCode.DOCUMENT_PROCESSING_ERROR,
@@ -1834,8 +1824,8 @@ namespace CalleRia.EgdConfig
 
         private void DeleteIncrementalFiles(EgdConfigDocType docType, uint producerId, string filename)
         {
-            if (docType == EgdConfigDocType.Symbol_Table ||
-                docType == EgdConfigDocType.Symbol_TableB)
+            if (docType == EgdConfigDocType.SymbolTable ||
+                docType == EgdConfigDocType.GeSymbolTable)
             {
                 try
                 {
@@ -1955,7 +1945,7 @@ namespace CalleRia.EgdConfig
             }
 
             RepositoryAccessEventArgs accessInfo =
-                new RepositoryAccessEventArgs(AccessType.Delete, EgdConfigDocType.Egd_Shared_Config,
+                new RepositoryAccessEventArgs(AccessType.Delete, EgdConfigDocType.ConfigurationSummary,
                                             producerId, Active);
             try
             {
@@ -2077,7 +2067,7 @@ namespace CalleRia.EgdConfig
             zipFile.FileSize = 0;
 
             RepositoryAccessEventArgs accessInfo =
-                new RepositoryAccessEventArgs(AccessType.Read, EgdConfigDocType.Egd_Shared_Config, 
+                new RepositoryAccessEventArgs(AccessType.Read, EgdConfigDocType.ConfigurationSummary, 
                                                 0, Active);
 
             zipFile.FileName = "Backup" + (Active? "Active": "Pending") + DateTime.Now.Ticks;

@@ -1,5 +1,4 @@
 using System;
-using GE.Zenberio.NetworkCoe.EgdConfig;
 using EgdCfgClientLibrary;
 using System.Diagnostics;
 using System.Reflection;
@@ -105,7 +104,7 @@ namespace CalleRia.EgdConfig
         {
             // Reports the version of the assembly holding this factory, so it changes with that
             // assembly's build version and not with the caller's.
-            Version version = Assembly.GetExecutingAssembly().GetName().Version;
+            System.Version version = Assembly.GetExecutingAssembly().GetName().Version;
 
             return version.ToString();
         }

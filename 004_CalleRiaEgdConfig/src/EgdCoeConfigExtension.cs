@@ -10,7 +10,7 @@ using QuataTro.Util;
 namespace CalleRia.EgdConfig
 {
 	[Serializable]
-	public class EgdCoeConfigExtension : QuavaTia.ComInterfaces.EgdConfig.IEgdConfigExtension
+	public class EgdCoeConfigExtension : IEgdConfigExtension
 	{
 		public const		string			XmlElementName = "EGDConfigExtension";
 
@@ -93,7 +93,7 @@ namespace CalleRia.EgdConfig
 			this.m_ExtensionCode = extensionCode;
 		}
 
-		public EgdCoeConfigExtension(QuavaTia.ComInterfaces.EgdConfig.IEgdConfigExtension otherExtension)
+		public EgdCoeConfigExtension(IEgdConfigExtension otherExtension)
 			: this()
 		{
 			this.Copy(otherExtension);
@@ -104,7 +104,7 @@ namespace CalleRia.EgdConfig
 		/// InnerXml is copied from any implementation, but element objects only from this class,
 		/// each deep-copied. They are added to any elements this instance already holds.
 		/// </summary>
-		public		void				Copy(QuavaTia.ComInterfaces.EgdConfig.IEgdConfigExtension other)
+		public		void				Copy(IEgdConfigExtension other)
 		{
 			Company = other.Company;
 			ExtensionCode = other.ExtensionCode;
@@ -204,7 +204,7 @@ namespace CalleRia.EgdConfig
 
 				m_InnerXmlObjects.Add(innerXml);
 			}
-		public	QuavaTia.ComInterfaces.EgdConfig.IEgdConfigInnerXml	AddInnerXml()
+		public	IEgdConfigInnerXml	AddInnerXml()
 			{
 				EgdConfigInnerXml		innerXml = new EgdConfigInnerXml();
 				AddInnerXml(innerXml);
@@ -213,7 +213,7 @@ namespace CalleRia.EgdConfig
 	}
 
 
-	public class EgdConfigInnerXml : QuavaTia.ComInterfaces.EgdConfig.IEgdConfigInnerXml
+	public class EgdConfigInnerXml : IEgdConfigInnerXml
 	{
 		protected			string				m_Name = "";
 		public				string				Name { get { return this.m_Name; } }
@@ -249,7 +249,7 @@ namespace CalleRia.EgdConfig
 		/// Each call also renames the container, so the last element name added becomes the name
 		/// that gets exported.
 		/// </summary>
-		public				QuavaTia.ComInterfaces.EgdConfig.IEgdConfigInnerElement	AddElement(string elementName)
+		public				IEgdConfigInnerElement	AddElement(string elementName)
 		{
 			m_Name = elementName;
 			EgdConfigInnerElement			elem = new EgdConfigInnerElement();

@@ -79,7 +79,7 @@ namespace CalleRia.EgdConfig
         {
             get
             {
-                return EgdConfigDocType.Summary;
+                return EgdConfigDocType.ConfigurationSummary;
             }
         }
 
@@ -873,11 +873,11 @@ namespace CalleRia.EgdConfig
                     // XML text differs from the enum names; other text is parsed ignoring case.
                     if (0 == string.CompareOrdinal("Summary", docTypeText))
                     {
-                        docType = EgdConfigDocType.Summary;
+                        docType = EgdConfigDocType.ConfigurationSummary;
                     }
                     else if (0 == string.CompareOrdinal("ImplementationProfile", docTypeText))
                     {
-                        docType = EgdConfigDocType.Profile;
+                        docType = EgdConfigDocType.EGDProfile;
                     }
                     else
                     {
@@ -1058,7 +1058,7 @@ namespace CalleRia.EgdConfig
                         docType);
                     throw new ConfigStatusException(
                         new ConfigStatus(
-                            ConfigStatusCode.E_PARSE_ERROR, err));
+                            ConfigStatusCode.XML_PARSE_ERROR, err));
                 }
                 NodeDocumentSummary doc = new NodeDocumentSummary(docType, cfgTime, modTime);
                 AddDoc(doc);

@@ -43,7 +43,7 @@ namespace CalleRia.EgdConfig
             // BuildHtmlEnd each branch on it to open and close tables consistently.
             m_ShowDetails = showDetails;
 
-            IEgdConfigurationSummary summary = m_Cfg.GetObject(EgdConfigDocType.EGDConfigurationSummary, 1) as IEgdConfigurationSummary;
+            IEgdConfigurationSummary summary = m_Cfg.GetObject(EgdConfigDocType.ConfigurationSummary, 1) as IEgdConfigurationSummary;
             if (summary == null)
                 return "<html><body>Could not create report - EgdConfigurationSummary could not be obtained.</body></html>";
 
@@ -64,11 +64,11 @@ namespace CalleRia.EgdConfig
                 if (nodeSummary == null)
                     continue;
                 
-                if (nodeSummary.Documents[EgdConfigDocType.EGDConsumedData] == null)
+                if (nodeSummary.Documents[EgdConfigDocType.ConsumedData] == null)
                     continue;
 
                 IEgdConsumedData consumerData = null;
-                consumerData = m_Cfg.GetObject(EgdConfigDocType.EGDConsumedData, nodeSummary.ProducerId) as IEgdConsumedData;
+                consumerData = m_Cfg.GetObject(EgdConfigDocType.ConsumedData, nodeSummary.ProducerId) as IEgdConsumedData;
                 // Nodes without consumed data, or whose document has no Consumer, add nothing to
                 // the report.
                 if (consumerData == null || consumerData.Consumer == null)
@@ -128,7 +128,7 @@ namespace CalleRia.EgdConfig
                 loadInfo.UnboundVars++;
 
                 EgdDataTypes DType = var.DType;
-                    if (DType == EgdDataTypes.EGD_ARRAY_BOOL)
+                    if (DType == EgdDataTypes.BOOL)
                         loadInfo.Booleans++;
                     else
                         loadInfo.Analogs++;
@@ -158,7 +158,7 @@ namespace CalleRia.EgdConfig
                 foreach (IEgdConsumedVar var in exch.Vars)
                 {
                     EgdDataTypes DType = var.DType;
-                        if (DType == EgdDataTypes.EGD_ARRAY_BOOL)
+                        if (DType == EgdDataTypes.BOOL)
                             loadInfo.Booleans++;
                         else
                             loadInfo.Analogs++;

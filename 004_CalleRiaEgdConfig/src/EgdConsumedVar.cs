@@ -12,7 +12,7 @@ namespace CalleRia.EgdConfig
     /// Represents a variable consumed in a consumed exchange.
     /// </summary>
     [DebuggerDisplay("EgdConsumedVar Name={Name} ProducerId={ProducerId} ExchangeId={ExchangeId}")]
-    public class EgdConsumedVar : EgdVarBase, IEgdConsumedVar, ICsvAble
+    public class EgdConsumedVar : EgdVarBase, IEgdConsumedVar, ICsvAble, IXmlSerialize
     {
         protected IVarOwner         m_Owner;
         protected bool              m_Health;
@@ -280,7 +280,7 @@ namespace CalleRia.EgdConfig
 
             // UInt8 is left out of the output. A reader that finds no DType keeps the variable's
             // existing type rather than forcing UInt8.
-            if ( DType != EgdDataTypes.UInt8 )
+            if ( DType != EgdDataTypes.USINT )
                 writer.WriteAttr("DType",DType);
 
             if ( Length > 0 )

@@ -313,61 +313,61 @@ namespace CalleRia.EgdConfig
                 switch (quataTroDataType.TypeEnum)
                 {
                     // ANY_NUM maps to the binding type that accepts any producer type.
-                    case DataType.Enum.ANY_NUM:
+                    case DataType.Types.ANY_NUM:
                         return EgdDataTypes.BINDING_CHAR;
 
-                    case DataType.Enum.BOOL:
+                    case DataType.Types.BOOL:
                         return EgdDataTypes.BOOL;
 
-                    case DataType.Enum.BYTE:
+                    case DataType.Types.BYTE:
                         return EgdDataTypes.BYTE;
 
-                    case DataType.Enum.DINT:
+                    case DataType.Types.DINT:
                         return EgdDataTypes.DINT;
 
-                    case DataType.Enum.DT:
+                    case DataType.Types.DT:
                         return EgdDataTypes.DT;
 
-                    case DataType.Enum.DWORD:
+                    case DataType.Types.DWORD:
                         return EgdDataTypes.DWORD;
 
-                    case DataType.Enum.INT:
+                    case DataType.Types.INT:
                         return EgdDataTypes.INT;
 
-                    case DataType.Enum.LINT:
+                    case DataType.Types.LINT:
                         return EgdDataTypes.LINT;
 
-                    case DataType.Enum.LREAL:
+                    case DataType.Types.LREAL:
                         return EgdDataTypes.LREAL;
 
-                    case DataType.Enum.REAL:
+                    case DataType.Types.REAL:
                         return EgdDataTypes.REAL;
 
-                    case DataType.Enum.SINT:
+                    case DataType.Types.SINT:
                         return EgdDataTypes.SINT;
 
-                    case DataType.Enum.STRING:
+                    case DataType.Types.STRING:
                         return EgdDataTypes.STRING;
 
-                    case DataType.Enum.TIME:
+                    case DataType.Types.TIME:
                         return EgdDataTypes.TIME;
 
-                    case DataType.Enum.UDINT:
+                    case DataType.Types.UDINT:
                         return EgdDataTypes.UDINT;
 
-                    case DataType.Enum.UINT:
+                    case DataType.Types.UINT:
                         return EgdDataTypes.UINT;
 
-                    case DataType.Enum.ULINT:
+                    case DataType.Types.ULINT:
                         return EgdDataTypes.ULINT;
 
-                    case DataType.Enum.UNDEFINED:
+                    case DataType.Types.UNDEFINED:
                         return EgdDataTypes.UNDEFINED;
 
-                    case DataType.Enum.USINT:
+                    case DataType.Types.USINT:
                         return EgdDataTypes.USINT;
 
-                    case DataType.Enum.WORD:
+                    case DataType.Types.WORD:
                         return EgdDataTypes.WORD;
 
                     default:

@@ -2,7 +2,6 @@ using System;
 using System.Net;				// Resolve Host Name
 using QuataTro.Util;
 using EgdCfgClientLibrary;
-using GEUtils;
 
 namespace CalleRia.EgdConfig
 {
@@ -65,7 +64,7 @@ namespace CalleRia.EgdConfig
 			{
 				switch (docType)
 				{
-					case EgdConfigDocType.Profile:
+					case EgdConfigDocType.EGDProfile:
 						return Profile;
 					case EgdConfigDocType.ProducedData:
 						return ProducedData;
@@ -84,7 +83,7 @@ namespace CalleRia.EgdConfig
 			{
 				switch (docType)
 				{
-					case EgdConfigDocType.Profile:
+					case EgdConfigDocType.EGDProfile:
 						// The "as" cast stores null when the value does not implement the matching
 						// interface. Unrecognised doc types are ignored.
 						Profile = value as IEgdProfile;
@@ -548,7 +547,7 @@ namespace CalleRia.EgdConfig
 				}
 				if (this.Profile != null)
 				{
-					ns.Documents.Add(EgdConfigDocType.Profile,
+					ns.Documents.Add(EgdConfigDocType.EGDProfile,
 						this.Profile.ConfigTime, null);
 				}
 				return s;
@@ -584,7 +583,7 @@ namespace CalleRia.EgdConfig
 						return ConsumedData;
 					case EgdConfigDocType.GuiDevice:
 						return GuiDevice;
-					case EgdConfigDocType.Profile:
+					case EgdConfigDocType.EGDProfile:
 						return Profile;
 					case EgdConfigDocType.SymbolTable:
 						return SymbolTable;
@@ -594,7 +593,7 @@ namespace CalleRia.EgdConfig
 			}
 			// Zero is rejected for every type except DeviceProperties. Such a request, and any
 			// unrecognised type under this device's own ID, falls through to DocumentDoesNotExist.
-			if ((producerId == 0) && (docType != EgdConfigDocType.DeviceProperties))
+			if ((producerId == 0) && (docType != EgdConfigDocType.Repository_Properties))
 			{
 				SetLastError(ConfigStatusCode.GeneralInvalidArguments,
 					"Producer ID cannot be zero.");
@@ -609,7 +608,7 @@ namespace CalleRia.EgdConfig
 					case EgdConfigDocType.ConfigurationSummary:
 					case EgdConfigDocType.ProducedData:
 					case EgdConfigDocType.ConsumedData:
-					case EgdConfigDocType.Profile:
+					case EgdConfigDocType.EGDProfile:
 					case EgdConfigDocType.SymbolTable:
 					case EgdConfigDocType.GuiDevice:
 					case EgdConfigDocType.GeSymbolTable:
@@ -666,7 +665,7 @@ namespace CalleRia.EgdConfig
 				case EgdConfigDocType.GuiDevice:
 					GuiDevice = doc as EgdGuiDevice;
 					break;
-				case EgdConfigDocType.Profile:
+				case EgdConfigDocType.EGDProfile:
 					Profile = doc as EgdProfile;
 					break;
 				case EgdConfigDocType.SymbolTable:
@@ -694,7 +693,7 @@ namespace CalleRia.EgdConfig
 				                                                            EgdConfigDocType.ProducedData,
 				                                                            EgdConfigDocType.ConsumedData,
 				                                                            EgdConfigDocType.GuiDevice,
-				                                                            EgdConfigDocType.Profile,
+				                                                            EgdConfigDocType.EGDProfile,
 				                                                            EgdConfigDocType.SymbolTable,
 			                                                            	EgdConfigDocType.GeSymbolTable
 			                                                            };
@@ -749,7 +748,7 @@ namespace CalleRia.EgdConfig
 				                                                            EgdConfigDocType.ProducedData,
 				                                                            EgdConfigDocType.ConsumedData,
 				                                                            EgdConfigDocType.GuiDevice,
-				                                                            EgdConfigDocType.Profile,
+				                                                            EgdConfigDocType.EGDProfile,
 				                                                            EgdConfigDocType.SymbolTable,
 				                                                            EgdConfigDocType.GeSymbolTable
 			                                                            };

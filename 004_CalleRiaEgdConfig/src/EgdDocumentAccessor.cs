@@ -162,7 +162,7 @@ namespace CalleRia.EgdConfig {
                 case EgdConfigDocType.GuiDevice:
                     retObj = new EgdGuiDevice();
                     break;
-                case EgdConfigDocType.Profile:
+                case EgdConfigDocType.EGDProfile:
                     retObj = new EgdProfile();
                     break;
                 case EgdConfigDocType.ProducedData:
@@ -177,7 +177,7 @@ namespace CalleRia.EgdConfig {
                 case EgdConfigDocType.SymbolTable:
                     retObj = new EgdSymbolTable();
                     break;
-                case EgdConfigDocType.BrabeLorSymbolTable:
+                case EgdConfigDocType.GeSymbolTable:
                     retObj = new BrabeLorSymbolTable();
                     break;
                 case EgdConfigDocType.MasterSymbolTable:
@@ -222,7 +222,7 @@ namespace CalleRia.EgdConfig {
             }
 
             string actualClassName = (obj == null) ? "" : obj.GetType().FullName;
-            SetLastError(ConfigStatusCode.XmlParseError, EgdCoeConfigResources.ErrorMsgInterfaceNotSupported, actualClassName, "IStandardEgdXmlDocument");
+            SetLastError(ConfigStatusCode.XML_PARSE_ERROR, EgdCoeConfigResources.ErrorMsgInterfaceNotSupported, actualClassName, "IStandardEgdXmlDocument");
             return false;
         }
 
@@ -268,7 +268,7 @@ namespace CalleRia.EgdConfig {
             // Otherwise a decoded object that lacks the interface is reported as a parse error.
             if (decodedStdEgdObj == null && !this.IsError()) {
                 string actualClassName = (decodedObj == null) ? "" : decodedObj.GetType().FullName;
-                SetLastError(ConfigStatusCode.XmlParseError, EgdCoeConfigResources.ErrorMsgInterfaceNotSupported, actualClassName, "IStandardEgdXmlDocument");
+                SetLastError(ConfigStatusCode.XML_PARSE_ERROR, EgdCoeConfigResources.ErrorMsgInterfaceNotSupported, actualClassName, "IStandardEgdXmlDocument");
                 return null;
             }
             return decodedStdEgdObj;
@@ -285,7 +285,7 @@ namespace CalleRia.EgdConfig {
             // An empty source is rejected before any file check, so an empty file name is reported
             // as missing content rather than a missing file.
             if (xmlSource == null || xmlSource.Length == 0) {
-                SetLastError(ConfigStatusCode.XmlParseError, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_NoXmlContent);
+                SetLastError(ConfigStatusCode.XML_PARSE_ERROR, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_NoXmlContent);
                 return null;
             }
 
@@ -305,7 +305,7 @@ namespace CalleRia.EgdConfig {
                     // Otherwise, the XML reader parser will throw an exception and there will be no way of knowing
                     // the reason from the caller.
                     if (sourceIsFile && !System.IO.File.Exists(xmlSource)) {
-                        SetLastError(ConfigStatusCode.InvalidResourceError, EgdCoeConfigResources.ErrorMsg_INVALID_RESOURCE_FileDoesNotExist, xmlSource);
+                        SetLastError(ConfigStatusCode.INVALID_RESOURCE, EgdCoeConfigResources.ErrorMsg_INVALID_RESOURCE_FileDoesNotExist, xmlSource);
                         return null;
                     }
 
@@ -322,7 +322,7 @@ namespace CalleRia.EgdConfig {
                             // closes the reader.
                             returnObj = docReader.Read(reader, objToLoad);
                             if (returnObj == null) {
-                                SetLastError(ConfigStatusCode.XmlParseError, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_NoXmlContent);
+                                SetLastError(ConfigStatusCode.XML_PARSE_ERROR, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_NoXmlContent);
                                 return null;
                             }
                             // Forces the loop to exit after a successful read.
@@ -364,7 +364,7 @@ namespace CalleRia.EgdConfig {
             }
 
             if (returnObj == null && !IsError()) {
-                SetLastError(ConfigStatusCode.XmlParseError, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_NoXmlContent);
+                SetLastError(ConfigStatusCode.XML_PARSE_ERROR, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_NoXmlContent);
             }
 
             return returnObj;
@@ -430,7 +430,7 @@ namespace CalleRia.EgdConfig {
                         // Otherwise, the XML reader parser will throw an exception and there will be no way of knowing
                         // the reason from the caller.
                         if (sourceIsFile && !System.IO.File.Exists(xmlSource)) {
-                            SetLastError(ConfigStatusCode.InvalidResourceError, EgdCoeConfigResources.ErrorMsg_INVALID_RESOURCE_FileDoesNotExist, xmlSource);
+                            SetLastError(ConfigStatusCode.INVALID_RESOURCE, EgdCoeConfigResources.ErrorMsg_INVALID_RESOURCE_FileDoesNotExist, xmlSource);
                             return null;
                         }
 
@@ -600,7 +600,7 @@ namespace CalleRia.EgdConfig {
                 exc = xmlEvent.Ex;
 
                 if (exc != null) {
-                    ConfigStatus status = new ConfigStatus(ConfigStatusCode.XmlParseError);
+                    ConfigStatus status = new ConfigStatus(ConfigStatusCode.XML_PARSE_ERROR);
                     status.RelatedException = exc;
 
                     XmlParseException xpe = exc as XmlParseException;
@@ -704,7 +704,7 @@ namespace CalleRia.EgdConfig {
             }
 
             if (docObj.DocType != docType) {
-                SetLastError(ConfigStatusCode.XmlParseError, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_DoctypeIncorrect, docObj.DocType, docType);
+                SetLastError(ConfigStatusCode.XML_PARSE_ERROR, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_DoctypeIncorrect, docObj.DocType, docType);
                 return false;
             }
 
@@ -713,7 +713,7 @@ namespace CalleRia.EgdConfig {
             // fails only if MustHaveProducerId is true.
             if (producerId != 0 && docObj.ProducerId != producerId && docObj.MustHaveProducerId) {
                 // if we're being asked to validate the producer ID, always fail if it doesn't match.
-                SetLastError(ConfigStatusCode.InvalidProducerId, EgdCoeConfigResources.ErrorMsg_INVALID_PRODUCER_ID_NotAsExpected, docObj.ProducerId, producerId);
+                SetLastError(ConfigStatusCode.INVALID_PRODUCER_ID, EgdCoeConfigResources.ErrorMsg_INVALID_PRODUCER_ID_NotAsExpected, docObj.ProducerId, producerId);
                 return false;
             }
 
@@ -868,7 +868,7 @@ namespace CalleRia.EgdConfig {
             ClearLastError();
 
             if (xmlSource == null || xmlSource.Length == 0) {
-                SetLastError(ConfigStatusCode.XmlParseError, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_NoXmlContent);
+                SetLastError(ConfigStatusCode.XML_PARSE_ERROR, EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_NoXmlContent);
                 return false;
             }
 
@@ -1003,7 +1003,7 @@ namespace CalleRia.EgdConfig {
         }
 
         public IEgdProfile LoadProfile(string fileName) {
-            IEgdProfile retObj = (IEgdProfile)LoadDocument(EgdConfigDocType.Profile, fileName, true /*file*/);
+            IEgdProfile retObj = (IEgdProfile)LoadDocument(EgdConfigDocType.EGDProfile, fileName, true /*file*/);
             return retObj;
         }
 
@@ -1018,7 +1018,7 @@ namespace CalleRia.EgdConfig {
         }
 
         public IGeSymbolTable LoadGeSymbolTable(string fileName) {
-            IGeSymbolTable retObj = (IGeSymbolTable)LoadDocument(EgdConfigDocType.BrabeLorSymbolTable, fileName, true /*file*/);
+            IGeSymbolTable retObj = (IGeSymbolTable)LoadDocument(EgdConfigDocType.GeSymbolTable, fileName, true /*file*/);
             return retObj;
         }
         #endregion

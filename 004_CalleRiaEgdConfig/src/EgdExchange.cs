@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Collections.Generic;
 
 
-using TorbeRia;
 using QuataTro.Automation;
 using QuataTro.Util;
 
@@ -20,7 +19,7 @@ namespace CalleRia.EgdConfig
    /// the producer informed as variables are added or removed.
    /// </summary>
    [DebuggerDisplay("EgdConsumedExchg ProducerId={ProducerId} ExchangeId={ExchangeId}")]
-   public class EgdConsumedExchg : EgdExchangeBase, IEgdConsumedExchg,IXmlSerialize, IXmlSerializable,ICsvAble
+   public class EgdConsumedExchg : EgdExchangeBase, IEgdConsumedExchg, IVarOwner,IXmlSerialize, IXmlSerializable,ICsvAble
    {
       public const string XmlElementName = "ConsumedExchange";
       

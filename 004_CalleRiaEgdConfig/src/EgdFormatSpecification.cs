@@ -10,7 +10,7 @@ namespace CalleRia.EgdConfig
 {
 	[QuataTro.Util.PrimaryInterface (typeof(IEgdFormatSpecification))]
 	[DebuggerDisplay ("EgdFormatSpecification Name={Name} MeasurementSystem={MeasurementSystem} EngineeringMax={EngineeringMax} EngineeringMin={EngineeringMin} HasEnumerations={HasEnumerations}")]
-	public class EgdFormatSpecification : EgdCoeExtesionableBase, IEgdFormatSpecification
+	public class EgdFormatSpecification : EgdCoeExtesionableBase, IEgdFormatSpecification, IFormatSpecification, IXmlSerialize
 	{		
 		/// <summary>
 		/// Creates an unnamed spec with no measurement system, used before attributes are imported.
@@ -1169,7 +1169,7 @@ namespace CalleRia.EgdConfig
             FormatSpecGetVarSettingsResults results =
                 new FormatSpecGetVarSettingsResults(flags, this);
 
-            CallaLix.CheckForNullArgument(var, "var");
+            GEException.CheckForNullArgument(var, "var");
 
             // When a measurement system is given, the spec stored under it in the owning set
             // supplies the fallback values, and this spec is used only when none is found. A null
@@ -1181,7 +1181,7 @@ namespace CalleRia.EgdConfig
             if (altFspec == null)
                 altFspec = this;
 
-            if ((flags & FormatSpecGetVarSettingsFlags.Unit) == FormatSpecGetVarSettingsFlags.Unit)
+            if ((flags & FormatSpecGetVarSettingsFlags.Units) == FormatSpecGetVarSettingsFlags.Units)
             {
                 if (!string.IsNullOrEmpty(var.Units))
                     results.Units = var.Units;
@@ -1189,8 +1189,8 @@ namespace CalleRia.EgdConfig
                     results.Units = altFspec.Units;
             }
             // The remaining settings are only considered when the flags value is numerically
-            // greater than Unit alone, so Unit by itself skips them.
-            if (flags > FormatSpecGetVarSettingsFlags.Unit)
+            // greater than Units alone, so Units by itself skips them.
+            if (flags > FormatSpecGetVarSettingsFlags.Units)
             {
                 if ((flags & FormatSpecGetVarSettingsFlags.DisplayHighLow) ==
                     FormatSpecGetVarSettingsFlags.DisplayHighLow)
@@ -1221,8 +1221,8 @@ namespace CalleRia.EgdConfig
                     else
                         results.Precision = var.Precision;
                 }
-                if ((flags & FormatSpecGetVarSettingsFlags.ValueEnumList) ==
-                    FormatSpecGetVarSettingsFlags.ValueEnumList)
+                if ((flags & FormatSpecGetVarSettingsFlags.EnumerationList) ==
+                    FormatSpecGetVarSettingsFlags.EnumerationList)
                 {
                     // The variable's own enumeration list wins when it has any, and otherwise the
                     // spec's live list is handed out rather than a copy.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Specialized;
 using System.Collections;
 
-using GEUtils;
 
 using QuataTro.Util;
 using QuataTro.Automation;
@@ -16,7 +15,7 @@ namespace CalleRia.EgdConfig
   /// </summary>
   [PrimaryInterface(typeof(IEgdFormatSpecificationSet))]
   
-  public class EgdFormatSpecificationSet : EgdCoeExtesionableBase, IEgdFormatSpecificationSet
+  public class EgdFormatSpecificationSet : EgdCoeExtesionableBase, IEgdFormatSpecificationSet, IFormatSpecificationSet, IXmlSerialize
   {
     public const string XmlElementName = "FormatSpecificationSet";
     
@@ -67,7 +66,7 @@ namespace CalleRia.EgdConfig
       var fSpecSet = other as IEgdFormatSpecificationSet;
       if (fSpecSet != null)
         return this.Name.CompareTo(fSpecSet.Name);
-      ConfigStatus cs = new ConfigStatus(ConfigStatusCode.ObjectBadCode);
+      ConfigStatus cs = new ConfigStatus(ConfigStatusCode.OBJECT_BAD);
       cs.SetDebugMsg(EgdCoeConfigResources.ErrorMsg_ObjectBad, "IEgdFormatSpecificationSet other");
       throw new ConfigStatusException(cs);
     }

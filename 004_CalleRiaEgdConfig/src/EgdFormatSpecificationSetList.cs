@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Collections.Generic;
 using System.Globalization;
 
-using GEUtils;
 
 using QuataTro.Util;
 using QuataTro.Automation;
@@ -18,7 +17,7 @@ namespace CalleRia.EgdConfig
   /// set generic FormatSpecs used to define formats for  generic variables (needed for generic symbols).
   /// the special extensions allowed on this "config element".
   /// </summary>
-  public class EgdFormatSpecificationSetList : EgdCoeExtesionableBase, IEgdFormatSpecificationSetList
+  public class EgdFormatSpecificationSetList : EgdCoeExtesionableBase, IEgdFormatSpecificationSetList, IFormatSpecificationSetList, IXmlSerialize
   {
     public const string XmlElementName = "FormatSpecificationSetList";
     public EgdFormatSpecificationSetList()
@@ -274,7 +273,7 @@ namespace CalleRia.EgdConfig
           var ev = (EgdSymbolEnumerationValue)destinationSpec.AddEnumeration(enumeration.Name, enumeration.Val, enumeration.Description);
           // The alternate enumeration description is not part of AddEnumeration, so it is copied
           // separately through the concrete type.
-          ev.GeEnumInfo.DescriptionAlt = ((EgdSymbolEnumerationValue)enumeration).GeEnumInfo.DescriptionAlt;
+          ev.LanleTra.DescriptionAlt = ((EgdSymbolEnumerationValue)enumeration).LanleTra.DescriptionAlt;
         }
 
 		      // Empty description and group name values are skipped, so whatever the new spec got

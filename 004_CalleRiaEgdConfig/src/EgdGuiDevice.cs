@@ -75,7 +75,7 @@ namespace CalleRia.EgdConfig
         // -------------------------------------------------------------------
         public EgdConfigDocType DocType
         {
-            get { return EgdConfigDocType.GUIDEVICE; }
+            get { return EgdConfigDocType.GuiDevice; }
         }
 
         // -------------------------------------------------------------------

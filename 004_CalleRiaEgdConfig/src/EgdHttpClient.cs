@@ -698,7 +698,7 @@ namespace CalleRia.EgdConfig
 
          if( IsError() )
          {
-            if( LastError.ErrorCode == ConfigStatusCode.NOT_MODIFIED  && m_ResponseHeaderLastModTime != null )
+            if( LastError.ErrorCode == ConfigStatusCode.NotModified  && m_ResponseHeaderLastModTime != null )
             {
                serverModTime = DateTime.Parse( m_ResponseHeaderLastModTime ).ToUniversalTime();
             }
@@ -793,7 +793,7 @@ namespace CalleRia.EgdConfig
       {
          if( !OsmPutAllowed )
          {
-            SetLastError(ConfigStatusCode.DOC_TYPE_NOT_SUPPORTED, EgdCoeConfigResources.PutNotAllowedOnOSM );
+            SetLastError(ConfigStatusCode.DocTypeNotSupported, EgdCoeConfigResources.PutNotAllowedOnOSM );
             return false;
          }
          ClearLastError();
@@ -832,7 +832,7 @@ namespace CalleRia.EgdConfig
       {
          if( !OsmPutAllowed )
          {
-            SetLastError(ConfigStatusCode.DOC_TYPE_NOT_SUPPORTED, EgdCoeConfigResources.PutNotAllowedOnOSM );
+            SetLastError(ConfigStatusCode.DocTypeNotSupported, EgdCoeConfigResources.PutNotAllowedOnOSM );
             return false;
          }
          ClearLastError();
@@ -898,8 +898,8 @@ namespace CalleRia.EgdConfig
       /// Null to have the request always get the object
       /// Not null to only retreive the object if the object's modified timestamp on the server
       /// is greater (aka later in time) than the timestamp parmaeter.
-      /// In that case, if the server says NOT_MODIFIED, then LastError will
-      /// be set to NOT_MODIFIED and no document will be returned.</param>
+      /// In that case, if the server says NotModified, then LastError will
+      /// be set to NotModified and no document will be returned.</param>
       public void GetFile(EgdConfigDocType docType, uint producerId,
          string destFileName, IEgdTimeSpec clientsConfigTime)
       {
@@ -1079,7 +1079,7 @@ namespace CalleRia.EgdConfig
                                              "ConfigurationSummary" );
             return false;
          }
-         if( producerId == 0 && (docType != EgdConfigDocType.SystemConfig))
+         if( producerId == 0 && (docType != EgdConfigDocType.Repository_Properties))
          {
             SetLastError(
                 ConfigStatusCode.INVALID_PRODUCER_ID,
@@ -1089,7 +1089,7 @@ namespace CalleRia.EgdConfig
 
          if( !OsmPutAllowed )
          {
-            SetLastError(ConfigStatusCode.DOC_TYPE_NOT_SUPPORTED, EgdCoeConfigResources.PutNotAllowedOnOSM );
+            SetLastError(ConfigStatusCode.DocTypeNotSupported, EgdCoeConfigResources.PutNotAllowedOnOSM );
             return false;
          }
          // validate the contents locally....
@@ -1137,7 +1137,7 @@ namespace CalleRia.EgdConfig
                                              "ConfigurationSummary" );
             return false;
          }
-         if( producerId == 0 && (docType != EgdConfigDocType.SystemConfig) )
+         if( producerId == 0 && (docType != EgdConfigDocType.Repository_Properties) )
          {
             SetLastError(
                 ConfigStatusCode.INVALID_PRODUCER_ID,
@@ -1146,7 +1146,7 @@ namespace CalleRia.EgdConfig
          }
          if( !OsmPutAllowed )
          {
-            SetLastError(ConfigStatusCode.DOC_TYPE_NOT_SUPPORTED, EgdCoeConfigResources.PutNotAllowedOnOSM );
+            SetLastError(ConfigStatusCode.DocTypeNotSupported, EgdCoeConfigResources.PutNotAllowedOnOSM );
             return false;
          }
 
@@ -1534,7 +1534,7 @@ namespace CalleRia.EgdConfig
                            if( EgdHttpHelpers.IsHeaderSetTo( httpResponse.Headers,
                               "X-ConfigTimeCheck", "NotModified" ) )
                            {
-                              SetLastError( ConfigStatusCode.NOT_MODIFIED,
+                              SetLastError( ConfigStatusCode.NotModified,
                                             "NotModified",
                                             HttpStatusCode.NotModified );
                               isEmptyDocument = false;  // so no error errors
@@ -1542,7 +1542,7 @@ namespace CalleRia.EgdConfig
                         }
                         else if( httpResponse.StatusCode == HttpStatusCode.NotModified )
                         {
-                           SetLastError( ConfigStatusCode.NOT_MODIFIED,
+                           SetLastError( ConfigStatusCode.NotModified,
                                          "NotModified",
                                          HttpStatusCode.NotModified );
                         }
@@ -1556,7 +1556,7 @@ namespace CalleRia.EgdConfig
                      {
                         if( httpResponse.StatusCode == HttpStatusCode.NotModified )
                         {
-                           SetLastError( ConfigStatusCode.NOT_MODIFIED,
+                           SetLastError( ConfigStatusCode.NotModified,
                                          "NotModified",
                                          HttpStatusCode.NotModified );
                         }
@@ -1604,7 +1604,7 @@ namespace CalleRia.EgdConfig
                   {
                      CoeTrace.WriteLineIf( CoeTrace.TraceInfo, "DoHttpRequest complete OK" );
                   }
-                  else if( LastErrorCode == ConfigStatusCode.NOT_MODIFIED )
+                  else if( LastErrorCode == ConfigStatusCode.NotModified )
                   {
                      CoeTrace.WriteLineIf( CoeTrace.TraceInfo, "DoHttpRequest complete with LastError =" + LastErrorCode );
                   }
@@ -2044,7 +2044,7 @@ namespace CalleRia.EgdConfig
          {
             // Both are the same, except for high order characters.
             ConfigStatus cs = new ConfigStatus(
-                ConfigStatusCode.NO_ERROR_OCCURRED,
+                ConfigStatusCode.NO_ERROR,
                                              "Server sent document with unsupported document encoding of " +
                                              contentEncoding + respBodyCharset.WebName + "." );
             return new ConfigStatusException( cs );
@@ -2071,7 +2071,7 @@ namespace CalleRia.EgdConfig
          }
          catch( Exception ex )  // Might catch exception if station xml data is bad
          {
-            ConfigStatus cs = new ConfigStatus( ConfigStatusCode.NO_ERROR_OCCURRED,
+            ConfigStatus cs = new ConfigStatus( ConfigStatusCode.NO_ERROR,
                 "Server sent document with incorrect document encoding." );
             return new ConfigStatusException( cs, ex );
          }
@@ -2568,12 +2568,12 @@ namespace CalleRia.EgdConfig
          }
 
          protected EgdRequest( ConfigActions action, string method, UInt32 producerId,  bool active )
-            : this( action, method, EgdConfigDocType.UnKnown, producerId, active )
+            : this( action, method, EgdConfigDocType.Unknown, producerId, active )
          {
          }
 
          protected EgdRequest( ConfigActions action, string method, bool active )
-            : this( action, method, EgdConfigDocType.UnKnown, 0, active )
+            : this( action, method, EgdConfigDocType.Unknown, 0, active )
          {
          }
          protected EgdRequest( ConfigActions action, string method )
@@ -2930,7 +2930,7 @@ namespace CalleRia.EgdConfig
          protected void StartQueryString()
          {
             m_QueryString = null;
-            if( Action != ConfigActions.UnKnownConfigAction)
+            if( Action != ConfigActions._Invalid)
             {
                AppendToQuery( "Action", Action);
             }

@@ -114,7 +114,7 @@ namespace CalleRia.EgdConfig
 
 		public bool ReturnNotModified
 		{
-			get { return (m_LastStatus.ErrorCode == ConfigStatusCode.ErrorNoDocumentChange ? true : false); }
+			get { return (m_LastStatus.ErrorCode == ConfigStatusCode.NotModified ? true : false); }
 		}
 
 		//-----
@@ -254,7 +254,7 @@ namespace CalleRia.EgdConfig
 			ClearState(docType, producerId, clientConfigTime);
 
 			// Get the EGDProfile from the Repository
-			IEgdProfile egdProfile = (IEgdProfile)cfgRepository.GetObject(EgdConfigDocType.Profile, producerId);
+			IEgdProfile egdProfile = (IEgdProfile)cfgRepository.GetObject(EgdConfigDocType.EGDProfile, producerId);
 			// Repository errors are read through IHasLastError after each call, so the check must
 			// follow the GetObject it belongs to.
 			if ( ((IHasLastError)cfgRepository).IsError() )
@@ -326,7 +326,7 @@ namespace CalleRia.EgdConfig
 						// connection-type failures move on to the next address.
 						case (ConfigStatusCode.Success):
 						case (ConfigStatusCode.WarningElementNotActive):
-						case (ConfigStatusCode.ErrorNoDocumentChange):
+						case (ConfigStatusCode.NotModified):
 						case (ConfigStatusCode.ErrorEgdProducerNotFound):
 						case (ConfigStatusCode.UnknownError):
 							return;
@@ -360,7 +360,7 @@ namespace CalleRia.EgdConfig
 							{
 								case (ConfigStatusCode.Success):
 								case (ConfigStatusCode.WarningElementNotActive):
-								case (ConfigStatusCode.ErrorNoDocumentChange):
+								case (ConfigStatusCode.NotModified):
 								case (ConfigStatusCode.ErrorEgdProducerNotFound):
 								case (ConfigStatusCode.UnknownError):
 									// Remembers the address that answered so later calls can start
@@ -382,7 +382,7 @@ namespace CalleRia.EgdConfig
 				// connection failure.
 				if (m_LastStatus == null || m_LastStatus.ErrorCode != ConfigStatusCode.Success)
 				{
-					m_LastStatus = new ConfigStatus(ConfigStatusCode.ErrorConnectionFailed, 
+					m_LastStatus = new ConfigStatus(ConfigStatusCode.NotConnected, 
 						"Exception in GetHttpDocument : " + ex.Message);
 				}
 			}

@@ -180,7 +180,7 @@ namespace CalleRia.EgdConfig
 		}
 	}
 
-	public class EgdIPAddress : EgdIPAddressBase, IEgdIPAddress
+	public class EgdIPAddress : EgdIPAddressBase, IEgdIPAddress, IXmlSerialize
 	{
 		//.. Xml Constants
 		public const string XmlElementName = "IPAddress";

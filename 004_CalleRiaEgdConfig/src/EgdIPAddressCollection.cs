@@ -243,7 +243,7 @@ namespace CalleRia.EgdConfig
             {
                 EgdIPAddress ipAddress = (EgdIPAddress)this.List[i];
                 if (String.Compare(ipAddress.Address, ipaddress, true) == 0)
-                    return ipAddress.PelnoLio.SecurityDeviceId;
+                    return ipAddress.GeNetworkAdapterInfo.SecurityDeviceId;
             }
             // When no entry matches, an empty string is returned rather than null.
             return "";
@@ -256,7 +256,7 @@ namespace CalleRia.EgdConfig
                 for (int i = 0; i < this.List.Count; i++)
                 {
                     EgdIPAddress ipAddress = (EgdIPAddress)this.List[i];
-                    if (!String.IsNullOrEmpty(ipAddress.PelnoLio.SecurityDeviceId)) 
+                    if (!String.IsNullOrEmpty(ipAddress.GeNetworkAdapterInfo.SecurityDeviceId)) 
                         return true;
                 }
                 return false;

@@ -6,9 +6,7 @@ namespace CalleRia.EgdConfig
   using System.Collections.Generic;
   using System.Diagnostics;
 
-  using CommonInterfaces;
   using EgdCfgClientLibrary;
-  using EgdCoeInterfaces;
   using QuataTro;
   using QuataTro.Automation;
   using QuataTro.Util;

@@ -6,7 +6,6 @@ namespace CalleRia.EgdConfig
     using System.Windows.Forms;
     using System.Diagnostics;
     using EgdCfgClientLibrary;
-	using NorraTo;
 	using QuataTro.Automation;
 	using QuataTro.Util;
 
@@ -45,7 +44,7 @@ namespace CalleRia.EgdConfig
         /// </summary>
         public EgdConfigDocType DocType
         {
-            get { return EgdConfigDocType.EGD_PRODUCED; }
+            get { return EgdConfigDocType.ProducedData; }
         }
 
         public string EgdSpecVersion {
@@ -114,7 +113,7 @@ namespace CalleRia.EgdConfig
 		{
 			EgdDocumentDifferencesCollection docDiffs = new EgdDocumentDifferencesCollection();
 
-			docDiffs.DocType = EgdConfigDocType.EGD_PRODUCED;
+			docDiffs.DocType = EgdConfigDocType.ProducedData;
 
 			// The spec version is compared as an exact string, so "3.04" and "3.4" count as a
 			// difference.

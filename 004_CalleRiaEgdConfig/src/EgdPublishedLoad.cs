@@ -47,7 +47,7 @@ namespace CalleRia.EgdConfig
 		/// </summary>
 		public string AnalyzeConfiguration()
 		{
-            IEgdConfigurationSummary summary = m_Cfg.GetObject(EgdConfigDocType.EGDConfigurationSummary, 1) as IEgdConfigurationSummary;
+            IEgdConfigurationSummary summary = m_Cfg.GetObject(EgdConfigDocType.ConfigurationSummary, 1) as IEgdConfigurationSummary;
             // When no summary is returned, no report is built and the previous HtmlReport value is
             // returned unchanged (empty on the first call).
             if (summary != null)
@@ -57,11 +57,11 @@ namespace CalleRia.EgdConfig
 				foreach (IEgdNodeSummary nodeSummary in summary.NodeSummaries.ToArray())
 				{
 					string nodeName = nodeSummary.Name;
-					if (nodeSummary.Documents[EgdConfigDocType.EGDProducedData] != null)
+					if (nodeSummary.Documents[EgdConfigDocType.ProducedData] != null)
 					{
 						// Acquire the document
 						IEgdProducedData producer = null;
-						producer = m_Cfg.GetObject(EgdConfigDocType.EGDProducedData, nodeSummary.ProducerId) as IEgdProducedData;
+						producer = m_Cfg.GetObject(EgdConfigDocType.ProducedData, nodeSummary.ProducerId) as IEgdProducedData;
 						if (producer != null)
 						{
 							// Analyze the exchanges contained
@@ -408,16 +408,16 @@ namespace CalleRia.EgdConfig
                     deviceInfo.Packets += packetCount;
 				}
 			
-				// Boolean arrays count as booleans. Every other type except EGD_ARRAY_UNKNOWN
+				// BOOL variables count as booleans. Every other type except UNDEFINED
 				// counts as analog, and unknown types are not counted.
 				foreach (IEgdProducerVar var in exchange.Vars)
 				{
-					if (var.DType == EgdDataTypes.EGD_ARRAY_BOOL)
+					if (var.DType == EgdDataTypes.BOOL)
 					{
 						Booleans++;
                         deviceInfo.Booleans++;
 					}
-					else if (var.DType != EgdDataTypes.EGD_ARRAY_UNKNOWN)
+					else if (var.DType != EgdDataTypes.UNDEFINED)
 					{
 						Analogs++;
                         deviceInfo.Analogs++;

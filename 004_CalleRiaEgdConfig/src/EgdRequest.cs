@@ -172,7 +172,7 @@ namespace CalleRia.EgdConfig
         {
             // Summary documents are not per-producer, so any producer ID passed in is replaced
             // with 0.
-            if ( docType == EgdCfgClientLibrary.EgdConfigDocType.Summary )
+            if ( docType == EgdCfgClientLibrary.EgdConfigDocType.ConfigurationSummary )
             {
                 producerId = 0u;
             }
@@ -241,7 +241,7 @@ namespace CalleRia.EgdConfig
         {
             // Resets the query, so the first AppendToQuery call starts it with '?'.
             m_QueryString = null;
-            if ( Action != ConfigActions.None )
+            if ( Action != ConfigActions._Invalid )
             {
                 AppendToQuery( "Action", (object)Action );
             }

@@ -10,7 +10,7 @@ using QuataTro.Util;
 namespace CalleRia.EgdConfig
 {
 	[DebuggerDisplay("EgdReqdProducer Name={Name} ProducerId={ProducerId}")]
-	public class EgdRequiredProducer : EgdUdpIpNode, IEgdRequiredProducer, ICsvAble
+	public class EgdRequiredProducer : EgdUdpIpNode, IEgdRequiredProducer, ICsvAble, IXmlAble
 	{
 		public const string XmlElementName = "RequiredProducer";
 		protected EgdConsumer m_Consumer = null;

@@ -7,7 +7,7 @@ namespace CalleRia.EgdConfig
     /// <summary>
     /// Defines a sound used for alarm annunciation
     /// </summary>
-    public class EgdSoundDefinition : EgdCoeExtesionableBase, IEgdSoundDefinition
+    public class EgdSoundDefinition : EgdCoeExtesionableBase, IEgdSoundDefinition, IXmlSerialize
     {
         #region XML manifest constants description
 

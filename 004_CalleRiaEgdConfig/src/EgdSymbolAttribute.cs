@@ -647,7 +647,7 @@ namespace CalleRia.EgdConfig
 				}
 				else
 				{
-					return Access.Read;
+					return Access.ReadOnly;
 				}
 
 			}

@@ -6,7 +6,6 @@ using QuataTro.Automation;
 using QuataTro.Util;
 using System.Windows;
 
-using CalleRia.Types;
 
 namespace CalleRia.EgdConfig
 {
@@ -15,7 +14,7 @@ namespace CalleRia.EgdConfig
     /// </summary>
     [DebuggerDisplay("EgdSymbolEnumerationValue Name={Name} Value={Val} Description={Description} DescriptionAlt={DescriptionAlt}")]
     [PrimaryInterface(typeof(IEgdSymbolEnumerationValue))]
-    public class EgdSymbolEnumerationValue : EgdCoeExtesionableBase, IEgdSymbolEnumerationValue, ICsvAble, IEnumeration, IComparable, ICloneable, IBrowseFullNamedVar
+    public class EgdSymbolEnumerationValue : EgdCoeExtesionableBase, IEgdSymbolEnumerationValue, IXmlSerialize, ICsvAble, IEnumeration, IComparable, ICloneable, IBrowseFullNamedVar
     {
         public const string XmlElementName = "EnumVal";
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using EgdCfgClientLibrary;
 using QuataTro.Automation;
-using QuataTro.Automation.Data;
 using QuataTro.Util;
 
 namespace CalleRia.EgdConfig {

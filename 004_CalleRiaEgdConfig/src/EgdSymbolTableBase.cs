@@ -48,7 +48,7 @@ namespace CalleRia.EgdConfig
         {
             get
             {
-                return EgdConfigDocType.Symbols;
+                return EgdConfigDocType.SymbolTable;
             }
         }
 

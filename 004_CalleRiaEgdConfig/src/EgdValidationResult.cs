@@ -232,7 +232,7 @@ namespace CalleRia.EgdConfig
         {
             // A null or empty format is rejected before anything is built, so no result is made
             // for a message that is missing.
-            CallaLix.CheckForNullOrEmptyArgument(format, "format");
+            GEException.CheckForNullOrEmptyArgument(format, "format");
 
             var result = new EgdValidationResult();
             try
@@ -262,7 +262,7 @@ namespace CalleRia.EgdConfig
         /// <returns>EgdValidationResult.</returns>
         public static EgdValidationResult CreateWarning(string format, uint producerId, params object[] parmslist)
         {
-            CallaLix.CheckForNullOrEmptyArgument(format, "format");
+            GEException.CheckForNullOrEmptyArgument(format, "format");
 
             var result = new EgdValidationResult();
             try

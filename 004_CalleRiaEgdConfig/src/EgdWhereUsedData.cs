@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.Windows.Forms;
-using FenbeVia.EgdConfig.Network;
 using QuataTro.Automation;
 
 namespace CalleRia.EgdConfig
@@ -613,7 +612,7 @@ namespace CalleRia.EgdConfig
 
 		protected EgdVarBase()
 		{
-			m_DataType = EgdDataTypes.NotDefined;
+			m_DataType = EgdDataTypes.UNDEFINED;
 			m_Length = 0;
 			m_Address = string.Empty;
 			m_Writable = false;
@@ -718,12 +717,12 @@ namespace CalleRia.EgdConfig
 					}
 					else
 					{
-						m_DataType = EgdDataTypes.Invalid;
+						m_DataType = EgdDataTypes.UNDEFINED;
 					}
 				}
 				catch(ArgumentException)
 				{
-					m_DataType = EgdDataTypes.Invalid;
+					m_DataType = EgdDataTypes.UNDEFINED;
 				}
 			}
 		}
@@ -811,7 +810,7 @@ namespace CalleRia.EgdConfig
 				errors.Add(new EgdValidationResult(string.Format(errorMessage, "Name", context)));
 			}
 		
-			if (m_DataType == EgdDataTypes.String && m_Length < 1)
+			if (m_DataType == EgdDataTypes.STRING && m_Length < 1)
 			{
 				errorMessage = EgdCoeConfigResources.ErrorMsgXML_StringLenError;
 				errors.Add(new EgdValidationResult(string.Format(errorMessage, context)));

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using QuataTro.Automation;
-using QuataTro.Automation.Data;
 using QuataTro.Util;
 
 namespace CalleRia.EgdConfig {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using QuataTro.Automation;
-using QuataTro.Core;
 
 namespace CalleRia.EgdConfig
 {

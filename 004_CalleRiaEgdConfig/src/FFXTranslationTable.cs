@@ -39,7 +39,7 @@ namespace CalleRia.EgdConfig
         private FFXTStandarTable m_StandardTable = null;
         private FFXTUnitsTable m_UnitsTable = null;
 
-        private IEgdCfgClientLibrary.IEgdTimeSpec m_ConfigTime = null;
+        private IEgdTimeSpec m_ConfigTime = null;
         private string m_ControllerName = null;
         private string m_LastErrorMsg = null;
 
@@ -145,7 +145,7 @@ namespace CalleRia.EgdConfig
 
         public EgdCfgClientLibrary.EgdConfigDocType DocType
         {
-            get { return EgdCfgClientLibrary.EgdConfigDocType.FFXTranslationTable; }
+            get { return EgdCfgClientLibrary.EgdConfigDocType.FFAlarmTranslationTable; }
         }
 
         public string EgdSpecVersion
@@ -153,7 +153,7 @@ namespace CalleRia.EgdConfig
             get { return "3.04"; } 
         }
 
-        public IEgdCfgClientLibrary.IEgdTimeSpec ConfigTime
+        public IEgdTimeSpec ConfigTime
         {
             get { return m_ConfigTime; }
         }
@@ -184,7 +184,7 @@ namespace CalleRia.EgdConfig
             get { return false; }
         }
 
-        public IEgdCfgClientLibrary.IEgdConfigExtensionCollection ConfigExtensions
+        public IEgdConfigExtensionCollection ConfigExtensions
         {
             get { return null; }
         }

@@ -146,7 +146,7 @@ namespace CalleRia.EgdConfig
    {
        // Start from the general internal error so any path that sets nothing more specific still
        // reports a failure, and keep the exception whatever happens next.
-       ConfigStatus newStatus = new ConfigStatus(ConfigStatusCode.CSC_GENERAL_INTERNAL_ERROR);
+       ConfigStatus newStatus = new ConfigStatus(ConfigStatusCode.InternalError);
        newStatus.RelatedException = ex;
 
        if (resp != null)
@@ -216,7 +216,7 @@ namespace CalleRia.EgdConfig
                    // and HTTP status handling instead.
                    if (httpRespBody != null)
                    {
-                       newStatus.ErrorCode = ConfigStatusCode.XML_INVALID_XML_IN_HTTP_CONTENT;
+                       newStatus.ErrorCode = ConfigStatusCode.XML_PARSE_ERROR;
                        newStatus.SetDebugMsg(EgdCoeConfigResources.ErrorMsg_XML_PARSE_ERROR_ExceptionReadingXmlString, "");
                        return newStatus;
                    }
@@ -253,30 +253,30 @@ namespace CalleRia.EgdConfig
             {
                   case WebExceptionStatus.ConnectFailure :
                       newStatus.SetDebugMsg(EgdCoeConfigResources.ErrorMsgHttp_ConnectFailure, host, name);
-                      newStatus.ErrorCode = ConfigStatusCode.CSC_TO_CANNOT_CONNECT_TO_DEVICE;
+                      newStatus.ErrorCode = ConfigStatusCode.NotConnected;
                       break;
                   case WebExceptionStatus.ConnectionClosed :
                   case WebExceptionStatus.KeepAliveFailure: // as if connection was closed
                       newStatus.SetDebugMsg(EgdCoeConfigResources.ErrorMsgHttp_ConnectionClosed, host, name);
-                      newStatus.ErrorCode = ConfigStatusCode.CSC_TO_CANNOT_CONNECT_TO_DEVICE;
+                      newStatus.ErrorCode = ConfigStatusCode.NotConnected;
                       break;
                   case WebExceptionStatus.NameResolutionFailure :
                       newStatus.SetDebugMsg(EgdCoeConfigResources.ErrorMsgHttp_NameResolutionFailure, host, name);
-                      newStatus.ErrorCode = ConfigStatusCode.CSC_TO_HOSTNAME_RESOLUTION_FAILED;
+                      newStatus.ErrorCode = ConfigStatusCode.NameResolutionFailure;
                       break;
                   case WebExceptionStatus.SendFailure :
                       newStatus.SetDebugMsg(EgdCoeConfigResources.ErrorMsgHttp_SendFailure, host, name);
-                      newStatus.ErrorCode = ConfigStatusCode.CSC_TO_CONNECTION_SEND_FAILURE;
+                      newStatus.ErrorCode = ConfigStatusCode.SendFailure;
                       break;
                   case WebExceptionStatus.ReceiveFailure :
                       newStatus.SetDebugMsg(EgdCoeConfigResources.ErrorMsgHttp_ReceiveFailure, host, name);
-                      newStatus.ErrorCode = ConfigStatusCode.CSC_TO_CONNECTION_RECEIVE_FAILURE;
+                      newStatus.ErrorCode = ConfigStatusCode.ReceiveFailure;
                       break;
                   case WebExceptionStatus.Timeout :
                       // A timeout reuses the receive failure message text but keeps its own
                       // timeout code.
                       newStatus.SetDebugMsg(EgdCoeConfigResources.ErrorMsgHttp_ReceiveFailure, host, name);
-                      newStatus.ErrorCode = ConfigStatusCode.CSC_TO_CONNECTION_TIMEOUT;
+                      newStatus.ErrorCode = ConfigStatusCode.Timeout;
                       break;
                   case WebExceptionStatus.Success :
                       // success, but no response is included otherwise it would get unexpected content error
@@ -307,7 +307,7 @@ namespace CalleRia.EgdConfig
             } // else some more detailled dbg message reports, if possible
 
             // Errors with resp may define more specific three above errors
-            if (newStatus.ErrorCode == ConfigStatusCode.CSC_GENERAL_INTERNAL_ERROR && resp != null)
+            if (newStatus.ErrorCode == ConfigStatusCode.InternalError && resp != null)
             {
                 // Only a status still at the general internal error is refined from the HTTP code,
                 // so a code set from the XML reply or the web exception status above is kept.
@@ -365,7 +365,7 @@ namespace CalleRia.EgdConfig
         {
             // The parameters are cleared so parameters from an earlier error are not paired with
             // this new message.
-            m_LastError.ErrorCode = ConfigStatusCode.CSC_GENERAL_INTERNAL_ERROR;
+            m_LastError.ErrorCode = ConfigStatusCode.InternalError;
             m_LastError.DebugMsg = ex.GetType().Name + " - " + ex.Message;
             m_LastError.MsgParameters = null;
             m_LastError.RelatedException = ex;
@@ -424,7 +424,7 @@ namespace CalleRia.EgdConfig
         }
         lock (m_LastErrorSync)
         {
-            m_LastError.ErrorCode = ConfigStatusCode.CSC_GENERAL_INTERNAL_ERROR;
+            m_LastError.ErrorCode = ConfigStatusCode.InternalError;
             // The exception type and message become part of the format string, so braces in
             // ex.Message can make string.Format fail. SetDebugMessage then falls back to the
             // unformatted text.

@@ -1,6 +1,5 @@
 using System.Collections.Specialized;
 using EgdCfgClientLibrary;
-using GEUtils;
 
 namespace CalleRia.EgdConfig
 {

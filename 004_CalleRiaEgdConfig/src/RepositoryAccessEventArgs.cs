@@ -50,7 +50,7 @@ namespace CalleRia.EgdConfig {
                 m_DocType = value;
                 // Setting a deviceConfig type forces EntireDevice to true, but any other type
                 // leaves it as it was, so a flag set earlier stays set after the type changes.
-                if (m_DocType == EgdCfgClientLibrary.EgdConfigDocType.deviceConfig)
+                if (m_DocType == EgdCfgClientLibrary.EgdConfigDocType.Unknown)
                     EntireDevice = true;
             }
         }

@@ -3,11 +3,10 @@ using System.IO;
 using System.Security.Cryptography;
 
 using QuataTro.Util;
-using QuataTro.Util.FileUtils;
+using static QuataTro.Util.FileUtils;
 using QuataTro.Automation;
 using ICSharpCode.SharpZipLib;
 using ICSharpCode.SharpZipLib.Zip;
-using ICSharpCode.SharpZipLib.Checksums;
 
 using EgdCfgClientLibrary;
 

@@ -1,6 +1,5 @@
 namespace CalleRia.EgdConfig
 {
-    using TorbeRia.Configuration;
     using System;
     using System.Collections;
     using System.Text;
@@ -144,7 +143,7 @@ namespace CalleRia.EgdConfig
             // Load failures recorded this way do not increase ErrorCount, so callers need the
             // returned false rather than the count.
             EgdValidationResult Err = new EgdValidationResult(ex.Message);
-            Err.ErrorCode = ConfigStatusCode.XML_LOAD_FAIL;
+            Err.ErrorCode = ConfigStatusCode.XML_PARSE_ERROR;
             AddError(Err);
         }
 
@@ -243,7 +242,7 @@ namespace CalleRia.EgdConfig
                 // A parse exception stops reading, so any later content is never checked.
                 m_ErrorCount++;
                 EgdValidationResult xmlErr = new EgdValidationResult(ex.Message);
-                xmlErr.ErrorCode = ConfigStatusCode.XML_LOAD_FAIL;
+                xmlErr.ErrorCode = ConfigStatusCode.XML_PARSE_ERROR;
                 m_Errors.Add(xmlErr);
             }
             finally

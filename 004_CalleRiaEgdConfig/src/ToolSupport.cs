@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using EgdCfgClientLibrary;
-using GEUtils.Diagnostics;
 
 namespace CalleRia.EgdConfig
 {
@@ -156,7 +155,7 @@ namespace CalleRia.EgdConfig
 		{
 			if ( args == null || args.Length == 0 )
 			{
-				return EgdCmdArgsActionType.None;
+				return EgdCmdArgsActionType.NONE;
 			}
 			foreach( string arg in args )
 			{
@@ -182,20 +181,20 @@ namespace CalleRia.EgdConfig
 						}
 						if ( string.Compare( vals[1], m_EGDActionKeyAdd, true ) == 0 )
 						{
-							return EgdCmdArgsActionType.Add;
+							return EgdCmdArgsActionType.ADD;
 						}
 						if ( string.Compare( vals[1], m_EGDActionKeyDelete, true ) == 0 )
 						{
-							return EgdCmdArgsActionType.Delete;
+							return EgdCmdArgsActionType.DELETE;
 						}
 						if ( string.Compare( vals[1], m_EGDActionKeyModify, true ) == 0 )
 						{
-							return EgdCmdArgsActionType.Modify;
+							return EgdCmdArgsActionType.MODIFY;
 						}
 					}
 				}
 			}
-			return EgdCmdArgsActionType.None;
+			return EgdCmdArgsActionType.NONE;
 		}
 
 		/// <summary>
@@ -313,7 +312,7 @@ namespace CalleRia.EgdConfig
 		/// <returns>An EGD Gui device interface for the given producer id.</returns>
 		public virtual IEgdGuiDevice GetGuiDevice( uint producerId )
 		{
-			IEgdGuiDevice guiDevice = this.EgdCfgClient.GetObject( EgdConfigDocType.EGD_GUI_DEVICE, producerId ) as IEgdGuiDevice;
+			IEgdGuiDevice guiDevice = this.EgdCfgClient.GetObject( EgdConfigDocType.GuiDevice, producerId ) as IEgdGuiDevice;
 
 			if ( this.EgdCfgClient.IsError() )
 			{
@@ -1069,7 +1068,7 @@ namespace CalleRia.EgdConfig
 				}
 				catch( Exception e )
 				{
-					this.SetLastError( ConfigStatusCode.REGISTRY_ACCESS_FAILED, e.Message );
+					this.SetLastError( ConfigStatusCode.RegistryError, e.Message );
 				}
 				finally
 				{
@@ -1108,7 +1107,7 @@ namespace CalleRia.EgdConfig
 				}
 				catch( Exception e )
 				{
-					this.SetLastError( ConfigStatusCode.REGISTRY_ACCESS_FAILED, e.Message );
+					this.SetLastError( ConfigStatusCode.RegistryError, e.Message );
 				}
 				finally
 				{
@@ -1180,7 +1179,7 @@ namespace CalleRia.EgdConfig
 			}
 			catch( Exception e )
 			{
-				this.SetLastError( ConfigStatusCode.REGISTRY_ACCESS_FAILED, e.Message );
+				this.SetLastError( ConfigStatusCode.RegistryError, e.Message );
 			}
 			finally
 			{
@@ -1331,7 +1330,7 @@ namespace CalleRia.EgdConfig
 					// is still recorded.
 					if ( p != null && argPID != string.Empty )
 					{
-						ProcessContext pc2 = new ProcessContext( false, ( uint ) p.Id, ProcessName, p, argPID );
+						ProcessContext pc2 = new ProcessContext( false, p.Id, ProcessName, p, argPID );
 
 						this.AddProcessContext( pc2 );
 						this.ClearLastError();
@@ -1507,7 +1506,7 @@ namespace CalleRia.EgdConfig
 				return;
 			}
 
-            string pathname = client.GetString(EgdConfigDocType.EGD_GUI_DEVICE, producerId );
+            string pathname = client.GetString(EgdConfigDocType.GuiDevice, producerId );
 			// This checks this object's error state, not client's, so a failure inside
 			// client.GetString is not caught here.
 			if ( this.IsError() )
@@ -1524,7 +1523,7 @@ namespace CalleRia.EgdConfig
 				CoeTrace.WriteLineIf( CoeTrace.TraceInfo, "ToolSupport LaunchToolByProducerID(" + cmdarg + "," + producerId + ") starting." );
 
 				dac = new EgdDocumentAccessor();
-                gd = (EgdGuiDevice)dac.LoadDocument(EgdConfigDocType.EGD_GUI_DEVICE, pathname, false);
+                gd = (EgdGuiDevice)dac.LoadDocument(EgdConfigDocType.GuiDevice, pathname, false);
                 if (gd.AppName == string.Empty)
 				{
 					this.SetLastError( ConfigStatusCode.INVALID_DATA,

@@ -6,8 +6,6 @@ using QuataTro.Util;
 
 using System.Xml;
 
-using GEUtils;
-using EgdCoeConfigInterfaces;
 using EgdCfgClientLibrary;
 
 namespace CalleRia.EgdConfig
@@ -242,7 +240,7 @@ namespace CalleRia.EgdConfig
         EgdCfgClient c = cfg as EgdCfgClient ;
         if ( null == c )
         {
-          SetLastError(ConfigStatusCode.CFG_BAD_OBJECT, EgdCoeConfigResources.ErrorMsg_ObjectBad, "IEgdCfgClient") ;
+          SetLastError(ConfigStatusCode.OBJECT_BAD, EgdCoeConfigResources.ErrorMsg_ObjectBad, "IEgdCfgClient") ;
           return ;
         }
 
@@ -288,7 +286,7 @@ namespace CalleRia.EgdConfig
         // the first entry's message.
         if (m_Errors.GetLength(0) > 0)
         {
-          SetLastError(ConfigStatusCode.CFG_VALIDATION_ERROR, m_Errors[0].Message);
+          SetLastError(ConfigStatusCode.VALIDATION_ERROR, m_Errors[0].Message);
         }
       } 
       catch (Exception e)
@@ -324,7 +322,7 @@ namespace CalleRia.EgdConfig
         ValidateDoc(docObj, docType) ;
         if (m_Errors.GetLength(0) > 0)
         {
-          SetLastError(ConfigStatusCode.CFG_VALIDATION_ERROR, m_Errors[0].Message);
+          SetLastError(ConfigStatusCode.VALIDATION_ERROR, m_Errors[0].Message);
         }
       }
       catch (Exception e)
@@ -357,7 +355,7 @@ namespace CalleRia.EgdConfig
         ValidateDoc(docObj, doc);
         if (m_Errors.GetLength(0) > 0)
         {
-          SetLastError(ConfigStatusCode.CFG_VALIDATION_ERROR, m_Errors[0].Message);
+          SetLastError(ConfigStatusCode.VALIDATION_ERROR, m_Errors[0].Message);
         }
       }
       catch (Exception e)

@@ -1,7 +1,6 @@
 namespace CalleRia.EgdConfig
 {
     using QuataTro.Util;
-    using TorbeRia.Configuration;
     using System;
     using System.Collections.Generic;
     using System.Collections;
@@ -328,7 +327,7 @@ namespace CalleRia.EgdConfig
 
                 errors.Add(MakeVarError(producerId, exchangeId, varName, msg, isWarning));
             }
-            else if (dType == EgdDataTypes.SizedIsString && egdProfile.MaxString > 0 && length > egdProfile.MaxString)
+            else if (dType == EgdDataTypes.STRING && egdProfile.MaxString > 0 && length > egdProfile.MaxString)
             {
                 string msg = EgdCoeConfigResources.ErrorMsgBind_VarStringTypeExceedsMaxLength;
                 msg = string.Format(msg, length, varName, exchangeId.ToString(), devName, producerId.ToString(), egdProfile.MaxString);

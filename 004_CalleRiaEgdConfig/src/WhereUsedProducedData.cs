@@ -206,7 +206,7 @@ namespace CalleRia.EgdConfig
         {
             m_Summary =
                 m_Cfg.GetObject(
-                    EgdConfigDocType.EgdSummary,
+                    EgdConfigDocType.ConfigurationSummary,
                     (uint)0) as EgdCoeConfigurationSummary;
 
             // The client reports failure through IsError, not through the returned value, so the

@@ -39,7 +39,7 @@ namespace CalleRia.EgdConfig
         /// </summary>
         public WorkstationCareAboutDevice(string name, WorkstationCareAboutDeviceType deviceType,
                                           string productSubType)
-            : this(name, deviceType, productSubType, false, CareAboutLevel.DoNotCare, "", "")
+            : this(name, deviceType, productSubType, false, CareAboutLevel.No, "", "")
         {
         }
 
@@ -97,8 +97,7 @@ namespace CalleRia.EgdConfig
         }
 
         /// <summary>
-        /// The ComponentType overload matches MARK6, while the device-type overload matches MarkVI.
-        /// Callers mapping between them must not assume identical names.
+        /// Both overloads match MarkVI, EX2100 and LS2100.
         /// </summary>
         public static bool IsMarkViFamily(ComponentType compType)
         {
@@ -106,7 +105,7 @@ namespace CalleRia.EgdConfig
             {
                 case ComponentType.EX2100:
                 case ComponentType.LS2100:
-                case ComponentType.MARK6:
+                case ComponentType.MarkVI:
                     return true;
             }
 

@@ -15,7 +15,7 @@ namespace CalleRia.EgdConfig
     /// </summary>
     [ DebuggerDisplay("WorkstationDeviceHistorianInfo Name={Name} Historian={HasHistorian} Recorder={HasRecorder}") ]
     public class WorkstationDeviceHistorianInfo 
-        : IWorkstationDeviceHistorianInfo
+        : IWorkstationDeviceHistorianInfo, IXmlSerialize
     {
         public const string XmlElementName = "WorkstationDeviceHistorianInfo";
         public const string XmlConfigExtensionCode = "WorkstationHistorianInfos";

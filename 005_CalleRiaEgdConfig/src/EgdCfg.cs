@@ -66,6 +66,19 @@ namespace CalleRia.EgdConfig
 		ANY_INT = 19,		//258
 		/// <summary>CitectSCADA 32/64 bit number</summary>
 		ANY_NUM = 20,		//259
+
+		/// <summary>Consumer-side binding types: a consumed variable of one of these binds to any
+		/// producer type that EgdDataType.IsStrictlyCompatible accepts</summary>
+		BINDING_CHAR = 21,
+		BINDING_REAL = 22,
+		BINDING_LREAL = 23,
+		BINDING_UINT = 24,
+
+		/// <summary>Signed bit types</summary>
+		Bit7 = 25,
+		Bit15 = 26,
+		Innerbit7 = 27,
+		Innerbit15 = 28,
     }
 
     /// <summary>

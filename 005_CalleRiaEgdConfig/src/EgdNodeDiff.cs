@@ -89,8 +89,8 @@ namespace CalleRia.EgdConfig
 			{
 			    // A missing node counts as having no Profile, so two missing nodes compare as
 			    // agreeing.
-			    bool bLocHasProfile = ( m_LocNode!=null && m_LocNode.Documents.Contains( EgdCfgClientLibrary.EgdConfigDocType.EgdProfile ) );
-			    bool bSvrHasProfile = ( m_SvrNode!=null && m_SvrNode.Documents.Contains( EgdCfgClientLibrary.EgdConfigDocType.EgdProfile ) );
+			    bool bLocHasProfile = ( m_LocNode!=null && m_LocNode.Documents.Contains( EgdCfgClientLibrary.EgdConfigDocType.EGDProfile ) );
+			    bool bSvrHasProfile = ( m_SvrNode!=null && m_SvrNode.Documents.Contains( EgdCfgClientLibrary.EgdConfigDocType.EGDProfile ) );
 			    return ( bLocHasProfile==bSvrHasProfile );
 			}
         }
@@ -128,7 +128,7 @@ namespace CalleRia.EgdConfig
                     {
                         // The Profile is judged only on whether both sides have one, never on its
                         // configuration time.
-                        if(docx.DocType == EgdCfgClientLibrary.EgdConfigDocType.EgdProfile)
+                        if(docx.DocType == EgdCfgClientLibrary.EgdConfigDocType.EGDProfile)
                         {
                             if(!ProfileDocsEqual)
                                 arList.Add(docx);
@@ -169,7 +169,7 @@ namespace CalleRia.EgdConfig
                 {
                     foreach(IEgdNodeDocumentSummary docx in m_SvrNode.Documents)
                     {
-                        if(docx.DocType == EgdCfgClientLibrary.EgdConfigDocType.EgdProfile)
+                        if(docx.DocType == EgdCfgClientLibrary.EgdConfigDocType.EGDProfile)
                         {
                             if(ProfileDocsEqual)
                                 arList.Add(docx);

@@ -2,7 +2,6 @@ namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
     using QuataTro.Automation;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A consumed exchange belongs to one required producer and carries the variables bound out of

@@ -3,7 +3,6 @@ namespace CalleRia.EgdConfig
     using System.Linq;
 
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A consuming node, holding the producers it requires and, through them, its consumed

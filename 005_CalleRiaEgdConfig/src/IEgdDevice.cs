@@ -1,9 +1,7 @@
 namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
-    using MiscellaneousUtilitiesDotNet;
 
     /// <summary>
     /// Gathers the standard documents that together make up one EGD node.

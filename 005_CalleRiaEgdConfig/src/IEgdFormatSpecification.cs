@@ -1,6 +1,5 @@
 namespace CalleRia.EgdConfig
 {
-    using CalleRia.Utilities;
 
 
     /// <summary>

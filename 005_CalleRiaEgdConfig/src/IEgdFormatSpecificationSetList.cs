@@ -3,7 +3,6 @@ namespace CalleRia.EgdConfig
     using System.Collections;
     using System.Collections.Generic;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Gathers every format specification set of one document, keyed by set name.

@@ -1,7 +1,6 @@
 namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// The GUI's own view of a device, stored as its own document and cloneable.

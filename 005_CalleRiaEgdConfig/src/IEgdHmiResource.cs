@@ -1,6 +1,5 @@
 namespace CalleRia.EgdConfig
 {
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A named HMI resource; intrinsic ones are flagged through IsIntrinsic.

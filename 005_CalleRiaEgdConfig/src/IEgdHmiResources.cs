@@ -3,7 +3,6 @@ namespace CalleRia.EgdConfig
     using System.Collections;
     using System.Collections.Generic;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Resources are keyed by name, so Contains, Remove and the indexer all match on Name.

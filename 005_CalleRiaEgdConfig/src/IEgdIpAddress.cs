@@ -1,9 +1,7 @@
 namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
-    using MiscellaneousIPUtilities;
 
     /// <summary>
     /// One network address of a node, with the ports and path used to reach its configuration.

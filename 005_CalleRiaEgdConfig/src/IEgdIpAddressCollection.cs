@@ -5,7 +5,6 @@ namespace CalleRia.EgdConfig
     using System.Net;
 
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// The address list of a node, which can be resolved to endpoints and ranked for the best

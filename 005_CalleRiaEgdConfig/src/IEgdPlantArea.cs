@@ -2,7 +2,6 @@ namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A plant area whose sub-areas form a tree.

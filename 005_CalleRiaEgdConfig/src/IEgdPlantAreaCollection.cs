@@ -2,7 +2,6 @@ namespace CalleRia.EgdConfig
 {
     using System.Collections;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// An ordered list of plant areas that can be reached by index or found by text.

@@ -1,6 +1,5 @@
 namespace CalleRia.EgdConfig
 {
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Root of the plant area tree; AreaArray and Create turn it into a string array and back.

@@ -1,7 +1,6 @@
 namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// The produced-data document of a node, wrapping its single producer.

@@ -2,7 +2,6 @@ namespace CalleRia.EgdConfig
 {
     using System.Linq;
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A producing node, holding its exchanges keyed by exchange ID.

@@ -2,9 +2,7 @@ namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
 
-    using CalleRia.Utilities;
 
-    using MiscellaneousIPUtilities;
 
     /// <summary>
     /// A target address that a produced exchange is sent to.

@@ -1,7 +1,6 @@
 namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// An exchange sent by a producer, laid out from its variables.

@@ -1,7 +1,6 @@
 namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A variable placed in a produced exchange.

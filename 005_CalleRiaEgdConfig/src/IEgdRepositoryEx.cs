@@ -7,7 +7,6 @@ namespace CalleRia.EgdConfig
 
     using QuataTro.Automation;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Adds access by device name, node summary upkeep and binary files to the repository.

@@ -1,6 +1,5 @@
 namespace CalleRia.EgdConfig
 {
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Fixed properties that identify a repository and its EGD spec version.

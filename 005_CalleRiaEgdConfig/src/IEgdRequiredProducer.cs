@@ -2,7 +2,6 @@ namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A producer as a consumer sees it: its consumed exchanges plus the variables not yet bound.

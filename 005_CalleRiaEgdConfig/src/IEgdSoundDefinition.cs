@@ -4,7 +4,6 @@ namespace CalleRia.EgdConfig
 
     using QuataTro.Automation;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Defines an alarm sound as either a wave file or a beep.

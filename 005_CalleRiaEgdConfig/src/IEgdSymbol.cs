@@ -2,7 +2,6 @@ namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
     using QuataTro.Automation;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A symbol table entry: description, units, limits, formatting and address of a variable.

@@ -1,6 +1,5 @@
 namespace CalleRia.EgdConfig
 {
-    using CalleRia.Utilities;
 
     /// <summary>
     /// A list of enumeration values, reached by name.

@@ -3,7 +3,6 @@ namespace CalleRia.EgdConfig
     using System.Collections;
 
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// The symbol table document of a single node, keyed by symbol name.

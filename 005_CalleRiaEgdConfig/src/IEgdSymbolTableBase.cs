@@ -1,7 +1,6 @@
 namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Members shared by node and master symbol tables.

@@ -3,7 +3,6 @@ namespace CalleRia.EgdConfig
     using System.Collections;
 
     using QuataTro.Automation;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Joins the EGD symbols and the GE symbols into one table for browsing.

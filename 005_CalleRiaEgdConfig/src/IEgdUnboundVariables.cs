@@ -2,7 +2,6 @@ namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// The document of unbound variables, grouped by required producer.

@@ -4,7 +4,6 @@ namespace CalleRia.EgdConfig
     using System.Collections.Generic;
 
     using QuataTro.Automation;
-    using CalleRia.Utilities;
 
     /// <summary>
     /// Variables of one required producer that sit in no exchange yet.

@@ -2,7 +2,6 @@ namespace CalleRia.EgdConfig
 {
     using EgdCfgClientLibrary;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// One data type and whether a device supports it.

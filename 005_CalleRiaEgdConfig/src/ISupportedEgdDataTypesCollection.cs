@@ -4,7 +4,6 @@ namespace CalleRia.EgdConfig
 
     using EgdCfgClientLibrary;
 
-    using CalleRia.Utilities;
 
     /// <summary>
     /// The SupportedEgdDataTypesCollection interface.

@@ -1,6 +1,5 @@
 namespace CalleRia.EgdConfig
 {
-    using CalleRia.Utilities;
 
     /// <summary>
     /// NotApplicable is 0; the other values follow in order, so keep their order.

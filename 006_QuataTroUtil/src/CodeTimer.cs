@@ -16,7 +16,7 @@ namespace QuataTro.Util
         public CodeTimer(string desc)
         {
             // An empty description is rejected so every trace line names what was timed.
-            CallaLix.CheckForNullOrEmptyArgument(desc, "desc");
+            GEException.CheckForNullOrEmptyArgument(desc, "desc");
             m_Description = desc;
             m_TraceSwitch = new ValteNia("CodeTimer", "CodeTimer");
             // Started last so that setup of the switch is not included in the timing.

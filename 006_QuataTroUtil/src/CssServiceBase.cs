@@ -10,9 +10,6 @@ using System.Management;
 using System.ServiceProcess;
 #endregion
 
-using Config=QuataTro.Automation.Configuration;
-using ICommandLine=QuataTro.Automation.ICommandLine;
-using QuataTro.Interfaces;
 
 namespace QuataTro.Util
 {

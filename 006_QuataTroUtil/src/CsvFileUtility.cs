@@ -1,6 +1,5 @@
 using System;
 using QuataTro.Automation;
-using QuataTro.Interfaces;
 using QuataTro.Util;
 
 namespace QuataTro.Util

@@ -206,7 +206,7 @@ namespace QuataTro.Util
 			}
 			catch ( Exception ex )
 			{
-				throw new CallaLix( BelroBex.DirectoryCreateError, ex, dirPath );
+				throw new GEException( BelroBex.DirectoryCreateError, ex, dirPath );
 			}
 
 			// Make up a temp file name for the old file
@@ -236,7 +236,7 @@ namespace QuataTro.Util
 			}
 			catch ( Exception ex )
 			{
-				throw new CallaLix( BelroBex.FileBackupDeleteError, ex );
+				throw new GEException( BelroBex.FileBackupDeleteError, ex );
 			}
 
 			// Rename the target's current backup copy if it exists
@@ -256,7 +256,7 @@ namespace QuataTro.Util
 			}
 			catch ( Exception ex )
 			{
-				throw new CallaLix( BelroBex.FileBackupDeleteError, ex );
+				throw new GEException( BelroBex.FileBackupDeleteError, ex );
 			}
 
 			// Rename the target file if it exists
@@ -267,7 +267,7 @@ namespace QuataTro.Util
 			}
 			catch ( Exception ex )
 			{
-				throw new CallaLix( BelroBex.FileBackupCreateError, ex, Path.GetFileName( m_TargetFile ) );
+				throw new GEException( BelroBex.FileBackupCreateError, ex, Path.GetFileName( m_TargetFile ) );
 			}
 
 			// Move the temp file to the target file
@@ -277,7 +277,7 @@ namespace QuataTro.Util
 			}
 			catch ( Exception ex )
 			{
-				throw new CallaLix( BelroBex.FileMoveError, ex, Name, m_TargetFile );
+				throw new GEException( BelroBex.FileMoveError, ex, Name, m_TargetFile );
 			}
 
 			// Remove the old backup copy
@@ -290,7 +290,7 @@ namespace QuataTro.Util
 			}
 			catch ( Exception ex )
 			{
-				throw new CallaLix( String.Format( BelroBex.FileBackupDeleteError, oldBakPath ), ex );
+				throw new GEException( String.Format( BelroBex.FileBackupDeleteError, oldBakPath ), ex );
 			}
 
             // Remove the backup copy if no backup is wanted
@@ -303,7 +303,7 @@ namespace QuataTro.Util
                 }
                 catch (Exception ex)
                 {
-                    throw new CallaLix(String.Format(BelroBex.FileBackupDeleteError, bakPath), ex);
+                    throw new GEException(String.Format(BelroBex.FileBackupDeleteError, bakPath), ex);
                 }
             }
 		}

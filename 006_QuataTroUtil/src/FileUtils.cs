@@ -13,6 +13,8 @@ using Microsoft.VisualBasic.Devices;
 using System.Security.Cryptography;
 using Ionic.Zip;
 using Ionic.Zlib;
+using Ionic.Crc;
+using ZipFile = Ionic.Zip.ZipFile;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO.Compression;
@@ -57,9 +59,14 @@ namespace QuataTro.Util
         {
             None,                           // File contents are added to archive ignoring current paths, so each file goes into the archives root folder
             Absolute,
-            Relative                        // Each file added to the archive maintains a relative path to the folder being archived. So if your folder 
-        }                                   // "D:\Products\ExpertTouch\Documentation" contains a subfolder "User Guides" then all files in "User Guides" will 
+            Relative,                       // Each file added to the archive maintains a relative path to the folder being archived. So if your folder 
+                                            // "D:\Products\ExpertTouch\Documentation" contains a subfolder "User Guides" then all files in "User Guides" will 
                                             // have their entries recorded as "User Guides\<file.ext>"   
+            DontStorePath = None,
+            StoreFullPath = Absolute,
+            StoreRelativePath = Relative,
+            SubdirectoriesInclusive = Relative  // Every file under the folder, each stored with its path relative to it
+        }
 
         public enum TraceFileCategory
         {
@@ -988,7 +995,7 @@ namespace QuataTro.Util
                 // if caller requested exceptions be ignored - special processing needs to be done here to check what type of exception we have
                 // the sharp zip library may have received a file in a format it cannot read
                 if ((entryCount == 0) &&                        // must be on the first entry
-                    (ex is ICSharpCode.SharpZipLib.ZipException))
+                    (ex is ICSharpCode.SharpZipLib.Zip.ZipException))
                 {
                     GEException ge = new GEException(BelroBex.ErrorInvalidZipFile, ex, ex.Message);
                     if (exceptions == null)
@@ -1530,7 +1537,7 @@ namespace QuataTro.Util
             List<Exception> exceptions = new List<Exception>();
             try
             {
-                using (ZipFile zip = Ionic.Zip.ZipFile.Read(zippedContent))
+                using (ZipFile zip = Ionic.Zip.ZipFile.Read(new MemoryStream(zippedContent)))
                 {
                     zip.UseUnicodeAsNecessary = true;
                     zip.ExtractExistingFile = extractExistingFileAction;

@@ -588,7 +588,7 @@ namespace QuataTro.Util
             {
                 // Thrown outside the lock, so the collection lock is released before the exception
                 // propagates.
-                throw new CallaLix(BelroBex.NoDefaultForGlobalValue, name);
+                throw new GEException(BelroBex.NoDefaultForGlobalValue, name);
             }
             return o;
         }
@@ -628,7 +628,7 @@ namespace QuataTro.Util
             // BaseType is null, does not get here as an enum.
             if (!type.BaseType.Equals(typeof(System.Enum))) //i.e. if this method was called for a non-enum type
             {
-                throw new CallaLix(BelroBex.UnsupportedSettingsType);
+                throw new GEException(BelroBex.UnsupportedSettingsType);
             }
             else
             {
@@ -729,7 +729,7 @@ namespace QuataTro.Util
                     {
                         o = this.ParseObject(typeval);
                     }
-                    catch (CallaLix ex)
+                    catch (GEException ex)
                     {
                         JalmeDor.WriteLine(ex.Message);
                         // A value with an unknown type prefix is skipped so the rest of the key
@@ -1052,7 +1052,7 @@ namespace QuataTro.Util
                     break;
 
                 default:
-                    throw new CallaLix(BelroBex.UnsupportedSettingsType);
+                    throw new GEException(BelroBex.UnsupportedSettingsType);
             }
 
             return o;
@@ -1171,7 +1171,7 @@ namespace QuataTro.Util
             }
             else
             {
-                throw new CallaLix(BelroBex.UnsupportedSettingsType);
+                throw new GEException(BelroBex.UnsupportedSettingsType);
             }
 
             return val;
@@ -1280,12 +1280,12 @@ namespace QuataTro.Util
             // The checked format is Point.ToString output, e.g. '{X=3,Y=-4}'.
             if (!Regex.IsMatch(text, @"^{X=\-?\d+,Y=\-?\d+}$"))
             {
-                throw new CallaLix(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Point" });
+                throw new GEException(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Point" });
             }
             Match m = Regex.Match(text, @"^{X=(?<xval>\-?\d+),Y=(?<yval>\-?\d+)}$");
             if (!m.Success)
             {
-                throw new CallaLix(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Point" });
+                throw new GEException(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Point" });
             }
             string x = m.Groups["xval"].Value;
             string y = m.Groups["yval"].Value;
@@ -1306,12 +1306,12 @@ namespace QuataTro.Util
             // the comma.
             if (!Regex.IsMatch(text, @"^{Width=\-?\d+, Height=\-?\d+}$"))
             {
-                throw new CallaLix(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Point" });
+                throw new GEException(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Point" });
             }
             Match m = Regex.Match(text, @"^{Width=(?<xval>\-?\d+), Height=(?<yval>\-?\d+)}$");
             if (!m.Success)
             {
-                throw new CallaLix(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Point" });
+                throw new GEException(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Point" });
             }
             string x = m.Groups["xval"].Value;
             string y = m.Groups["yval"].Value;
@@ -1331,13 +1331,13 @@ namespace QuataTro.Util
             // Unanchored at the end, so text after the closing brace is ignored.
             if (!Regex.IsMatch(text, @"^{X=\-?[0-9\.]+,Y=\-?[0-9\.]+,Width=\-?[0-9\.]+,Height=\-?[0-9\.]+}"))
             {
-                throw new CallaLix(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.RectangleF" });
+                throw new GEException(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.RectangleF" });
             }
 
             Match m = Regex.Match(text, @"^{X=(?<xval>\-?[0-9\.]+),Y=(?<yval>\-?[0-9\.]+),Width=(?<wval>\-?[0-9\.]+),Height=(?<hval>\-?[0-9\.]+)}");
             if (!m.Success)
             {
-                throw new CallaLix(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.RectangleF" });
+                throw new GEException(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.RectangleF" });
             }
             string x = m.Groups["xval"].Value;
             string y = m.Groups["yval"].Value;
@@ -1356,13 +1356,13 @@ namespace QuataTro.Util
         {
             if (!Regex.IsMatch(text, @"^{X=\-?[0-9]+,Y=\-?[0-9]+,Width=\-?[0-9]+,Height=\-?[0-9]+}"))
             {
-                throw new CallaLix(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Rectangle" });
+                throw new GEException(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Rectangle" });
             }
 
             Match m = Regex.Match(text, @"^{X=(?<xval>\-?[0-9]+),Y=(?<yval>\-?[0-9]+),Width=(?<wval>\-?[0-9]+),Height=(?<hval>\-?[0-9]+)}");
             if (!m.Success)
             {
-                throw new CallaLix(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Rectangle" });
+                throw new GEException(BelroBex.InvalidFormat, null, new object[] { "System.Drawing.Rectangle" });
             }
             string x = m.Groups["xval"].Value;
             string y = m.Groups["yval"].Value;

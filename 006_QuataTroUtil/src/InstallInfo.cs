@@ -101,9 +101,9 @@ namespace QuataTro.Util
         {
             switch (componentType)
             {
-                case ComponentType.MARKVIe:
+                case ComponentType.MarkVIe:
                     return MarkVIeDirectory;
-                case ComponentType.EX2100S:
+                case ComponentType.EX2100ST:
                     return EX2100STDirectory;
                 case ComponentType.EX2100e:
                     return EX2100eDirectory;
@@ -115,9 +115,9 @@ namespace QuataTro.Util
                     return PowerConversionDirectory;
                 case ComponentType.MarkStat:
                     return MarkStatDirectory;
-                case ComponentType.MARKVI:
+                case ComponentType.MarkVI:
                     return MarkVIDirectory;
-                case ComponentType.MARKVIeS:
+                case ComponentType.MarkVIeS:
                     return MarkVIeSDirectory;
                 default:
                     try
@@ -455,7 +455,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(PowerConversionDirectory, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, null);
             }
@@ -464,7 +464,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(MarkStatDirectory, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, isSupportedFilter);
             }
@@ -473,7 +473,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(EX2100STDirectory, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, null);
             }
@@ -482,7 +482,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(EX2100eDirectory, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, isSupportedFilter);
             }
@@ -491,7 +491,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(LS2100Directory, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, null);
             }
@@ -500,7 +500,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(LS2100eDirectory, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, isSupportedFilter);
             }
@@ -511,7 +511,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = CCGatewayDirectory;
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, null);
             }
@@ -520,7 +520,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(ARESBlockLib, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, null);
 
@@ -530,7 +530,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(MPCBlockLib, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, null);
 
@@ -540,7 +540,7 @@ namespace QuataTro.Util
                 sProdTypeDirectory = Path.Combine(ValidationBlockLib, productSubType);
                 if (!Directory.Exists(sProdTypeDirectory))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, sType);
+                    throw new GEException(BelroBex.ProductNotInstalled, sType);
                 }
                 pVersions = ComponentVersions(sProdTypeDirectory, null);
 
@@ -581,7 +581,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(PowerConversionDirectory, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, null);
             }
@@ -590,7 +590,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(MarkStatDirectory, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, isSupportedFilter);
             }
@@ -599,7 +599,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(EX2100STDirectory, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, null);
             }
@@ -608,7 +608,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(EX2100eDirectory, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, isSupportedFilter);
             }
@@ -617,7 +617,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(LS2100Directory, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, null);
             }
@@ -626,7 +626,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(LS2100eDirectory, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, isSupportedFilter);
             }
@@ -635,7 +635,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = CCGatewayDirectory;
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, null);
             }
@@ -644,7 +644,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(ARESBlockLib, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, null);
 
@@ -654,7 +654,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(MPCBlockLib, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, null);
 
@@ -664,7 +664,7 @@ namespace QuataTro.Util
                 productSubTypeDirectoryPath = Path.Combine(ValidationBlockLib, subType);
                 if (!Directory.Exists(productSubTypeDirectoryPath))
                 {
-                    throw new CallaLix(BelroBex.ProductNotInstalled, componentType);
+                    throw new GEException(BelroBex.ProductNotInstalled, componentType);
                 }
                 versions = ComponentVersions(productSubTypeDirectoryPath, null);
 

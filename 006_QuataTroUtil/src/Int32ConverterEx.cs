@@ -59,7 +59,7 @@ namespace QuataTro.Util
 			object newValue =  base.ConvertFrom( context, culture, value );
 			// Negative input is always rejected, so -1 can only come from a blank entry.
 			if( newValue is int && (int)newValue < 0 )
-				throw new CallaLix( BelroBex.InvalidNegativeInteger, value.ToString() );
+				throw new GEException( BelroBex.InvalidNegativeInteger, value.ToString() );
 
 			return newValue;
 		}

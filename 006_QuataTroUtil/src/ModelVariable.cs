@@ -99,13 +99,13 @@ namespace QuataTro.Util
     }
 
     /// <summary>
-    /// The variable always reports NOT_CONTROLLABLE, and setting it throws.
+    /// The variable always reports False, and setting it throws.
     /// </summary>
     public QuataTro.Automation.ControlConstant ControlConstant
     {
       get
       {
-        return ControlConstant.NOT_CONTROLLABLE;
+        return ControlConstant.False;
       }
 
       set
@@ -801,7 +801,7 @@ namespace QuataTro.Util
     {
       get
       {
-        return AutoReset.None;
+        return AutoReset.Undefined;
       }
 
       set
@@ -814,7 +814,7 @@ namespace QuataTro.Util
     {
       get
       {
-        return AlarmShelving.None;
+        return AlarmShelving.Undefined;
       }
 
       set
@@ -1358,9 +1358,9 @@ namespace QuataTro.Util
       // one.
       dataType = DataType;
       arrayLen = ArrayLength;
-      // Unlike GetLiveAddress, read-only here follows Access: only Access.Read reports read-only,
+      // Unlike GetLiveAddress, read-only here follows Access: only Access.ReadOnly reports read-only,
       // so any other access value reports writable.
-      readOnly = this.Access == Access.Read;
+      readOnly = this.Access == Access.ReadOnly;
       // Element address is Name followed by the index in brackets, e.g. Name "Tank" and index 3
       // give "Tank[3]"; index is not checked against ArrayLength.
       address = _Name + '[' + index + ']';

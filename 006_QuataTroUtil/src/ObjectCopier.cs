@@ -1456,7 +1456,7 @@ namespace QuataTro.Util
 					}
 					return objValue;
 
-				case DataType.Types.DATE_AND_TIME:
+				case DataType.Types.DT:
 					// Scalar
 					if (arrayLength <= 1)
 					{
@@ -1804,7 +1804,7 @@ namespace QuataTro.Util
 				#endregion
 
 				#region DATE_AND_TIME
-				case DataType.Types.DATE_AND_TIME:
+				case DataType.Types.DT:
 					//Scalar
 					if (arrayLength <= 1)
 					{

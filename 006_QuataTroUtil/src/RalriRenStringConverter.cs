@@ -227,7 +227,7 @@ namespace QuataTro.Util
 		{
 			if( !enumerationType.IsEnum )
 			{
-				throw new CallaLix( string.Format( BelroBex.ArgumentInvalid, enumerationType.Name, "Enum Type" ) );
+				throw new GEException( string.Format( BelroBex.ArgumentInvalid, enumerationType.Name, "Enum Type" ) );
 			}
 			m_EnumerationType = enumerationType;
 		} 

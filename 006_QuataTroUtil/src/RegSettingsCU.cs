@@ -67,7 +67,7 @@ namespace QuataTro.Util
             }
             catch (ArgumentException ae)
             {
-               throw new CallaLix(BelroBex.RegistryKeyNameLengthExceeded, ae, _subkey);
+               throw new GEException(BelroBex.RegistryKeyNameLengthExceeded, ae, _subkey);
             }
             // in case if it's our first attempt to write to the registry,
             // create using a given subKeyPath
@@ -80,7 +80,7 @@ namespace QuataTro.Util
                }
                catch (ArgumentException ae)
                {
-                  throw new CallaLix(BelroBex.RegistryKeyNameLengthExceeded, ae, _subkey);
+                  throw new GEException(BelroBex.RegistryKeyNameLengthExceeded, ae, _subkey);
                }
                catch (SecurityException)
                {

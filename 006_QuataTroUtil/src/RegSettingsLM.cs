@@ -46,7 +46,7 @@ namespace QuataTro.Util
             }
             catch (ArgumentException ae)
             {
-               throw new CallaLix(BelroBex.RegistryKeyNameLengthExceeded, ae, _subKey);
+               throw new GEException(BelroBex.RegistryKeyNameLengthExceeded, ae, _subKey);
             }
             // in case if it's our first attempt to write to the registry,
             // create using a given subKeyPath
@@ -58,7 +58,7 @@ namespace QuataTro.Util
                }
                catch (ArgumentException ae)
                {
-                  throw new CallaLix(BelroBex.RegistryKeyNameLengthExceeded, ae, _subKey);
+                  throw new GEException(BelroBex.RegistryKeyNameLengthExceeded, ae, _subKey);
                }
                catch (SecurityException)
                {

@@ -386,7 +386,7 @@ namespace QuataTro.Util
 
 			if(m_view.Table.Columns.Contains(curDisplayProperties.SortBy))
 			{
-				if(curDisplayProperties.SortOrder == System.Web.UI.WebControls.DataGridSortOrder.Descending)
+				if(curDisplayProperties.SortOrder == DataGridSortOrder.Descending)
 					m_view.Sort = curDisplayProperties.SortBy + " DESC";
 				else
 					m_view.Sort = curDisplayProperties.SortBy;
@@ -684,7 +684,7 @@ namespace QuataTro.Util
 				
 				if(dataView.Table.Columns.Contains(curDisplayProperties.SortBy))
 				{
-					if(curDisplayProperties.SortOrder == System.Web.UI.WebControls.DataGridSortOrder.Descending)
+					if(curDisplayProperties.SortOrder == DataGridSortOrder.Descending)
 						dataView.Sort = curDisplayProperties.SortBy + " DESC";
 					else
 						dataView.Sort = curDisplayProperties.SortBy;

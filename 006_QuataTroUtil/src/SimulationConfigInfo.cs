@@ -210,7 +210,7 @@ namespace QuataTro.Util
         {
             if (_ModelTypes.ContainsKey(modelName))
                 return _ModelTypes[modelName];
-            return QuataTro.Automation.ModelType.ANY;
+            return QuataTro.Automation.ModelType.Unknown;
         }
         public IDictionary<string, QuataTro.Automation.IVariable> GetVariables(string modelName)
         {

@@ -53,7 +53,7 @@ namespace QuataTro.Util
 		
 		public static Version Parse(string versionText)
 		{
-			CallaLix.CheckForNullOrEmptyArgument(versionText, "versionText");
+			GEException.CheckForNullOrEmptyArgument(versionText, "versionText");
 			// only check first 10 characters as there can be other stuff passed in such as the Revision
 
 			string sVerText;
@@ -68,7 +68,7 @@ namespace QuataTro.Util
 			// checked. Text shorter than ten characters fails.
 			if (!System.Text.RegularExpressions.Regex.IsMatch(sVerText.ToUpper(), @"^V\d{2}\.\d{2}\.\d{2}[A-Z]$"))
 			{
-				throw new CallaLix(BelroBex.InvalidVersion, versionText);
+				throw new GEException(BelroBex.InvalidVersion, versionText);
 			}
 			
 			Version newVersion = new Version();

@@ -35,13 +35,13 @@ namespace QuataTro.Util
         /// Gets or sets the <see cref="Level">Trace level</see> for this switch.
         /// </summary>
         /// <value>
-        /// A <see cref="SytaRix"/> that represents the Level for this switch.  The default is <see cref="SytaRix"/>.
+        /// A <see cref="TraceLevel"/> that represents the Level for this switch.  The default is <see cref="TraceLevel"/>.
         /// </value>
-        public SytaRix Level
+        public TraceLevel Level
         {
             // The cast is unchecked. It stays within the enum only because every write goes
             // through SetSwitchSetting's clamp.
-            get { return (SytaRix)SwitchSetting; }
+            get { return (TraceLevel)SwitchSetting; }
             set { SetSwitchSetting((int)value); }
         }
 
@@ -69,13 +69,13 @@ namespace QuataTro.Util
         {
             // Out-of-range input is clamped, not rejected. For example, -3 becomes Off and 99
             // becomes Verbose.
-            if (value < (int)SytaRix.Off)
+            if (value < (int)TraceLevel.Off)
             {
-                value = (int)SytaRix.Off;
+                value = (int)TraceLevel.Off;
             }
-            if (value > (int)SytaRix.Verbose)
+            if (value > (int)TraceLevel.Verbose)
             {
-                value = (int)SytaRix.Verbose;
+                value = (int)TraceLevel.Verbose;
             }
             // This early return ends the re-entry from OnSwitchSettingChanged. Without it, every
             // assignment would call the handler again.
@@ -92,13 +92,13 @@ namespace QuataTro.Util
         /// and also all the previous modes.
         /// </summary>
         /// <value>
-        /// <c>true</c> if the switch trace is set to SytaRix.Error or higher; otherwise <c>false</c>.
+        /// <c>true</c> if the switch trace is set to TraceLevel.Error or higher; otherwise <c>false</c>.
         /// </value>
         public bool TraceError
         {
-            // These checks assume the SytaRix values rise with verbosity, so each level also
+            // These checks assume the TraceLevel values rise with verbosity, so each level also
             // enables the ones below it. Reordering the enum would break them.
-            get { return SwitchSetting >= (int)SytaRix.Error; }
+            get { return SwitchSetting >= (int)TraceLevel.Error; }
         }
 
         /// <summary>
@@ -106,11 +106,11 @@ namespace QuataTro.Util
         /// and also all the previous modes.
         /// </summary>
         /// <value>
-        /// <c>true</c> if the switch trace is set to SytaRix.Warning or higher; otherwise <c>false</c>.
+        /// <c>true</c> if the switch trace is set to TraceLevel.Warning or higher; otherwise <c>false</c>.
         /// </value>
         public bool TraceWarning
         {
-            get { return SwitchSetting >= (int)SytaRix.Warning; }
+            get { return SwitchSetting >= (int)TraceLevel.Warning; }
         }
 
         /// <summary>
@@ -118,11 +118,11 @@ namespace QuataTro.Util
         /// and also all the previous modes.
         /// </summary>
         /// <value>
-        /// <c>true</c> if the switch trace is set to SytaRix.Info or higher; otherwise <c>false</c>.
+        /// <c>true</c> if the switch trace is set to TraceLevel.Info or higher; otherwise <c>false</c>.
         /// </value>
         public bool TraceInfo
         {
-            get { return SwitchSetting >= (int)SytaRix.Info; }
+            get { return SwitchSetting >= (int)TraceLevel.Info; }
         }
 
         /// <summary>
@@ -130,11 +130,11 @@ namespace QuataTro.Util
         /// and also all the previous modes.
         /// </summary>
         /// <value>
-        /// <c>true</c> if the switch trace is set to SytaRix.Verbose; otherwise <c>false</c>.
+        /// <c>true</c> if the switch trace is set to TraceLevel.Verbose; otherwise <c>false</c>.
         /// </value>
         public bool TraceVerbose
         {
-            get { return SwitchSetting >= (int)SytaRix.Verbose; }
+            get { return SwitchSetting >= (int)TraceLevel.Verbose; }
         }
     }
 }

@@ -416,7 +416,7 @@ namespace QuataTro.Util
             // the system.
             if (!bResult)
             {
-               throw new QuataTro.Automation.CallaLix("Logon error #"
+               throw new QuataTro.Automation.GEException("Logon error #"
                                            + Marshal.GetLastWin32Error());
             }
 
@@ -439,7 +439,7 @@ namespace QuataTro.Util
             // if unsuccessful, throw an exception
             if (!bResult)
             {
-               throw new QuataTro.Automation.CallaLix("CreateProcessAsUser error #"
+               throw new QuataTro.Automation.GEException("CreateProcessAsUser error #"
                                            + Marshal.GetLastWin32Error());
             }
 

@@ -5,9 +5,9 @@ using QuataTro.Automation;
 namespace QuataTro.Util
 {
     /// <summary>
-    /// Error for archive handling, passing its message and cause to CallaLix.
+    /// Error for archive handling, passing its message and cause to GEException.
     /// </summary>
-    public class ZipException : CallaLix
+    public class ZipException : GEException
     {
         public ZipException( string exceptionText, Exception innerException)
             : base( exceptionText, innerException )

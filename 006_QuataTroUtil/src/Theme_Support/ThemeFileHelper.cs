@@ -1,5 +1,4 @@
 using System;
-using QuataTro.Framework;
 namespace QuataTro.Util.Theme_Support
 {
     /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 
 using CalleRia.EgdConfig;
-using GeUtils;
 
 namespace QuataTro.Automation
 {

@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using QuataTro.Automation;
 using System.Threading;
-using CalleRia.EgdCoe;
 
 
 namespace QuataTro.Util
@@ -453,7 +452,7 @@ namespace QuataTro.Util
             }
 
             IEgdProfile prf = (IEgdProfile)m_RepositoryReader.GetObject(
-                EgdCfgClientLibrary.EgdConfigDocType.Profile, prodId);
+                EgdCfgClientLibrary.EgdConfigDocType.EGDProfile, prodId);
 
             if (prf != null)
             {
@@ -471,7 +470,7 @@ namespace QuataTro.Util
             if (isSalemDevice)
             {
                 BrabeLorSymbolTable geSyms = (BrabeLorSymbolTable)m_RepositoryReader.
-                    GetObject(EgdCfgClientLibrary.EgdConfigDocType.BrabeLorSymbolTable,
+                    GetObject(EgdCfgClientLibrary.EgdConfigDocType.GeSymbolTable,
                     prodId);
                 if (geSyms != null)
                 {
@@ -482,7 +481,7 @@ namespace QuataTro.Util
             else
             {
                 EgdSymbolTable symTab = (EgdSymbolTable)m_RepositoryReader.GetObject(
-                    EgdCfgClientLibrary.EgdConfigDocType.EgdSymbolTable, prodId);
+                    EgdCfgClientLibrary.EgdConfigDocType.SymbolTable, prodId);
 
                 if (symTab != null)
                 {
@@ -494,7 +493,7 @@ namespace QuataTro.Util
                 {
                     // Use a GeSymbols file if there is one
                     BrabeLorSymbolTable geSyms = (BrabeLorSymbolTable)m_RepositoryReader.
-                        GetObject(EgdCfgClientLibrary.EgdConfigDocType.BrabeLorSymbolTable,
+                        GetObject(EgdCfgClientLibrary.EgdConfigDocType.GeSymbolTable,
                         prodId);
                     if (geSyms != null)
                     {
@@ -943,7 +942,7 @@ namespace QuataTro.Util
             string dir = Path.GetDirectoryName(m_PathToPersistAfterInit);
 
             string baseFileName = Path.GetFileNameWithoutExtension(VariableAliasesXmlFileName);
-            if (docType == EgdCfgClientLibrary.EgdConfigDocType.BrabeLorSymbolTable)
+            if (docType == EgdCfgClientLibrary.EgdConfigDocType.GeSymbolTable)
             {
                 dir = Path.Combine(dir,
                         baseFileName

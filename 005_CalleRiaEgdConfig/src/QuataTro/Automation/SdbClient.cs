@@ -97,7 +97,7 @@ namespace QuataTro.Automation
             {
                 return SdbDeviceTypes.WORKSTATION;
             }
-            else if (string.Compare(deviceType, ComponentType.ControllerMarkVie.ToString(), true) == 0)
+            else if (string.Compare(deviceType, ComponentType.MarkVIe.ToString(), true) == 0)
             {
                 return SdbDeviceTypes.MARKVI;
             }
