@@ -123,8 +123,8 @@ namespace QuataTro.Automation
 					this.Source
 				};
 
-				// An assembly that we can remote, use its location
-				string compref = Path.Combine( Path.GetDirectoryName(Application.ExecutablePath) , "CommonInterfaces.dll");
+				// An assembly that we can remote (the one holding IScriptProgram), use its location
+				string compref = typeof(IScriptProgram).Assembly.Location;
 				// GetTempFileName creates the file, which the compiler then overwrites. It is
 				// recorded before compiling, so Dispose removes it even when the compile fails.
 				m_AssemblyFile = Path.GetTempFileName();
@@ -208,8 +208,8 @@ namespace QuataTro.Automation
 			// Starts a new domain, loaded with the assembly from disk
 			AppDomain domain = AppDomain.CreateDomain(Path.GetFileNameWithoutExtension(m_AssemblyFile));
 
-			// Create the program in the new domain (which loads resources for caller implict Commoninterfaces.dll)
-			ScriptProgramFactory pf = (ScriptProgramFactory) domain.CreateInstance("CommonInterfaces","QuataTro.Automation.ScriptProgramFactory").Unwrap();
+			// Create the program in the new domain (which loads this assembly there too, from its file)
+			ScriptProgramFactory pf = (ScriptProgramFactory) domain.CreateInstanceFromAndUnwrap(typeof(ScriptProgramFactory).Assembly.Location,typeof(ScriptProgramFactory).FullName);
 			IScriptProgram p = pf.Create(m_AssemblyFile, "Scripter.Program", null);
 
 			if(p != null)

@@ -972,7 +972,7 @@ namespace CalleRia.EgdConfig {
 				case SignatureCheckTypes.SignatureAndConfigTimeStrict :
 					// A major of zero on either side passes for SignatureOnly and SignatureAndConfigTime
 					// and fails only for SignatureAndConfigTimeStrict. When both majors are non-zero but differ,
-					// MatchesSignature keeps its initial true.
+					// the signatures do not match.
 					if (consumedExch.SigMajor == 0 || producedExchange.SigMajor == 0) {
 						MatchesSignature =	(sigtype != SignatureCheckTypes.SignatureAndConfigTimeStrict); // never ok unless ex.
 					}
@@ -983,6 +983,8 @@ namespace CalleRia.EgdConfig {
 							// fails.
 							MatchesSignature = (consumedExch.SigMinor <= producedExchange.SigMinor);
 						}
+						else
+							MatchesSignature = false;
 					}
 					break;
 
@@ -1003,11 +1005,13 @@ namespace CalleRia.EgdConfig {
 				sigwarn.ConsumedVariable = null;
 			}
 
-			// sigwarn is always set when Matches is false, because the error above is created
-			// whenever Matches is false; the signature is then copied from the producer and the
-			// result is downgraded to a warning. The warning is passed to OnDocumentModified but
-			// never added to the error list.
-			if (!Matches) {
+			// A mismatch the profile's check method rejects is an error and the consumer keeps its
+			// signature. Any other mismatch is copied from the producer and the result, downgraded
+			// to a warning, is passed to OnDocumentModified but not added to the error list.
+			if (!MatchesSignature) {
+				AddError(sigwarn);
+			}
+			else if (!Matches) {
 				sigwarn.IsWarning = true;
 				consumedExch.SigMajor = producedExchange.SigMajor;
 				consumedExch.SigMinor = producedExchange.SigMinor;

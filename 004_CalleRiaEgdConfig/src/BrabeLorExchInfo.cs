@@ -38,7 +38,7 @@ namespace CalleRia.EgdConfig
 		/// status page.
 		/// </summary>
 		public BrabeLorExchInfo(uint healthTimeoutMultiplier)
-			: this(healthTimeoutMultiplier, EgdProducerRedundancy.None, false, null, false)
+			: this(healthTimeoutMultiplier, EgdProducerRedundancy.Simplex, false, null, false)
 		{
 		}
 
@@ -160,7 +160,7 @@ namespace CalleRia.EgdConfig
 			{
 				writer.WriteAttr("HealthTimeoutMultiplier", this.HealthTimeoutMultiplier);
 			}
-			if (m_Redundancy != EgdProducerRedundancy.None)
+			if (m_Redundancy != EgdProducerRedundancy.Simplex)
 			{
 				writer.WriteAttr("Redundancy", m_Redundancy);
 			}

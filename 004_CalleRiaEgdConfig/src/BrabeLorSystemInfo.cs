@@ -284,9 +284,9 @@ namespace CalleRia.EgdConfig {
 
         internal void InitAlarmSystemSymbols(List<int> configuredPriorities, IEgdPlantAreas plantAreas) {
             // Plant-area and system-wide alarm symbols are created only when the quantity setting
-            // is above IntrinsicVariablesForAlarmsOnly. Because the setting is static, it applies
+            // is above None. Because the setting is static, it applies
             // to every instance.
-            if (LoadAlarmIntrinsicDeviceVariablesInfoMasterSymbolTable > DeviceQuantity.IntrinsicVariablesForAlarmsOnly) {
+            if (LoadAlarmIntrinsicDeviceVariablesInfoMasterSymbolTable > DeviceQuantity.None) {
                 if (plantAreas != null) {
                     // For each plant area, this creates 8 symbols plus 7 per configured priority.
                     // For example, 3 areas and 4 priorities give 3 × (8 + 28) = 108 symbols. The
@@ -342,8 +342,8 @@ namespace CalleRia.EgdConfig {
         internal Dictionary<string, EgdSymbol> AddAlarmSystemSymbolsForDevices(List<string> deviceNames, List<int> configuredPriorities) {
             Dictionary<string, EgdSymbol> symbolsAddedByDevice = new Dictionary<string, EgdSymbol>(StringComparer.InvariantCultureIgnoreCase);
             // Device alarm symbols require a higher quantity setting than plant-area ones, namely
-            // above AlarmIntrinsicVariablesForPlantAreaOnly.
-            if (LoadAlarmIntrinsicDeviceVariablesInfoMasterSymbolTable > DeviceQuantity.AlarmIntrinsicVariablesForPlantAreaOnly) {
+            // above PlantAreasOnly.
+            if (LoadAlarmIntrinsicDeviceVariablesInfoMasterSymbolTable > DeviceQuantity.PlantAreasOnly) {
                 if (deviceNames != null) {
                     foreach (string deviceName in deviceNames) {
                         EgdSymbol symbol = CreateAndAddSystemSymbol(String.Format("$Alarms.{0}.TotalActiveU", deviceName), EgdDataTypes.UDINT, EgdCoeConfigResources.SystemIntrinsicVariableDeviceTotalAlarmsActiveUDescription, "0", false);

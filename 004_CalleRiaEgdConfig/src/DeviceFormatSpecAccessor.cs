@@ -53,7 +53,7 @@ namespace CalleRia.EgdConfig
                         if (cacheEdtCfgTime == null || deviceEFS.CfgTime.Seconds > cacheEdtCfgTime.Seconds)
                             cacheEdtCfgTime = deviceEFS.CfgTime;
                     if(cacheEdtCfgTime != null && cacheEdtCfgTime.Seconds == cachedFormatSpecs.ConfigTime.Seconds)
-                        return cachedFormatSpecs.FormatSpecificationSets;
+                        return (IFormatSpecificationSetList)cachedFormatSpecs.FormatSpecificationSets;
                 }
             }
             // While the documents load, the handler flags this device's symbol tables to load
@@ -88,7 +88,7 @@ namespace CalleRia.EgdConfig
                 // the cache is left unchanged and null is returned.
                 if (deviceComponentFormatSpecs == null && deviceComponentFormatSpecsSalem != null)
                 {
-                    formatSpecSetList = deviceComponentFormatSpecsSalem.FormatSpecificationSets;
+                    formatSpecSetList = (IFormatSpecificationSetList)deviceComponentFormatSpecsSalem.FormatSpecificationSets;
                     if(m_DeviceFormatSpecs.ContainsKey(deviceName))
                         m_DeviceFormatSpecs.Remove(deviceName);
                     // This cast throws unless BrabeLorSymbolTable derives from EgdSymbolTable.
@@ -96,7 +96,7 @@ namespace CalleRia.EgdConfig
                 }
                 else if (deviceComponentFormatSpecsSalem == null && deviceComponentFormatSpecs != null)
                 {
-                    formatSpecSetList = deviceComponentFormatSpecs.FormatSpecificationSets;
+                    formatSpecSetList = (IFormatSpecificationSetList)deviceComponentFormatSpecs.FormatSpecificationSets;
                     if (m_DeviceFormatSpecs.ContainsKey(deviceName))
                         m_DeviceFormatSpecs.Remove(deviceName);
                     m_DeviceFormatSpecs.Add(deviceName, deviceComponentFormatSpecs);
@@ -104,7 +104,7 @@ namespace CalleRia.EgdConfig
                 else if(deviceComponentFormatSpecsSalem != null && deviceComponentFormatSpecs != null)
                 {
                     ((EgdFormatSpecificationSetList)deviceComponentFormatSpecs.FormatSpecificationSets).Merge(deviceComponentFormatSpecsSalem.FormatSpecificationSets);
-                    formatSpecSetList = deviceComponentFormatSpecs.FormatSpecificationSets;
+                    formatSpecSetList = (IFormatSpecificationSetList)deviceComponentFormatSpecs.FormatSpecificationSets;
                     if(deviceComponentFormatSpecsSalem.ConfigTime.Seconds > deviceComponentFormatSpecs.ConfigTime.Seconds)
                         deviceComponentFormatSpecs.ConfigTime.SetTime(deviceComponentFormatSpecsSalem.ConfigTime);
                     if(m_DeviceFormatSpecs.ContainsKey(deviceName))

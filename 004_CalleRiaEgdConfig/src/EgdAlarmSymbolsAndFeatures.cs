@@ -13,6 +13,11 @@ namespace CalleRia.EgdConfig
 		public const string XmlConfigExtensionCode = "AlarmSymbolsAndFeatures";
 		public const string XmlElementName = "AlarmSymbolsFeatures";
 
+		static EgdAlarmSymbolsAndFeatures()
+		{
+			QuataTro.Util.XmlReflectionUty.RegisterXmlRootElementType(typeof(EgdAlarmSymbolsAndFeatures), XmlElementName);
+		}
+
 		//============================================================
 		private EgdAlarmFeatures m_Features;
 		private AlarmSortMethods m_SortMethod;

@@ -489,6 +489,11 @@ namespace CalleRia.EgdConfig
         if (!m_UseServer ||
             m_Mirror)
         {
+          if (!m_UseServer && !overwrite && this.DocumentExists(docType, producerId))
+          {
+            return;
+          }
+
           this.m_Repository.PutFile(docType, producerId, sourceFileName);
           if (this.m_Repository.IsError())
           {
@@ -540,6 +545,20 @@ namespace CalleRia.EgdConfig
       }
     }
 
+    /// <summary>
+    /// The local repository keeps an existing document unless overwrite is set: DOCUMENT_EXISTS.
+    /// </summary>
+    private bool DocumentExists(EgdConfigDocType docType, uint producerId)
+    {
+      if (!this.m_Repository.DocumentExists(docType, producerId))
+      {
+        return false;
+      }
+
+      this.SetLastError(ConfigStatusCode.DOCUMENT_EXISTS, EgdCoeConfigResources.ErrorMsg_DuplicateEntry, docType + " " + producerId);
+      return true;
+    }
+
     protected void PutValidatedString(EgdConfigDocType docType, uint producerId, String xmlContent, bool overwrite)
     {
       try
@@ -561,6 +580,11 @@ namespace CalleRia.EgdConfig
         if (!m_UseServer ||
             m_Mirror)
         {
+          if (!m_UseServer && !overwrite && this.DocumentExists(docType, producerId))
+          {
+            return;
+          }
+
           this.m_Repository.PutString(docType, producerId, xmlContent);
           if (this.m_Repository.IsError())
           {
@@ -907,6 +931,7 @@ namespace CalleRia.EgdConfig
 
         if (doc != null)
         {
+          Directory.CreateDirectory(Path.GetDirectoryName(filePathAndName));
           XmlDocWriter.WriteToFile(doc, filePathAndName, XmlOptions.None);
         }
 
@@ -1517,6 +1542,15 @@ namespace CalleRia.EgdConfig
     /// <returns>The description of the nodes that differ between the two repository summaries.</returns>
     public bool CompareRepositories(out EgdNodeDiff[] nodeDiffs, IEgdCfgClientDotNet serverRepositoryReader)
     {
+      return CompareRepositories(this, out nodeDiffs, serverRepositoryReader);
+    }
+
+    /// <summary>
+    /// Compares the summary of thisReader with that of serverRepositoryReader; the repositories
+    /// answer CompareRepositories through this too.
+    /// </summary>
+    internal static bool CompareRepositories(IEgdRepositoryReader thisReader, out EgdNodeDiff[] nodeDiffs, IEgdCfgClientDotNet serverRepositoryReader)
+    {
       // A null result or an error on the other reader ends the comparison with false and a null
       // array; this instance's LastError is not set in that case.
       IEgdRepositoryProperties serverConfigurationDescription = serverRepositoryReader.GetRepositoryProperties();
@@ -1526,7 +1560,7 @@ namespace CalleRia.EgdConfig
         return false;
       }
 
-      IEgdConfigurationSummary thisCfg = this.GetObject(EgdConfigDocType.ConfigurationSummary, 0) as IEgdConfigurationSummary;
+      IEgdConfigurationSummary thisCfg = thisReader.GetObject(EgdConfigDocType.ConfigurationSummary, 0) as IEgdConfigurationSummary;
       IEgdConfigurationSummary serverCfg = serverRepositoryReader.GetObject(EgdConfigDocType.ConfigurationSummary, 0) as IEgdConfigurationSummary;
       // The first node summary of the other side's summary is treated as that repository's own
       // node and dropped before comparing; an empty list leaves nothing to drop.

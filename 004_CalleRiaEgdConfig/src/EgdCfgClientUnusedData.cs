@@ -243,7 +243,7 @@ namespace CalleRia.EgdConfig
 			// Ensure Producer is part of the EGD Collection Name defined.
 			if (IsEgdCollectionNameDefined)
 			{
-				if (m_Summary.NodeSummaries.EnsureExists(m_ProducerId) == null)
+				if (m_Summary.NodeSummaries[m_ProducerId] == null)
 				{
 					SetLastError(ConfigStatusCode.INVALID_PARAM, "The Producer Id " + m_ProducerId.ToString() + " Produced Data file not found in EgdColletionName " + EgdCollectionName);
 					throw new ConfigStatusException(LastError);
@@ -662,7 +662,7 @@ namespace CalleRia.EgdConfig
 		#endregion
 	}
 
-	public class EgdUnboundVariables : EgdCoeExtesionableBase, IEgdUnboundVariables
+	public class EgdUnboundVariables : EgdCoeExtesionableBase, IEgdUnboundVariables, IXmlAble
 	{
 		public const string XmlNamespace = "http://galdenia.com/EGD";
 		public const string XmlElementName = "UnboundVariables";
@@ -779,6 +779,7 @@ namespace CalleRia.EgdConfig
 			m_EgdSpecVersion = "3.04";
 			writer.WriteAttr("EGDSpecVersion", EgdSpecVersion);
 			writer.WriteAttr("xmlns", XmlNamespace);
+			writer.WriteAttr("ProducerId", m_ProducerId);
 			foreach (EgdRequiredProducer item in m_RequiredProducers) writer.Export(item, "RequiredProducer");
 			base.ExportXmlElements(writer);
 		}

@@ -1193,6 +1193,14 @@ namespace CalleRia.EgdConfig
             return m_RepositoryVersion;
         }
 
+        /// <summary>
+        /// Compares this repository's configuration summary with that of serverRepositoryReader.
+        /// </summary>
+        public bool CompareRepositories(out EgdNodeDiff[] nodeDiffs, IEgdCfgClientDotNet serverRepositoryReader)
+        {
+            return EgdCfgClient.CompareRepositories(this, out nodeDiffs, serverRepositoryReader);
+        }
+
 
         /// <summary>
         /// Do not lock access to a file for the entire period of time, but  use a try except exception catch 
@@ -2055,6 +2063,20 @@ namespace CalleRia.EgdConfig
             zfile.ProducerIds = producerIds;
             zfile.DocumentTypes = docTypes;
             BackupDocuments(ref zfile);
+            if (!IsError())
+            {
+                try
+                {
+                    using (FileStream fs = File.Create(destFileName))
+                    {
+                        fs.Write(zfile.Contents, 0, (int)zfile.FileSize);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    SetLastError(ex, EgdCoeConfigResources.ErrorMsgCannotWriteFile, destFileName);
+                }
+            }
             return true;
         }
 

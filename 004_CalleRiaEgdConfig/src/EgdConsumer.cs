@@ -426,7 +426,7 @@ namespace CalleRia.EgdConfig
                     // A local address or mask that fails to parse is skipped, so one bad entry
                     // does not stop the others from being tested.
                     if (SocketUtil.IsBroadcast(dest, IPAddressEx.Parse(ipa.Address), IPAddressEx.Parse(ipa.SubnetMask)))
-                        return EgdDestinationGirth.Local;
+                        return EgdDestinationGirth.Broadcast;
                 }
                 catch (Exception)
                 {
@@ -434,7 +434,7 @@ namespace CalleRia.EgdConfig
             }
             // A unicast destination that is not the broadcast address of any local subnet counts
             // as Site.
-            return EgdDestinationGirth.Site;
+            return EgdDestinationGirth.Unicast;
         }
 
 

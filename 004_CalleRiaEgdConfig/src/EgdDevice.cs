@@ -513,6 +513,14 @@ namespace CalleRia.EgdConfig
 			return this;
 		}
 
+		/// <summary>
+		/// Compares this device's configuration summary with that of serverRepositoryReader.
+		/// </summary>
+		public bool CompareRepositories(out EgdNodeDiff[] nodeDiffs, IEgdCfgClientDotNet serverRepositoryReader)
+		{
+			return EgdCfgClient.CompareRepositories(this, out nodeDiffs, serverRepositoryReader);
+		}
+
 		//---> property ConfigurationSummary
 		/// <summary>
 		/// Returns a view of how this repository device is configured.

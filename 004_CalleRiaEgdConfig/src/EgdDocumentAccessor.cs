@@ -183,6 +183,9 @@ namespace CalleRia.EgdConfig {
                 case EgdConfigDocType.MasterSymbolTable:
                     retObj = new EgdMasterSymbolTable();
                     break;
+                case EgdConfigDocType.FFAlarmTranslationTable:
+                    retObj = new FFXTranslationTable();
+                    break;
                 default:
                     retObj = null;
                     break;
@@ -416,9 +419,8 @@ namespace CalleRia.EgdConfig {
             StringReader sreader = null;
             System.Exception exception = null;
 
-            // Unlike the full load, this method has no outer catch. exception stays null, so
-            // CatchErrors does not apply and any failure propagates to the caller after the
-            // finally block.
+            // As in the full load, a failure becomes the last error in the finally block, and is
+            // rethrown only when CatchErrors is false.
             try {
                 const int MaxRetries = 10;
                 int attempt = 0;
@@ -454,6 +456,10 @@ namespace CalleRia.EgdConfig {
                         System.Threading.Thread.Sleep(250);
                     }
                 } while (attempt < MaxRetries);
+            } catch (Exception ex) {
+                exception = ex;
+                if (!CatchErrors)
+                    throw;
             } finally {
                 CleanUpAfterXmlParse(exception, reader, sreader);
                 exception = null;

@@ -269,8 +269,8 @@ namespace CalleRia.EgdConfig
 
       /// <summary>
       /// The variable is removed from this exchange's list in every case. With preserve set, the
-      /// producer only hears of the removal; otherwise the producer moves the variable to its
-      /// unbound variables. The cast before the null check throws if the object is not an
+      /// producer moves the variable to its unbound variables; otherwise it only hears of the
+      /// removal. The cast before the null check throws if the object is not an
       /// EgdConsumedVar.
       /// </summary>
       public void RemoveVar(IEgdConsumedVar var, bool preserve)
@@ -290,11 +290,11 @@ namespace CalleRia.EgdConfig
          {
             if (preserve)
             {
-               m_Producer.OnRemoveVar(v);
+               m_Producer.OnMoveVarFromExchangeToUnboundVariables(v);
             }
             else
             {
-               m_Producer.OnMoveVarFromExchangeToUnboundVariables(v);
+               m_Producer.OnRemoveVar(v);
             }
          }
       }

@@ -160,12 +160,12 @@ namespace CalleRia.EgdConfig
 					// re-added so the set still holds it, and then the exception is passed on.
 					try
 					{
-						m_OwningSet.Add (this);
+						m_OwningSet.Add ((IEgdFormatSpecification)this);
 					}
 					catch
 					{
 						m_MeasurementSystem = old;
-						m_OwningSet.Add (this);
+						m_OwningSet.Add ((IEgdFormatSpecification)this);
 						throw;
 					}
 				}
@@ -1051,7 +1051,7 @@ namespace CalleRia.EgdConfig
                     }
 
                     // add to new specification set
-                    specSet.Add(this);
+                    specSet.Add((IEgdFormatSpecification)this);
 
                     return;
                 }
@@ -1061,7 +1061,7 @@ namespace CalleRia.EgdConfig
             EgdFormatSpecificationSet newSpecSet = specSetList.Add(newSpecSetName) as EgdFormatSpecificationSet;
             // A newly created set cannot already hold this measurement system, so it is added
             // directly.
-            newSpecSet.Add(this);
+            newSpecSet.Add((IEgdFormatSpecification)this);
         }
 
         /// <summary>

@@ -621,7 +621,7 @@ namespace CalleRia.EgdConfig
 							}
 							// Removes the placeholder set together with its spec from every
 							// collection.
-							Remove(fSpecSet);
+							Remove((IEgdFormatSpecificationSet)fSpecSet);
 						}
 					}
 					// The row is advanced here, so csvAble.CsvToObject is expected to read only

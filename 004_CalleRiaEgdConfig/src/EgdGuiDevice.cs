@@ -20,6 +20,7 @@ namespace CalleRia.EgdConfig
     public class EgdGuiDevice
         : EgdUdpIpNode
         , IEgdGuiDevice
+        , IXmlAble
     {
         public const string XmlElementName = "GuiDevice";
         public const string XmlNamespace = "http://egd.example/EGD";
@@ -302,10 +303,11 @@ namespace CalleRia.EgdConfig
             writer.WriteAttr("ToolName",  AppName);
             writer.WriteAttr("EGDCollection", Collection);
             writer.WriteAttr("ProducerId", ProducerId);
+            writer.WriteEndElement();
+
+            // The addresses follow Device as siblings, where ImportXml reads them.
             foreach (EgdIPAddress ipAddr in m_IPAddresses)
                 writer.Export(ipAddr, "IPAddress");
-
-            writer.WriteEndElement();
         }   // End ExportXml()
 
         // -------------------------------------------------------------------

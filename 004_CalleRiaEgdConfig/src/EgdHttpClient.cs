@@ -1157,7 +1157,7 @@ namespace CalleRia.EgdConfig
          // Parse chunk as string and see if it starts with the UTF8 preamble
          string firstCharString = Encoding.UTF8.GetString( firstBytes );
          string seeingThis = Encoding.UTF8.GetString( Encoding.UTF8.GetPreamble() );
-         if( firstCharString.StartsWith( seeingThis ) )
+         if( firstCharString.StartsWith( seeingThis, StringComparison.Ordinal ) )
          {
             firstCharString = firstCharString.Substring( seeingThis.Length );
             totalFileBytes -= seeingThis.Length;

@@ -128,7 +128,7 @@ namespace CalleRia.EgdConfig
                     // up with entry indexes.
                     if (ipAddress != null && !ipAddress.Equals(IPAddress.None))
                     { 
-                        socketAddrList.Add(new IPEndPoint((IPAddress)ipAddress, cfg[i].CommandPort));
+                        socketAddrList.Add(new IPEndPoint((IPAddress)ipAddress, (int)cfg[i].CommandPort));
                     }
                 }
                 catch (Exception e)

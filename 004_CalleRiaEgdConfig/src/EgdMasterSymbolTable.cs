@@ -43,6 +43,12 @@ namespace CalleRia.EgdConfig
     /// </summary>
     private object m_ImportExportCfgExtensionSync = new Object();
 
+    static EgdMasterSymbolTable()
+    {
+      // Registers the root element so that the XML reader can build this type from a document.
+      XmlReflectionUty.RegisterXmlRootElementType(typeof(EgdMasterSymbolTable), XmlElementName);
+    }
+
     /// <summary>
     /// Constructor.
     /// </summary>

@@ -204,7 +204,7 @@ namespace CalleRia.EgdConfig
     /// <summary>
     /// 
     /// </summary>
-    public class EgdPlantAreas : EgdCoeExtesionableBase, IEgdPlantAreas
+    public class EgdPlantAreas : EgdCoeExtesionableBase, IEgdPlantAreas, IXmlSerialize
     {
         /// <summary>
         /// 

@@ -13,7 +13,7 @@ namespace CalleRia.EgdConfig
 	///	Container for CommonEgdCoeConfig (see EGD ICD, Appendix A, Table A-1) with Producers List (see EGD ICD, Appendix A, Table A-2).
 	/// </summary>
 	[ DebuggerDisplay("EgdProducedData ProducerId={ProducerId} Name={Name} CfgSecs={ConfigTime.Seconds}" ) ]
-	public class EgdProducedData : EgdCoeExtesionableBase, IEgdProducedData
+	public class EgdProducedData : EgdCoeExtesionableBase, IEgdProducedData, IXmlAble, IHasXmlHeaderInfoImport
 	{
 		// Added for enumeration for <P2P-IoNetInputHeaderConfig>
 		// IoNet (and possibly other) IO EGD command set does not like the namespace sometimes.
@@ -253,7 +253,7 @@ namespace CalleRia.EgdConfig
     /// Container for IoNetInputHeaderMultipleConfig (see Appendix A, Table A-2) with Producers List (see Appendix A, Table A-3).
     /// Note that this does not apply to CoE EGD as far as I can tell.
     /// </summary>
-    public class EgdMultipleProducersData : EgdCoeExtesionableBase, IEgdMultipleProducersData
+    public class EgdMultipleProducersData : EgdCoeExtesionableBase, IEgdMultipleProducersData, IXmlAble
     {
 		public const string XmlNamespace = "http://vendor.example/EGD";
 		public const string XmlIoNetNameSpace = "http://vendor.example/IONetEGD";

@@ -25,7 +25,7 @@ namespace CalleRia.EgdConfig
         {
             // Defaults: a WAV sound with no file; the tone values 200, 250, 1 and 0 apply if the
             // type is later switched and no values are set.
-            m_SoundType = EgdSoundType.Wav;
+            m_SoundType = EgdSoundType.WaveFile;
             m_WaveFile = "";
             m_Frequency = 200;
             m_Duration = 250;
@@ -276,7 +276,7 @@ namespace CalleRia.EgdConfig
 
             // A WAV sound writes only its file name; tone settings are left out and, when read
             // back, stay at the constructor defaults.
-            if (m_SoundType == EgdSoundType.Wav)
+            if (m_SoundType == EgdSoundType.WaveFile)
             {
                 writer.WriteAttr("WaveFile", m_WaveFile);
                 return;

@@ -7,7 +7,7 @@ namespace CalleRia.EgdConfig
     /// <summary>
     /// Holds the list of sound definitions
     /// </summary>
-    public class EgdSoundListContainer : EgdCoeExtesionableBase, IEgdSoundListContainer
+    public class EgdSoundListContainer : EgdCoeExtesionableBase, IEgdSoundListContainer, IXmlSerialize
     {
         #region XML manifest constants description
 
@@ -82,7 +82,7 @@ namespace CalleRia.EgdConfig
                 outSoundDef.Delay = inSounddef.Delay;
                 outSoundDef.Duration = inSounddef.Duration;
                 outSoundDef.Frequency = inSounddef.Frequency;
-                outSoundDef.SoundType = inSounddef.SoundType;
+                outSoundDef.SoundType = (EgdSoundType)inSounddef.SoundType;
                 outSoundDef.WaveFile = inSounddef.WaveFile;
 
                 // Later entries with a name already present are skipped, so the first definition

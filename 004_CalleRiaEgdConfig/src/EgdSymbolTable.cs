@@ -283,8 +283,8 @@ namespace CalleRia.EgdConfig {
                 }
               }
               else {
-                // Allow the base class to handle the XML element
-                if (!base.ImportXmlElement(reader))
+                // Allow the base class, or a derived table's own Device elements, to handle the XML element
+                if (!ImportXmlElement(reader))
                   reader.SkipUnrecognizedElement();
               }
             }
@@ -297,6 +297,12 @@ namespace CalleRia.EgdConfig {
         }
       }
       return this;
+    }
+
+    /// <summary>
+    /// Writes a derived table's own elements at the end of the Device element.
+    /// </summary>
+    protected virtual void ExportDeviceElements(IXmlTextWriterEx writer) {
     }
 
     public bool LoadFormatSpecsOnly {
@@ -365,6 +371,7 @@ namespace CalleRia.EgdConfig {
         }
         writer.WriteEndElement();// </Symbols> to match <Symbols> tag
       }
+      ExportDeviceElements(writer);
       writer.WriteEndElement(); // Finish </Device>
 
       ExportConfigExtensions(writer);

@@ -12,7 +12,7 @@ namespace CalleRia.EgdConfig
 	/// <summary>
 	/// An abstract placeholder for symbol tables.
 	/// </summary>
-	public abstract class EgdSymbolTableBase : EgdCoeExtesionableBase, IEgdSymbolTableBase
+	public abstract class EgdSymbolTableBase : EgdCoeExtesionableBase, IEgdSymbolTableBase, IXmlAble
 	{
 		#region Constructors
 		/// <summary>
@@ -30,6 +30,12 @@ namespace CalleRia.EgdConfig
         /// This namespace is written as the xmlns attribute on every export.
         /// </summary>
         public const string XmlNamespace = "http://egd-schema.example/EGD";
+
+        /// <summary>
+        /// Company of the config extensions that hold the vendor parts of the symbol tables and
+        /// profiles.
+        /// </summary>
+        public const string GeEgdConfigNameSpace = "http://config.example";
 
 		protected EgdFormatSpecificationSetList m_FormatSpecificationSets;
 		protected string m_Name;

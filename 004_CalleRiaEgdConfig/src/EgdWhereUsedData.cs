@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Specialized;
 using System.Windows.Forms;
 using QuataTro.Automation;
+using QuataTro.Util;
 
 namespace CalleRia.EgdConfig
 {
@@ -12,6 +13,11 @@ namespace CalleRia.EgdConfig
 		//used by the xml Exporter
 		public const string XmlNamespace = "http://industrial-networks.example/EGD";
 		public const string XmlElementName = "EgdWhereUsedData";
+
+		static EgdWhereUsedData()
+		{
+			XmlReflectionUty.RegisterXmlRootElementType(typeof(EgdWhereUsedData), XmlElementName);
+		}
 
 		public EgdWhereUsedData()
 		{
@@ -957,7 +963,7 @@ namespace CalleRia.EgdConfig
 			get {return m_Consumers;}
 		}
 
-		public void Copy(EgdVarBase var)
+		public void Copy(IEgdVar var)
 		{
 			base.Copy(var);
 		}
@@ -1089,6 +1095,11 @@ namespace CalleRia.EgdConfig
     {
         //used by the xml Exporter
         public new const string XmlElementName = "EgdUnusedData";
+
+        static EgdUnusedData()
+        {
+            XmlReflectionUty.RegisterXmlRootElementType(typeof(EgdUnusedData), XmlElementName);
+        }
     }
 
 }

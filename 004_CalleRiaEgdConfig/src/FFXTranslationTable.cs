@@ -6,9 +6,14 @@ namespace CalleRia.EgdConfig
     /// Root EGD document that holds the device list, the standard block table and the units table
     /// for one controller, and reads and writes them as XML.
     /// </summary>
-    public class FFXTranslationTable : IStandardEgdXmlDocument
+    public class FFXTranslationTable : IStandardEgdXmlDocument, IXmlSerialize
     {
         public const string XmlElementName = "FFXTTranslationTable";
+
+        static FFXTranslationTable()
+        {
+            QuataTro.Util.XmlReflectionUty.RegisterXmlRootElementType(typeof(FFXTranslationTable), XmlElementName);
+        }
 
 
 
@@ -20,7 +25,7 @@ namespace CalleRia.EgdConfig
         {
             // The time starts at the minimum value so that a document that was never loaded or
             // stamped still exports a valid ConfigTime attribute.
-            m_ConfigTime = EgdCfgClientLibrary.EgdTimeSpec.MinValue;
+            m_ConfigTime = EgdTimeSpec.MinValue;
             m_DeviceListTable = new FFXTDeviceListTable();
             m_StandardTable = new FFXTStandarTable();
             m_UnitsTable = new FFXTUnitsTable();

@@ -54,11 +54,13 @@ namespace CalleRia.EgdConfig
 		{
 			string key = GetKey(docType, producerId);
 			IStandardEgdXmlDocument doc;
+			ClearLastError();
 			// The dictionary indexer returns null for a missing key rather than throwing.
 			doc = (IStandardEgdXmlDocument) (m_ConfigObjectDict[key]);
 			if (doc == null)
 			{
-				// The last error is set only on a miss. A hit leaves any earlier error in place.
+				// The last error is set only on a miss, and a hit clears it, as callers check
+				// IsError after each call.
 				SetLastError(
 					ConfigStatusCode.DeviceDoesNotExist,
 					EgdCoeConfigResources.ErrorMsg_INVALID_PRODUCER_ID_DeviceDoesNotExist,
@@ -76,6 +78,14 @@ namespace CalleRia.EgdConfig
 			// same type and producer replaces the first.
 			string key = GetKey(doc.DocType, producerId);
 			m_ConfigObjectDict[key] = doc;
+		}
+
+		/// <summary>
+		/// Compares this repository's configuration summary with that of serverRepositoryReader.
+		/// </summary>
+		public bool CompareRepositories(out EgdNodeDiff[] nodeDiffs, IEgdCfgClientDotNet serverRepositoryReader)
+		{
+			return EgdCfgClient.CompareRepositories(this, out nodeDiffs, serverRepositoryReader);
 		}
 	}
 }

@@ -191,6 +191,7 @@ namespace CalleRia.EgdConfig
 						{
 							return EgdCmdArgsActionType.MODIFY;
 						}
+						return EgdCmdArgsActionType.UNKNOWN;
 					}
 				}
 			}
@@ -1427,7 +1428,7 @@ namespace CalleRia.EgdConfig
 
 				try
 				{
-					ProcessContext pc2 = new ProcessContext( true, ( uint ) p2.Id, processname, p2, producerID );
+					ProcessContext pc2 = new ProcessContext( true, p2.Id, processname, p2, producerID );
 
 					this.AddProcessContext( pc2 );
 					this.DisplayApplication( pc2.WindowHandle );
@@ -1452,7 +1453,7 @@ namespace CalleRia.EgdConfig
                 Process p = CreateProcess(toolpath, cmdarg);
                 if (p != null)
                 {
-                    ProcessContext pc3 = new ProcessContext(true, (uint)p.Id, processname, p, producerID);
+                    ProcessContext pc3 = new ProcessContext(true, p.Id, processname, p, producerID);
 
                     this.AddProcessContext(pc3);
                     this.ClearLastError();
@@ -1507,10 +1508,9 @@ namespace CalleRia.EgdConfig
 			}
 
             string pathname = client.GetString(EgdConfigDocType.GuiDevice, producerId );
-			// This checks this object's error state, not client's, so a failure inside
-			// client.GetString is not caught here.
-			if ( this.IsError() )
+			if ( client.IsError() )
 			{
+				this.SetLastError( client.LastError );
 				CoeTrace.WriteLineIf( CoeTrace.TraceError, "ToolSupport LaunchToolByProducerID could not get GuiDevice for producerId=" + producerId + " status=" + this.LastError );
 				return;
 			}

@@ -43,6 +43,11 @@ namespace CalleRia.EgdConfig
 
     //---------------
 
+    static Validate()
+    {
+      XmlReflectionUty.RegisterXmlRootElementType(typeof(Validate), XmlElementName) ;
+    }
+
     /// <summary>
     /// Standard constructor
     /// </summary>

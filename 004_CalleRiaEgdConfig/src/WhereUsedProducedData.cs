@@ -351,7 +351,7 @@ namespace CalleRia.EgdConfig
                 if (
                     (true == IsEgdCollectionNameDefined)
                     &&
-                    (null == m_Summary.NodeSummaries.EnsureExists(producerIds[i]))
+                    (null == m_Summary.NodeSummaries[producerIds[i]])
                    )
                 {
                     SetLastError(
@@ -404,7 +404,7 @@ namespace CalleRia.EgdConfig
             if (
                 (true == IsEgdCollectionNameDefined)
                 &&
-                (null == m_Summary.NodeSummaries.EnsureExists(m_ProducerId))
+                (null == m_Summary.NodeSummaries[m_ProducerId])
                )
             {
                 SetLastError(
@@ -767,6 +767,7 @@ namespace CalleRia.EgdConfig
                 if(0 < p.Exchanges.Count)
                     m_Wud.Producers.Add(p);
             }
+            m_Wud.TotalConsumedDataDocumentsExamined = m_Consumers.Count;
 
             // Write the Where Used object as a string.
             EgdDocumentAccessor accessor = new EgdDocumentAccessor();

@@ -5,9 +5,16 @@ namespace CalleRia.EgdConfig
     /// <summary>
     /// A format for one measurement system, with optional limits that each come with a Has flag.
     /// </summary>
-    public interface IEgdFormatSpecification: IEgdSymbolEnumerations
+    public interface IEgdFormatSpecification: IEgdSymbolEnumerations, QuataTro.Automation.IFormatSpecification
     {
         string Name { get; }
+
+        /// <summary>
+        /// Both base interfaces name these two; the EGD view is the one meant here.
+        /// </summary>
+        new IEgdSymbolEnumerationValue[] Enumerations { get; }
+
+        new bool HasEnumerations { get; }
 
         string MeasurementSystem { get; set; }
 

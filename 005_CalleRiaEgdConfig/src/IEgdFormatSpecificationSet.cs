@@ -8,7 +8,7 @@ namespace CalleRia.EgdConfig
     /// <summary>
     /// Holds format specifications keyed by measurement system name.
     /// </summary>
-    public interface IEgdFormatSpecificationSet : ICollection
+    public interface IEgdFormatSpecificationSet : ICollection, IFormatSpecificationSet
     {
         string Name { get; }
 

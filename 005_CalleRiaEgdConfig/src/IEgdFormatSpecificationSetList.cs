@@ -7,7 +7,7 @@ namespace CalleRia.EgdConfig
     /// <summary>
     /// Gathers every format specification set of one document, keyed by set name.
     /// </summary>
-    public interface IEgdFormatSpecificationSetList: ICollection
+    public interface IEgdFormatSpecificationSetList: ICollection, QuataTro.Automation.IFormatSpecificationSetList
     {
         /// <summary>
         /// Returns a string array of the master list of measurement systems for all the egd format spec sets in this egd file.

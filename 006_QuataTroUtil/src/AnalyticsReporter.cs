@@ -39,7 +39,7 @@ namespace QuataTro.Util
             
             // Version.Parse throws on a version string that is not dotted numbers, so Initialize
             // fails for such input.
-            var version = Version.Parse(appVersion);
+            var version = System.Version.Parse(appVersion);
             _UserAgent = string.Format("{0}/{1}.{2} ({3}; {4} bit)", Application.ProductName, version.Major, version.Minor, Environment.OSVersion.VersionString, Environment.Is64BitOperatingSystem ? "64" : "32");
 
             // If not specified in the configuration file, default to a secure connection.
@@ -100,8 +100,11 @@ namespace QuataTro.Util
                 // This is because the library only works against the .net framework on Windows 8,
                 // so the request is created by hand.
 
+                // An AnalyticsUrl setting in the configuration file replaces the service address.
                 string url;
-                if (_UseSecureConnection) {
+                if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["AnalyticsUrl"])) {
+                    url = ConfigurationManager.AppSettings["AnalyticsUrl"];
+                } else if (_UseSecureConnection) {
                     url = "https://ssl.google-analytics.com/collect";
                 } else {
                     url = "http://www.google-analytics.com/collect";

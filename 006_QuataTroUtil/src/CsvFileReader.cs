@@ -187,7 +187,8 @@ namespace QuataTro.Util{
             m_LineNumber = 0;
             // The field must be found here, because ReadNextLine reads it after every line to see
             // how that line ended.
-            _fi_charPos = m_Rdr.GetType().GetField("charPos", BindingFlags.Instance | BindingFlags.NonPublic);
+            _fi_charPos = m_Rdr.GetType().GetField("charPos", BindingFlags.Instance | BindingFlags.NonPublic)
+                ?? m_Rdr.GetType().GetField("_charPos", BindingFlags.Instance | BindingFlags.NonPublic); // Mono's name
         }
 
 
@@ -206,7 +207,8 @@ namespace QuataTro.Util{
             // record.
             int lastCharPosition;
             FieldInfo fieldInfo = m_Rdr.GetType().GetField
-                                        ("charBuffer", _bindingFlags);
+                                        ("charBuffer", _bindingFlags)
+                                ?? m_Rdr.GetType().GetField("_charBuffer", _bindingFlags);
             // The buffer array is fetched once; its last non-null char tells whether the previous
             // buffer fill ended in CR, for a line break split across fills.
             char[] charBuffer = (char[]) fieldInfo.GetValue(m_Rdr);

@@ -131,12 +131,10 @@ namespace QuataTro.Util
         public static bool DecodeFFAlarmID(ulong id, out ExternalAlertTypeEnum dt,
             out uint fdaaddressbase, out uint blockindex, out ushort relativeparameterindex)
         {
-            // The masks here do not mirror the encode layout, so decoding a value does not always
-            // give back the encoded inputs.
             dt = (ExternalAlertTypeEnum)(int)(id >> 56);
-            fdaaddressbase = (uint)((id >> 24) & 0x0000ffffff00);
-            blockindex = (uint)((id >> 16) & 0x00ffff);
-            relativeparameterindex = (ushort)(id & 0xff);
+            fdaaddressbase = (uint)((id >> 24) & 0xffffffff);
+            blockindex = (uint)((id >> 16) & 0xff);
+            relativeparameterindex = (ushort)(id & 0xffff);
 
             // Always returns false, whatever the id holds.
             return false;

@@ -111,8 +111,11 @@ namespace Tests.Egd
         [Fact]
         public void PutString_Checks()
         {
-            m_Client.PutString(EgdConfigDocType.ConsumedData, "10", Produced, true);
+            m_Client.PutString(EgdConfigDocType.ProducedData, "10", "<ProducedData EGDSpecVersion=", true);
             Assert.Equal(ConfigStatusCode.XML_PARSE_ERROR, m_Client.LastErrorCode);
+
+            m_Client.PutString(EgdConfigDocType.ConsumedData, "10", Produced, true);
+            Assert.Equal(ConfigStatusCode.DocTypeNotSupported, m_Client.LastErrorCode);
 
             m_Client.PutString(EgdConfigDocType.ProducedData, "11", Produced, true);
             Assert.Equal(ConfigStatusCode.INVALID_PRODUCER_ID, m_Client.LastErrorCode);

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.IO.Compression;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using CalleRia.EgdConfig;
@@ -76,17 +78,29 @@ namespace Tests.EgdServer
         {
             Put(5, "Turbine5");
 
-            Assert.True(File.Exists(ServerDir("Pending", "5", "ProducedData.xml")));
-            Assert.False(Directory.Exists(Path.Combine(m_Root, "local", "Pending", "5")));
+            // The server client starts on the Active documents.
+            Assert.True(File.Exists(ServerDir("Active", "5", "ProducedData.xml")));
+            Assert.False(Directory.Exists(Path.Combine(m_Root, "local", "Active", "5")));
             Assert.Contains("Turbine5", m_Client.GetString(EgdConfigDocType.ProducedData, "5"));
-            m_Client.Active = true;
+            m_Client.Active = false;
             Assert.Null(m_Client.GetString(EgdConfigDocType.ProducedData, "5"));
 
-            m_Client.Active = false;
+            m_Client.Active = true;
             m_Client.PutString(EgdConfigDocType.ProducedData, "5", Produced(5, "Turbine5b"), false);
             Assert.Equal(ConfigStatusCode.DOCUMENT_EXISTS, m_Client.LastErrorCode);
             m_Client.PutString(EgdConfigDocType.ProducedData, "5", Produced(5, "Turbine5b"), true);
             Assert.Contains("Turbine5b", m_Client.GetString(EgdConfigDocType.ProducedData, "5"));
+        }
+
+        [Fact]
+        public void SameConfigTimeIsNotModified()
+        {
+            Put(5, "Turbine5");
+            EgdCfgClient client = (EgdCfgClient)m_Client;
+
+            Assert.Null(client.GetString(EgdConfigDocType.ProducedData, 5, new EgdTimeSpec(1000, 0)));
+            Assert.Equal(ConfigStatusCode.NotModified, client.LastErrorCode);
+            Assert.Contains("Turbine5", client.GetString(EgdConfigDocType.ProducedData, 5, new EgdTimeSpec(999, 0)));
         }
 
         [Fact]
@@ -99,7 +113,7 @@ namespace Tests.EgdServer
             m_Client.PutFile(EgdConfigDocType.ProducedData, "7", file, false);
 
             Assert.False(m_Client.IsError(), m_Client.LastError.ToString());
-            Assert.Equal(File.ReadAllText(file), File.ReadAllText(ServerDir("Pending", "7", "ProducedData.xml")));
+            Assert.Equal(File.ReadAllText(file), File.ReadAllText(ServerDir("Active", "7", "ProducedData.xml")));
         }
 
         [Fact]
@@ -110,12 +124,12 @@ namespace Tests.EgdServer
             Put(8, "Turbine8");
 
             Assert.True(m_Client.DeleteFile(EgdConfigDocType.ProducedData, "5"), m_Client.LastError.ToString());
-            Assert.False(File.Exists(ServerDir("Pending", "5", "ProducedData.xml")));
+            Assert.False(File.Exists(ServerDir("Active", "5", "ProducedData.xml")));
             Assert.True(m_Client.DeleteDevice("6"), m_Client.LastError.ToString());
-            Assert.False(Directory.Exists(ServerDir("Pending", "6")));
-            Assert.True(Directory.Exists(ServerDir("Pending", "8")));
+            Assert.False(Directory.Exists(ServerDir("Active", "6")));
+            Assert.True(Directory.Exists(ServerDir("Active", "8")));
             Assert.True(m_Client.DeleteAllDevices(), m_Client.LastError.ToString());
-            Assert.Empty(Directory.GetDirectories(ServerDir("Pending")));
+            Assert.Empty(Directory.GetDirectories(ServerDir("Active")));
         }
 
         [Fact]
@@ -129,6 +143,21 @@ namespace Tests.EgdServer
             Assert.False(m_Client.IsError(), m_Client.LastError.ToString());
             Assert.Contains("Turbine5", summary);
             Assert.Contains("Turbine6", summary);
+        }
+
+        [Fact]
+        public void BackupIsZippedByTheServer()
+        {
+            Put(5, "Turbine5");
+            Put(6, "Turbine6");
+            string zip = Path.Combine(m_Root, "backup.zip");
+
+            Assert.True(((EgdCfgClient)m_Client).BackupDocuments(zip, new uint[] { 5 }, null), m_Client.LastError.ToString());
+
+            using (ZipArchive archive = ZipFile.OpenRead(zip))
+            {
+                Assert.Equal(new[] { "5/ProducedData.xml" }, archive.Entries.Select(e => e.FullName.Replace('\\', '/')));
+            }
         }
 
         [Fact]
@@ -149,7 +178,7 @@ namespace Tests.EgdServer
             }
             finally
             {
-                m_Client.Server.DeleteRegistryValues();
+                ((EgdHttpClient)m_Client.Server).DeleteRegistryValues();
                 other.Dispose();
             }
         }
@@ -165,7 +194,7 @@ namespace Tests.EgdServer
             m_Client.PutString(EgdConfigDocType.ProducedData, "9", Produced(9, "Local9"), true);
             m_Client.UseServer = true;
             Assert.True(m_Client.SyncLocalToServer(EgdConfigDocType.ProducedData, "9"), m_Client.LastError.ToString());
-            Assert.Contains("Local9", File.ReadAllText(ServerDir("Pending", "9", "ProducedData.xml")));
+            Assert.Contains("Local9", File.ReadAllText(ServerDir("Active", "9", "ProducedData.xml")));
         }
 
         [Fact]

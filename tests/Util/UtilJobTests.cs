@@ -1,0 +1,307 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
+using Microsoft.Win32;
+using QuataTro.Automation;
+using QuataTro.Util;
+using QuataTro.Util.CertificateManagement;
+using Xunit;
+
+[assembly: Tests.Util.QuataTroPluginList("Tests.Util.SamplePlugin,Tests.Util.OldPlugin")]
+
+namespace Tests.Util
+{
+    // Plugin attributes are matched by name only; a plugin assembly declares its own.
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public class QuataTroPluginList : Attribute
+    {
+        public QuataTroPluginList(string types) { }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class QuataTroPlugin : Attribute
+    {
+        public string Name, ToolType, Role, MinimumToolVersion, MaximumToolVersion, FactoryTypeName;
+        public int FeatureFlags;
+    }
+
+    [QuataTroPlugin(Name = "Sample", ToolType = "Editor", Role = "Viewer", MinimumToolVersion = "02.00", FactoryTypeName = "Tests.Util.SamplePluginFactory")]
+    public class SamplePlugin
+    {
+        public IQuataTroPluginHost Host;
+    }
+
+    [QuataTroPlugin(Name = "Old", ToolType = "Editor", Role = "Viewer", MaximumToolVersion = "01.00", FactoryTypeName = "Tests.Util.SamplePluginFactory")]
+    public class OldPlugin { }
+
+    public class SamplePluginFactory
+    {
+        public object CreatePlugin(IQuataTroPluginHost host) { return new SamplePlugin { Host = host }; }
+    }
+
+    public class Node : ICloneable
+    {
+        public string Name;
+        public Node Next;
+        [CloneReferenceShallow] public Node Shared;
+        public object Clone() { return MemberwiseClone(); }
+    }
+
+    public class WindowSettings : CurrentUserSettings
+    {
+        public string Title = "";
+        public int Width;
+        public WindowSettings() : base(@"UtilTests\Window") { }
+    }
+
+    public class UtilJobTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "utiljob_" + Guid.NewGuid().ToString("N"));
+
+        public UtilJobTests() { Directory.CreateDirectory(m_Dir); }
+
+        public void Dispose() { try { Directory.Delete(m_Dir, true); } catch { } }
+
+        // U9
+        [Fact]
+        public void Settings_SavedAndLoaded()
+        {
+            WindowSettings s = new WindowSettings { Title = "Main", Width = 640 };
+            s.Save();
+            Settings.Persist();
+            Assert.Contains("640", File.ReadAllText(FileUtils.PerUserApplicationSettingsFilePath));
+
+            WindowSettings loaded = new WindowSettings();
+            loaded.Load();
+            Assert.Equal("Main", loaded.Title);
+            Assert.Equal(640, loaded.Width);
+
+            // A value missing from the settings file is taken from the registry (Mono's here).
+            RegSettingsCU reg = new RegSettingsCU(@"UtilTests\Legacy");
+            reg.SetValue("Width", "800");
+            try
+            {
+                LegacySettings legacy = new LegacySettings();
+                legacy.Load();
+                Assert.Equal(800, legacy.Width);
+                Assert.Equal("800", new RegSettingsCU(@"UtilTests\Legacy", false).GetValue("Width"));
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(reg.Key.Name.Substring(Registry.CurrentUser.Name.Length + 1));
+            }
+        }
+
+        public class LegacySettings : CurrentUserSettings
+        {
+            public int Width;
+            public LegacySettings() : base(@"UtilTests\Legacy") { }
+        }
+
+        // U10
+        [Fact]
+        public void Converters_ParseAndFormat()
+        {
+            Int32ConverterEx ic = new Int32ConverterEx("D3") { ConvertBlankToNegative = true };
+            Assert.Equal("007", ic.ConvertTo(null, null, 7, typeof(string)));
+            Assert.Equal("", ic.ConvertTo(null, null, -1, typeof(string)));
+            Assert.Equal(-1, ic.ConvertFrom(null, null, ""));
+            Assert.Throws<GEException>(() => ic.ConvertFrom(null, null, "-5"));
+
+            DecimalToHexStringConverter hc = new DecimalToHexStringConverter();
+            Assert.Equal("31", hc.ConvertFrom(null, null, "0x1F"));
+            Assert.Equal("0x0000001F", hc.ConvertTo(null, null, "31", typeof(string)));
+
+            Color c = (Color)new ColorConverterEx().ConvertFrom(null, null, "Color [A=10, R=1, G=2, B=3]");
+            Assert.Equal(Color.FromArgb(10, 1, 2, 3), c);
+
+            StringSelectConverterWithGetChoiceHandler sc = new StringSelectConverterWithGetChoiceHandler(() => new[] { "b", "a" }, false, true);
+            Assert.Equal(new object[] { "a", "b" }, new ArrayList(sc.GetStandardValues(null)).ToArray());
+        }
+
+        // U11
+        [Fact]
+        public void GraphCopy_KeepsCyclesAndShallowReferences()
+        {
+            Node shared = new Node { Name = "shared" };
+            Node a = new Node { Name = "a", Shared = shared };
+            Node b = new Node { Name = "b", Next = a };
+            a.Next = b;
+            ArrayList copy = ObjectGraphCopier.CopyFullGraph(new ArrayList { a });
+            Node a2 = (Node)copy[0];
+            Assert.NotSame(a, a2);
+            Assert.NotSame(b, a2.Next);
+            Assert.Same(a2, a2.Next.Next);
+            Assert.Same(shared, a2.Shared);
+
+            Assert.IsType<StringBuilder>(ObjectCreator.CreateInstance("System.Text.StringBuilder", "mscorlib"));
+            Assert.Null(ObjectCreator.CreateInstance("No.Such.Type", "mscorlib"));
+        }
+
+        // U12
+        [Fact]
+        public void Plugins_FoundByAttributesAndCreated()
+        {
+            GenericPluginHost host = new GenericPluginHost("Host", new List<string> { "Editor" }, new List<string> { "Viewer" }, "03.00", 0, 0, null);
+            List<PluginInfo> plugins = new List<PluginInfo>();
+            PluginHelper.EnumeratePluginsInAssembly(plugins, typeof(UtilJobTests).Assembly, host);
+            PluginInfo info = Assert.Single(plugins);
+            Assert.Equal("Sample", info.Name);
+            SamplePlugin plugin = (SamplePlugin)PluginHelper.InstancePlugin(info, host);
+            Assert.Same(host, plugin.Host);
+        }
+
+        // U13
+        [Fact]
+        public void Tagouts_RoundTripThroughXml()
+        {
+            TagoutContainer c = new TagoutContainer();
+            c.FullyQualifiedTagoutStatusVariable = "Pump1/Status";
+            TagoutInfo t = new TagoutInfo(c) { User = "ann", TagNumber = "T1", Description = "valve" };
+            c.TagOuts.Add(t);
+            Assert.Equal("Pump1_Status" + EvletroUtils.CRC.CalcCrc32(Encoding.UTF8.GetBytes("Pump1/Status")) + ".XML", c.FileName);
+
+            string file = Path.Combine(m_Dir, "sub", c.FileName);
+            c.Save(file);
+            TagoutContainer back = new TagoutContainer();
+            back.Open(file);
+            Assert.Equal("Pump1/Status", back.FullyQualifiedTagoutStatusVariable);
+            TagoutInfo t2 = Assert.Single(back.TagOuts);
+            Assert.Equal("ann", t2.User);
+            Assert.Equal("valve", t2.Description);
+            Assert.True(back.Equals(c));
+            Assert.True(back.TagOuts.CheckForDuplicateUser("ANN", "bob"));
+        }
+
+        // U14
+        [Fact]
+        public void Simulation_ModelsLoadedFromConfig()
+        {
+            string xml = "<Config xmlns=\"http://ixvazo.com/OTS/\"><Device Name=\"M1\" DeviceType=\"Dynsim\" Period=\"250\">" +
+                "<Variable Name=\"Speed\" DataType=\"REAL\" Unit=\"rpm\" RangeHigh=\"3600\" Access=\"ReadWrite\"/>" +
+                "<Variable Name=\"Table[3,4]\" DataType=\"DINT\"/>" +
+                "<Address IPAddress=\"127.0.0.1\" SubnetMask=\"255.0.0.0\" NetworkName=\"UDH\"/></Device></Config>";
+            string file = Path.Combine(m_Dir, "sim.cfg");
+            using (RijndaelManaged aes = new RijndaelManaged())
+            using (FileStream fs = File.Create(file))
+            using (CryptoStream cs = new CryptoStream(fs, aes.CreateEncryptor(new byte[16], new byte[16]), CryptoStreamMode.Write))
+            {
+                byte[] bytes = Encoding.UTF8.GetBytes(xml);
+                cs.Write(bytes, 0, bytes.Length);
+            }
+
+            SimulationConfigInfo sim = new SimulationConfigInfo();
+            Assert.True(sim.Load(file));
+            Assert.Equal(ModelType.DYNSIM, sim.GetModelType("M1"));
+            Assert.Equal(250, sim.GetMinimumPeriod("M1"));
+            Assert.Equal(IPAddress.Loopback, sim.GetIPAddress("M1"));
+            Assert.Equal("UDH", sim.GetNetworkName("M1"));
+            IDictionary<string, IVariable> vars = sim.GetVariables("M1");
+            Assert.Equal("rpm", vars["Speed"].Units);
+            Assert.Equal(Access.ReadWrite, ((ModelVariable)vars["Speed"]).Access);
+            ModelVariable table = (ModelVariable)vars["Table"];
+            Assert.True(table.IsMultidimensional);
+            Assert.Equal(4, table.ColCnt);
+            Assert.Equal(ModelType.Unknown, sim.GetModelType("M2"));
+        }
+
+        // U16
+        [Fact]
+        public void HtmlReport_GridAndHeadingRendered()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("EntryNo", typeof(int));
+            table.Columns.Add("Name", typeof(string));
+            table.Rows.Add(1, "zulu");
+            table.Rows.Add(2, "alpha & co");
+            DataView view = new DataView(table) { Sort = "Name" };
+            ReportDataGrid grid = new ReportDataGrid { DataSource = view };
+            grid.DataBind();
+            StringWriter sw = new StringWriter();
+            HtmlTextWriterEx html = new HtmlTextWriterEx(sw);
+            html.WriteHeadingEx("Alarms", true, false);
+            grid.RenderControl(html);
+            string text = sw.ToString();
+            Assert.Matches(@"^<h2>\s*<center>\s*Alarms\s*</center>\s*</h2>", text);
+            Assert.True(text.IndexOf("alpha &amp; co") < text.IndexOf("zulu"));
+            Assert.Equal("Report1.aspx", ReportHtmlFileInfo.GetFileNameFromUrl(@"http://host/dir\Report1.aspx?sort=Name"));
+        }
+
+        // U18
+        [Fact]
+        public void Certificates_CapabilityAndValidation()
+        {
+            // Self-signed, subject "CN=ann, DC=plant", client authentication and the Set capability OID.
+            X509Certificate2 cert = new X509Certificate2(Convert.FromBase64String(
+                "MIICZjCCAc+gAwIBAgIUUlxTzove4/h7iz/97lHKiYyIGDMwDQYJKoZIhvcNAQELBQAwJTEMMAoGA1UEAwwDYW5uMRUwEwYKCZImiZPyLGQBGRYFcGxhbnQwHhcNMjYxMjEzMTUwNzUwWhcNMzYxMjEwMTUwNzUwWjAlMQwwCgYDVQQDDANhbm4xFTATBgoJkiaJk/IsZAEZFgVwbGFudDCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEA9AoMaEM2rK5yAvqZxX0REiZzzQjxZOW9UjMMGj4sdotrzqFUsShk2v/oCwbNzmF8U4RXUY3qmSM8WesiF2AQcxEfxJo+hwn5KUgXsbE6Hr0uFSP/PayLwfY2v1yEKyH0GlNMXtOX8TapjIxHTfln2YUwB9MAVF4WiyAxe3pd1oUCAwEAAaOBkjCBjzAdBgNVHQ4EFgQUEbgzopiFBojYNHm3D4eV3WS/XMUwHwYDVR0jBBgwFoAUEbgzopiFBojYNHm3D4eV3WS/XMUwDwYDVR0TAQH/BAUwAwEB/zA8BgNVHSUENTAzBggrBgEFBQcDAgYnKwYBBAGCNxUIhNn9OYPAyWWDnZEghs3POYHk2T2BJYS0umiFoZQ9MA0GCSqGSIb3DQEBCwUAA4GBAIUvQhVPU9CeGQaG9zZMrMYld/OctY5cbq4TJ8g/9F4ouMzsihW0OUPt2ewndKppg5esBbwufXJBewuUffjW6o6hvhlGJVbb0FMCk4NQg7NbQyjqIfLqAsTCmzjdFy8NfKgzgA5cCrVsDooFPJa6Lt/PkRfV6/e3zMqRYbRq6dY3"));
+            Assert.Equal(CertificateCapability.Set, cert.Capability());
+
+            X509Certificate2 found = null;
+            GEException ex = Assert.Throws<GEException>(() =>
+                SecurityCertificate.GetAndValidateCertificateFromCollection(new X509Certificate2Collection(cert), "ann", "ca", "otherdomain", ref found));
+            Assert.Contains("otherdomain", ex.Message);
+            ex = Assert.Throws<GEException>(() =>
+                SecurityCertificate.GetAndValidateCertificateFromCollection(new X509Certificate2Collection(cert), "ann", "ann", "plant", ref found));
+            Assert.Contains("ann", ex.Message);
+            Assert.Null(found);
+            Assert.Throws<GEException>(() => SecurityCertificate.SelectBestClientCertificate("", "ca", "plant", ref found));
+        }
+
+        // U19
+        [Fact]
+        public void Helpers_HexStackAndStrings()
+        {
+            Assert.Equal(new byte[] { 0x0A, 0x1F }, AsciiHex.ToHex("0a1F"));
+            Assert.Equal("0A1F", AsciiHex.ToAscii(new byte[] { 0x0A, 0x1F }));
+            Assert.Equal(new ushort[] { 0x1234 }, AsciiHex.ToHex16("3412"));
+            Assert.Throws<GEException>(() => AsciiHex.ToHex("ABC"));
+
+            StackEx stack = new StackEx(2);
+            stack.Push(1);
+            stack.Push(2);
+            stack.Push(3);
+            Assert.Equal(new object[] { 3, 2 }, stack.ToArray());
+
+            Assert.Equal(12, Utils.ParseArrayIndex("a[12]"));
+            Assert.Equal(-1, Utils.ParseArrayIndex("a[]"));
+            Assert.Equal(2, Utils.NumberOfOccurrences("aa", "aaa"));
+            Assert.True(Utils.StringContainsNonAsciiCharacters("naïve"));
+
+            Vector2D v = new Vector2D(3, 4) - new Vector2D(0, 0);
+            Assert.Equal(25, Vector2D.Squared(v));
+
+            int[] data = { 5, 1, 4 };
+            Sort<int>.QuickSort(data, Comparer<int>.Default);
+            Assert.Equal(new[] { 1, 4, 5 }, data);
+        }
+
+        // U20
+        [Fact]
+        public void Analytics_PostsToTheConfiguredLocalAddress()
+        {
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:18931/collect/");
+                listener.Start();
+                var pending = listener.GetContextAsync();
+                AnalyticsReporter.Initialize("UA-TEST", "UtilTests", "1.2");
+                Assert.True(pending.Wait(10000));
+                HttpListenerContext ctx = pending.Result;
+                string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
+                ctx.Response.Close();
+                Assert.Equal("POST", ctx.Request.HttpMethod);
+                Assert.Contains("tid=UA-TEST&an=UtilTests&av=1.2", body);
+                Assert.Contains("t=event&ec=ApplicationLifecycle&ea=Start", body);
+                Assert.False(AnalyticsReporter.Initialize("UA-TEST", "UtilTests", "1.2"));
+            }
+        }
+    }
+}
