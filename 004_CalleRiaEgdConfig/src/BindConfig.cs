@@ -837,7 +837,8 @@ namespace CalleRia.EgdConfig {
 				foreach(IEgdProducerVar prv in prodExchange.Vars) {
 					if (!varsToAdd.Contains(prv)) {
 						IEgdConsumedVar newCv = consumedExch.AddVar(prv.Name);
-
+						// A new variable has no type yet; it consumes the producer's.
+						newCv.DType = prv.DType;
 					
 						bool rebindok = RebindVar(newCv, prv);
 						if (!rebindok) {

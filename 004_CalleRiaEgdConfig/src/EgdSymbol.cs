@@ -900,9 +900,10 @@ namespace CalleRia.EgdConfig
 			if (extensionCode == "SymbolInfo")
 			{
 				m_SymInfo = new BrabeLorSymInfo();
-				// Moves onto the inner BrabeLorSymInfo element before importing it.
-				reader.NextChild();
+				// Moves onto the inner BrabeLorSymInfo element, imports it and leaves the extension element.
+				reader.FirstChild();
 				reader.Import(m_SymInfo);
+				reader.NextChild();
 				discardConfigExtension = true;
 				return true;
 			}

@@ -77,7 +77,7 @@ namespace QuataTro.Util
 
         /// <summary>
         /// The fields and/or read-write properties to persist. Delegates are left out, and the
-        /// hidden field of an auto-property stands for the property.
+        /// hidden field of a settable auto-property stands for the property.
         /// </summary>
         public MemberInfo[] GetMembers(Type type, object obj)
         {
@@ -92,7 +92,7 @@ namespace QuataTro.Util
                     if (end > 0)
                     {
                         PropertyInfo pi = type.GetProperty(fi.Name.Substring(1, end - 1), m_BindingFlags);
-                        if (pi != null && !m_DoProperties)
+                        if (pi != null && pi.CanWrite && !m_DoProperties)
                             members.Add(pi);
                         continue;
                     }

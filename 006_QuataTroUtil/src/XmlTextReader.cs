@@ -395,7 +395,7 @@ namespace QuataTro.Util
         /// <summary>
         /// The first error reported since it was last cleared, or null.
         /// </summary>
-        public XmlParseException FirstError
+        internal XmlParseException FirstError
         {
             get { return m_FirstError; }
             set { m_FirstError = value; }

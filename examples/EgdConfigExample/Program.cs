@@ -7,19 +7,26 @@ using EgdCfgClientLibrary;
 //   EgdConfigExample <repository folder> <command> [args]
 // commands: put <file> [pid] [overwrite]   (the document type is the file name up to its first '.', e.g. ProducedData.xml)
 //           get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip>
+//           unused <pid> | whereused <pid> [variable] | compare <file> <pid>   (the file against the repository's copy)
+//           bind <pid> | validate <pid> <doctype>
 static class Program
 {
+    const string Usage = "usage: EgdConfigExample <repository folder> put <file> [pid] [overwrite] | get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip> | unused <pid> | whereused <pid> [variable] | compare <file> <pid> | bind <pid> | validate <pid> <doctype>";
+
     static int Main(string[] args)
     {
         if (args.Length < 2)
         {
-            Console.Error.WriteLine("usage: EgdConfigExample <repository folder> put <file> [pid] [overwrite] | get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip>");
+            Console.Error.WriteLine(Usage);
             return 2;
         }
         IEgdCfgClient client = new EgdClassFactory().CreateEgdCfgClient();
         client.UseServer = false;
         client.LocalRootDirectory = Path.GetFullPath(args[0]);
         string result = null;
+        // The reports answer through their own LastError.
+        Func<bool> isError = client.IsError;
+        Func<IConfigStatus> lastError = () => client.LastError;
         switch (args[1])
         {
             case "put":
@@ -44,14 +51,44 @@ static class Program
                 // Backup is not on the COM interface: the engine's client class offers it.
                 result = ((CalleRia.EgdConfig.EgdCfgClient)client).BackupDocuments(Path.GetFullPath(args[2])).ToString();
                 break;
+            case "unused":
+                IUnusedProducedData unused = new EgdClassFactory().CreateUnusedProducedData();
+                unused.GetSingleProducerUnusedProducedData(client, args[2]);
+                (isError, lastError, result) = (unused.IsError, () => unused.LastError, unused.XmlUnusedContent);
+                break;
+            case "whereused":
+                IWhereUsedProducedData whereUsed = new EgdClassFactory().CreateWhereUsedProducedData();
+                if (args.Length > 3)
+                    whereUsed.SingleProducerSingleVariableWhereUsed(client, args[2], args[3]);
+                else
+                    whereUsed.SingleProducerWhereUsed(client, args[2]);
+                (isError, lastError, result) = (whereUsed.IsError, () => whereUsed.LastError, whereUsed.XmlWhereUsed);
+                break;
+            case "compare":
+                // TextDifferences is not on the COM interface: the engine's class offers it.
+                var compare = (CalleRia.EgdConfig.CompareConfig)new EgdClassFactory().CreateCompareConfig();
+                compare.CompareUsingClient(client, args[2], args[3], DocType(Path.GetFileName(args[2]).Split('.')[0]));
+                (isError, lastError, result) = (compare.IsError, () => compare.LastError, compare.Count + " difference(s)\n" + compare.TextDifferences);
+                break;
+            case "bind":
+                IBindConfig bind = new EgdClassFactory().CreateBindConfig();
+                bind.BindDocFromServer(client, args[2]);
+                (isError, lastError, result) = (bind.IsError, () => bind.LastError, string.Join("\n", bind.ValidationResults().Concat(new[] { bind.ConsumedDocXMLString })));
+                break;
+            case "validate":
+                IValidate validate = new EgdClassFactory().CreateValidate();
+                validate.ValidateDocFromServer(client, DocType(args[3]), args[2]);
+                (isError, lastError, result) = (validate.IsError, () => validate.LastError,
+                    validate.ValidationErrorQty + " error(s), " + validate.ValidationWarningQty + " warning(s)\n" + validate.XmlValidationResults);
+                break;
             default:
-                Console.Error.WriteLine("unknown command " + args[1]);
+                Console.Error.WriteLine(Usage);
                 return 2;
         }
-        Console.WriteLine("LastError: " + (client.IsError() ? client.LastErrorCode + " (" + (int)client.LastErrorCode + ") " + client.LastError.DebugMsg : "none"));
+        Console.WriteLine("LastError: " + (isError() ? lastError().ErrorCode + " (" + (int)lastError().ErrorCode + ") " + lastError().DebugMsg : "none"));
         if (result != null)
             Console.WriteLine(result);
-        return client.IsError() ? 1 : 0;
+        return isError() ? 1 : 0;
     }
 
     static EgdConfigDocType DocType(string name)

@@ -82,8 +82,10 @@ namespace Tests.Egd
             Assert.Equal(Produced, File.ReadAllText(copy));
 
             m_Client.Active = true;
-            Assert.Null(m_Client.GetString(EgdConfigDocType.ProducedData, "10"));
-            Assert.True(m_Client.IsError());
+            Assert.Null(m_Client.GetString(EgdConfigDocType.ProducedData, "10"));   // only Pending holds it
+            Assert.Equal(ConfigStatusCode.INVALID_PRODUCER_ID, m_Client.LastErrorCode);
+            Put(EgdConfigDocType.ProducedData, "10", Produced);
+            Assert.True(File.Exists(Path.Combine(m_Root, "Active", "10", "ProducedData.xml")));
         }
 
         [Fact]
@@ -97,15 +99,20 @@ namespace Tests.Egd
             {
                 IStandardEgdXmlDocument doc = EgdDocumentAccessor.CreateEmptyObject(type);
                 Assert.NotNull(doc);
-                var withId = doc.GetType().GetProperty("ProducerId");
                 if (doc.MustHaveProducerId)
-                    withId.SetValue(doc, 7u);
+                    doc.GetType().GetProperty("ProducerId").SetValue(doc, 7u);
                 client.PutObject(doc, type, 7, true);
                 Assert.False(client.IsError(), type + ": " + client.LastErrorCode + " " + client.LastError.DebugMsg);
                 IStandardEgdXmlDocument back = client.GetObject(type, 7);
                 Assert.False(client.IsError(), type + ": " + client.LastErrorCode + " " + client.LastError.DebugMsg);
                 Assert.Equal(type, back.DocType);
             }
+            Assert.Equal(9, ((IEgdConfigurationSummary)client.GetObject(EgdConfigDocType.ConfigurationSummary, 0)).NodeSummaries[7u].Documents.Count);
+
+            // a device's addresses come back from the written GuiDevice
+            Put(EgdConfigDocType.GuiDevice, "10", Gui);
+            client.PutObject(client.GetObject(EgdConfigDocType.GuiDevice, 10), EgdConfigDocType.GuiDevice, 10, true);
+            Assert.Equal(1, ((IEgdGuiDevice)client.GetObject(EgdConfigDocType.GuiDevice, 10)).IPAddresses.Count);
         }
 
         [Fact]

@@ -66,7 +66,7 @@ namespace Tests.EgdDevice
             IEgdProfile profile = (IEgdProfile)config.GetObject(EgdConfigDocType.EGDProfile, 10);
             IEgdGuiDevice gui = (IEgdGuiDevice)config.GetObject(EgdConfigDocType.GuiDevice, 10);
             gui.IPAddresses[0].ConfigurationPort = (uint)m_Port;   // the device's configuration port (7937 unless set)
-            EgdDevice device = new EgdDevice();
+            CalleRia.EgdConfig.EgdDevice device = new CalleRia.EgdConfig.EgdDevice();
 
             using (EgdHttpDeviceClient client = new EgdHttpDeviceClient { Active = true })
             {

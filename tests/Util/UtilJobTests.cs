@@ -242,7 +242,11 @@ namespace Tests.Util
             // Self-signed, subject "CN=ann, DC=plant", client authentication and the Set capability OID.
             X509Certificate2 cert = new X509Certificate2(Convert.FromBase64String(
                 "MIICZjCCAc+gAwIBAgIUUlxTzove4/h7iz/97lHKiYyIGDMwDQYJKoZIhvcNAQELBQAwJTEMMAoGA1UEAwwDYW5uMRUwEwYKCZImiZPyLGQBGRYFcGxhbnQwHhcNMjYxMjEzMTUwNzUwWhcNMzYxMjEwMTUwNzUwWjAlMQwwCgYDVQQDDANhbm4xFTATBgoJkiaJk/IsZAEZFgVwbGFudDCBnzANBgkqhkiG9w0BAQEFAAOBjQAwgYkCgYEA9AoMaEM2rK5yAvqZxX0REiZzzQjxZOW9UjMMGj4sdotrzqFUsShk2v/oCwbNzmF8U4RXUY3qmSM8WesiF2AQcxEfxJo+hwn5KUgXsbE6Hr0uFSP/PayLwfY2v1yEKyH0GlNMXtOX8TapjIxHTfln2YUwB9MAVF4WiyAxe3pd1oUCAwEAAaOBkjCBjzAdBgNVHQ4EFgQUEbgzopiFBojYNHm3D4eV3WS/XMUwHwYDVR0jBBgwFoAUEbgzopiFBojYNHm3D4eV3WS/XMUwDwYDVR0TAQH/BAUwAwEB/zA8BgNVHSUENTAzBggrBgEFBQcDAgYnKwYBBAGCNxUIhNn9OYPAyWWDnZEghs3POYHk2T2BJYS0umiFoZQ9MA0GCSqGSIb3DQEBCwUAA4GBAIUvQhVPU9CeGQaG9zZMrMYld/OctY5cbq4TJ8g/9F4ouMzsihW0OUPt2ewndKppg5esBbwufXJBewuUffjW6o6hvhlGJVbb0FMCk4NQg7NbQyjqIfLqAsTCmzjdFy8NfKgzgA5cCrVsDooFPJa6Lt/PkRfV6/e3zMqRYbRq6dY3"));
-            Assert.Equal(CertificateCapability.Set, cert.Capability());
+            // Mono formats the usage as "Unknown Key Usage (1.3.6.1.5.5.7.3.2)"; the name is a setting.
+            string clientAuth = X509Certificate2Extensions.ClientAuthenticationExtensionName;
+            X509Certificate2Extensions.ClientAuthenticationExtensionName = "1.3.6.1.5.5.7.3.2";
+            try { Assert.Equal(CertificateCapability.Set, cert.Capability()); }
+            finally { X509Certificate2Extensions.ClientAuthenticationExtensionName = clientAuth; }
 
             X509Certificate2 found = null;
             GEException ex = Assert.Throws<GEException>(() =>
@@ -292,8 +296,10 @@ namespace Tests.Util
                 listener.Prefixes.Add("http://127.0.0.1:18931/collect/");
                 listener.Start();
                 var pending = listener.GetContextAsync();
+                JalmeDor.Create("x","y"); JalmeDor.TraceSwitch.Level = System.Diagnostics.TraceLevel.Verbose;
+                var dbg = new StringWriter(); System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(dbg));
                 AnalyticsReporter.Initialize("UA-TEST", "UtilTests", "1.2");
-                Assert.True(pending.Wait(10000));
+                Assert.True(pending.Wait(10000), dbg.ToString());
                 HttpListenerContext ctx = pending.Result;
                 string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
                 ctx.Response.Close();
