@@ -277,8 +277,8 @@ namespace CalleRia.EgdConfig
 
 			IConfigStatus status = GetDocFromDevice(docType, producerId, clientConfigTime, egdProfile, egdGuiDevice, seedBestAddress);
 
-			// If we got the document from the device without an error, just return.
-			if (status.ErrorCode == ConfigStatusCode.Success)
+			// If we got the document from the device without an error, or no repository copy is wanted, just return.
+			if (status.ErrorCode == ConfigStatusCode.Success || !getRepositoryDocUponFailure)
 			{
 				return status;
 			}

@@ -9,9 +9,12 @@ using EgdCfgClientLibrary;
 //           get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip>
 //           unused <pid> | whereused <pid> [variable] | compare <file> <pid>   (the file against the repository's copy)
 //           bind <pid> | validate <pid> <doctype>
+//           tools register <name> <program> [single] | tools list | tools unregister <name> | tools launch <pid> [args]   (the device's GuiDevice ToolName)
+//           device <address:port> <pid>   (the device's active documents; its EGDProfile and GuiDevice come from the repository)
+//           aliases [csv]   (symbol table aliases plus a CSV of alias,variable under a header line; kept in <repository>/VariableAliases.xml)
 static class Program
 {
-    const string Usage = "usage: EgdConfigExample <repository folder> put <file> [pid] [overwrite] | get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip> | unused <pid> | whereused <pid> [variable] | compare <file> <pid> | bind <pid> | validate <pid> <doctype>";
+    const string Usage = "usage: EgdConfigExample <repository folder> put <file> [pid] [overwrite] | get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip> | unused <pid> | whereused <pid> [variable] | compare <file> <pid> | bind <pid> | validate <pid> <doctype> | tools register <name> <program> [single] | tools list | tools unregister <name> | tools launch <pid> [args] | device <address:port> <pid> | aliases [csv]";
 
     static int Main(string[] args)
     {
@@ -80,6 +83,41 @@ static class Program
                 validate.ValidateDocFromServer(client, DocType(args[3]), args[2]);
                 (isError, lastError, result) = (validate.IsError, () => validate.LastError,
                     validate.ValidationErrorQty + " error(s), " + validate.ValidationWarningQty + " warning(s)\n" + validate.XmlValidationResults);
+                break;
+            case "tools":
+                IToolSupport tools = new EgdClassFactory().CreateToolSupport();
+                if (args[2] == "register")
+                    tools.RegisterTool(args[3], Path.GetFullPath(args[4]), args.Contains("single"), Path.GetFileNameWithoutExtension(args[4]));
+                else if (args[2] == "unregister")
+                    tools.UnRegisterTool(args[3]);
+                else if (args[2] == "launch")
+                    tools.LaunchToolByProducerID(client, string.Join(" ", args.Skip(4)), args[3]);
+                else
+                    result = string.Join("\n", tools.GetToolsRegistered().Select(t => t + " " + tools.GetAppPath(t) + (tools.IsSingleInstance(t) ? " (single instance)" : "")));
+                (isError, lastError) = (tools.IsError, () => tools.LastError);
+                break;
+            case "device":
+                // The seed address carries the device's configuration port (7937 unless given).
+                string[] hostPort = args[2].Split(':');
+                var seed = new CalleRia.EgdConfig.EgdIPAddress("", hostPort[0]) { ConfigurationPort = hostPort.Length > 1 ? uint.Parse(hostPort[1]) : 7937 };
+                var device = new CalleRia.EgdConfig.EgdDevice();
+                using (var deviceClient = new CalleRia.EgdConfig.EgdHttpDeviceClient { Active = true })
+                    foreach (EgdConfigDocType docType in new[] { EgdConfigDocType.GuiDevice, EgdConfigDocType.EGDProfile, EgdConfigDocType.ProducedData, EgdConfigDocType.ConsumedData, EgdConfigDocType.SymbolTable })
+                    {
+                        IConfigStatus status = deviceClient.GetDocFromDevice(docType, uint.Parse(args[3]), null, (CalleRia.EgdConfig.IEgdRepositoryReader)client, false, seed);
+                        Console.WriteLine(docType + ": " + status.ErrorCode + (status.ErrorCode == ConfigStatusCode.Success ? "\n" + deviceClient.ReturnXml : " " + status.DebugMsg));
+                        if (status.ErrorCode == ConfigStatusCode.Success)
+                            device[docType] = deviceClient.ReturnObject;
+                    }
+                result = "device " + device.Name + " (" + device.ProducerId + ")";
+                break;
+            case "aliases":
+                var aliases = new QuataTro.Util.VariableAliasDictionary((CalleRia.EgdConfig.IEgdRepositoryReader)client, null, false,
+                    Path.Combine(client.LocalRootDirectory, QuataTro.Util.VariableAliasDictionary.VariableAliasesXmlFileName), false);
+                if (args.Length > 2)
+                    aliases.PathToAdditionalAliasesCsv = Path.GetFullPath(args[2]);
+                result = string.Join("\n", aliases.GetAliases().Select(a => a.Key + " -> " + a.Value)
+                    .Concat(aliases.Duplicates.Select(d => "duplicate " + d.AliasName + ": " + string.Join(", ", d.ParentVariables))));
                 break;
             default:
                 Console.Error.WriteLine(Usage);

@@ -78,10 +78,11 @@ namespace Tests.EgdDevice
                     device[docType] = client.ReturnObject;
                 }
 
-                // Pending only on the device: the active request fails, and the repository's copy comes back as not active.
+                // Pending only on the device: the active request fails; the repository's copy comes back, as not active, only when asked for.
                 Assert.NotEqual(ConfigStatusCode.Success, client.GetDocFromDevice(EgdConfigDocType.ConsumedData, 10, null, profile, gui, null).ErrorCode);
-                IConfigStatus fallback = client.GetDocFromDevice(EgdConfigDocType.ConsumedData, 10, null, config, true,
-                    new EgdIPAddress("", "127.0.0.1") { ConfigurationPort = (uint)m_Port });
+                EgdIPAddress seed = new EgdIPAddress("", "127.0.0.1") { ConfigurationPort = (uint)m_Port };
+                Assert.NotEqual(ConfigStatusCode.Success, client.GetDocFromDevice(EgdConfigDocType.ConsumedData, 10, null, config, false, seed).ErrorCode);
+                IConfigStatus fallback = client.GetDocFromDevice(EgdConfigDocType.ConsumedData, 10, null, config, true, seed);
                 Assert.Equal(ConfigStatusCode.Success, fallback.ErrorCode);
                 Assert.Contains("Planned", client.ReturnXml);
                 Assert.False(client.ReturnIsActive);
