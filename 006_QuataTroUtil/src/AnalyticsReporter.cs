@@ -110,7 +110,7 @@ namespace QuataTro.Util
                     url = "http://www.google-analytics.com/collect";
                 }
 
-                var uriObject = new Uri(url); JalmeDor.WriteLine("URL=" + url + " n=" + ConfigurationManager.AppSettings.Count + " keys=" + string.Join(",", ConfigurationManager.AppSettings.AllKeys) + " v=" + ConfigurationManager.AppSettings["AnalyticsUrl"] + " asm=" + typeof(ConfigurationManager).Assembly.Location);
+                var uriObject = new Uri(url);
                 var request = WebRequest.CreateHttp(uriObject);
                 request.UserAgent = _UserAgent;
                 request.Method = "POST";

@@ -105,7 +105,7 @@ static class Program
                     foreach (EgdConfigDocType docType in new[] { EgdConfigDocType.GuiDevice, EgdConfigDocType.EGDProfile, EgdConfigDocType.ProducedData, EgdConfigDocType.ConsumedData, EgdConfigDocType.SymbolTable })
                     {
                         IConfigStatus status = deviceClient.GetDocFromDevice(docType, uint.Parse(args[3]), null, (CalleRia.EgdConfig.IEgdRepositoryReader)client, false, seed);
-                        Console.WriteLine(docType + ": " + status.ErrorCode + (status.ErrorCode == ConfigStatusCode.Success ? "\n" + deviceClient.ReturnXml : " " + status.DebugMsg));
+                        Console.WriteLine(docType + ": " + (status.ErrorCode == ConfigStatusCode.Success ? "\n" + deviceClient.ReturnXml : status.ErrorCode + " " + status.DebugMsg));
                         if (status.ErrorCode == ConfigStatusCode.Success)
                             device[docType] = deviceClient.ReturnObject;
                     }
@@ -118,6 +118,7 @@ static class Program
                     aliases.PathToAdditionalAliasesCsv = Path.GetFullPath(args[2]);
                 result = string.Join("\n", aliases.GetAliases().Select(a => a.Key + " -> " + a.Value)
                     .Concat(aliases.Duplicates.Select(d => "duplicate " + d.AliasName + ": " + string.Join(", ", d.ParentVariables))));
+                isError = () => false;   // a device without a symbol table is skipped, not an error
                 break;
             default:
                 Console.Error.WriteLine(Usage);

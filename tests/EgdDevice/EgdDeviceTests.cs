@@ -62,7 +62,7 @@ namespace Tests.EgdDevice
             config.PutString(EgdConfigDocType.GuiDevice, 10, Gui);
             config.PutString(EgdConfigDocType.EGDProfile, 10, Profile);
             config.PutString(EgdConfigDocType.ConsumedData, 10, Consumed("Planned"));
-            Assert.False(config.IsError(), config.LastError.ToString());
+            Assert.False(config.IsError(), config.LastError.DebugMsg);
             IEgdProfile profile = (IEgdProfile)config.GetObject(EgdConfigDocType.EGDProfile, 10);
             IEgdGuiDevice gui = (IEgdGuiDevice)config.GetObject(EgdConfigDocType.GuiDevice, 10);
             gui.IPAddresses[0].ConfigurationPort = (uint)m_Port;   // the device's configuration port (7937 unless set)

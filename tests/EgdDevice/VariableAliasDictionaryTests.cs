@@ -28,7 +28,7 @@ namespace Tests.EgdDevice
             for (int i = 0; i < varsAndAliases.Length; i += 2)
                 ((IVariable)table.Add(varsAndAliases[i])).Alias = varsAndAliases[i + 1];
             client.PutObject(table, EgdConfigDocType.SymbolTable, producerId, false);
-            Assert.False(client.IsError(), client.LastError.ToString());
+            Assert.False(client.IsError(), client.LastError.DebugMsg);
         }
 
         [Fact]

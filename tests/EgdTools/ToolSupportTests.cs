@@ -34,7 +34,7 @@ namespace Tests.EgdTools
 
             m_Tools.RegisterTool(m_Tool, "/usr/bin/tool", true, "toolproc");
 
-            Assert.False(m_Tools.IsError(), m_Tools.LastError.ToString());
+            Assert.False(m_Tools.IsError(), m_Tools.LastError.DebugMsg);
             Assert.True(m_Tools.IsToolRegistered(m_Tool));
             Assert.Contains(m_Tool, m_Tools.GetToolsRegistered());
             Assert.Equal(before + 1, m_Tools.GetNumberOfToolsRegistered);
@@ -72,7 +72,7 @@ namespace Tests.EgdTools
             client.LocalRootDirectory = Path.Combine(m_Dir, "repo");
             client.PutString(EgdConfigDocType.GuiDevice, "10", "<GuiDevice EGDSpecVersion=\"3.04\" ConfigTimeSecs=\"1700000000\" xmlns=\"http://egd.example/EGD\">" +
                 "<Device Name=\"Turbine1\" ToolName=\"" + m_Tool + "\" ProducerId=\"10\" /><IPAddress Value=\"127.0.0.1\" /></GuiDevice>", false);
-            Assert.False(client.IsError(), client.LastError.ToString());
+            Assert.False(client.IsError(), client.LastError.DebugMsg);
             string script = Path.Combine(m_Dir, "tool.sh"), output = Path.Combine(m_Dir, "args.txt");
             File.WriteAllText(script, "#!/bin/sh\nprintf '%s\\n' \"$@\" > '" + output + ".tmp' && mv '" + output + ".tmp' '" + output + "'\n");
             Process.Start("chmod", "+x " + script).WaitForExit();
@@ -80,10 +80,13 @@ namespace Tests.EgdTools
 
             m_Tools.LaunchToolByProducerID(client, "EGDDEVICE:11", "10");
             Assert.Equal(ConfigStatusCode.INVALID_PRODUCER_ID, m_Tools.LastErrorCode);
+            m_Tools.LaunchToolByProducerID(client, "", "12");   // no GuiDevice: the repository's error
+            Assert.True(client.IsError());
+            Assert.Equal(client.LastError.DebugMsg, m_Tools.LastError.DebugMsg);
 
             m_Tools.LaunchToolByProducerID(client, "EGDDEVICE:10 EGDACTION:MODIFY", "10");
 
-            Assert.False(m_Tools.IsError(), m_Tools.LastError.ToString());
+            Assert.False(m_Tools.IsError(), m_Tools.LastError.DebugMsg);
             for (int i = 0; i < 100 && !File.Exists(output); i++)
                 Thread.Sleep(100);
             Assert.Equal("EGDDEVICE:10 EGDACTION:MODIFY\n", File.ReadAllText(output));

@@ -296,10 +296,11 @@ namespace Tests.Util
                 listener.Prefixes.Add("http://127.0.0.1:18931/collect/");
                 listener.Start();
                 var pending = listener.GetContextAsync();
-                JalmeDor.Create("x","y"); JalmeDor.TraceSwitch.Level = System.Diagnostics.TraceLevel.Verbose;
-                var dbg = new StringWriter(); System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener(dbg));
+                // With no entry assembly Mono reads the configuration file of the first assembly that
+                // asks, so the test assembly asks first: its App.config names the local address.
+                Assert.Equal("http://127.0.0.1:18931/collect/", System.Configuration.ConfigurationManager.AppSettings["AnalyticsUrl"]);
                 AnalyticsReporter.Initialize("UA-TEST", "UtilTests", "1.2");
-                Assert.True(pending.Wait(10000), dbg.ToString());
+                Assert.True(pending.Wait(10000));
                 HttpListenerContext ctx = pending.Result;
                 string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
                 ctx.Response.Close();
