@@ -21,6 +21,7 @@ namespace QuataTro.Util
         private Random _Random;
         private string _UserAgent;
         private bool _UseSecureConnection;
+        private string _Url;
 
         private AnalyticsReporter(string trackingID, string appName, string appVersion)
         {
@@ -47,6 +48,8 @@ namespace QuataTro.Util
             // Only the exact lowercase value "false" turns secure off; "False" or any other text
             // keeps HTTPS.
             _UseSecureConnection = (string.IsNullOrEmpty(secureSetting) || secureSetting != "false");
+            // An AnalyticsUrl setting in the configuration file replaces the service address.
+            _Url = ConfigurationManager.AppSettings["AnalyticsUrl"];
         }
 
         private string GetClientID(string appName)
@@ -100,10 +103,9 @@ namespace QuataTro.Util
                 // This is because the library only works against the .net framework on Windows 8,
                 // so the request is created by hand.
 
-                // An AnalyticsUrl setting in the configuration file replaces the service address.
                 string url;
-                if (!string.IsNullOrEmpty(ConfigurationManager.AppSettings["AnalyticsUrl"])) {
-                    url = ConfigurationManager.AppSettings["AnalyticsUrl"];
+                if (!string.IsNullOrEmpty(_Url)) {
+                    url = _Url;
                 } else if (_UseSecureConnection) {
                     url = "https://ssl.google-analytics.com/collect";
                 } else {

@@ -123,8 +123,8 @@ namespace QuataTro.Util
         static FileUtils()
         {
             // This runs during type initialization, so an exception escaping here becomes a
-            // TypeInitializationException on every later use of FileUtils. Only the deletion below
-            // is guarded.
+            // TypeInitializationException on every later use of FileUtils. The deletion and each
+            // process name read below are guarded.
             string tempPath = Path.Combine(Path.GetTempPath(), MakeLegalFileName(Application.ProductName));
             if (Directory.Exists(tempPath))
             {
@@ -132,14 +132,13 @@ namespace QuataTro.Util
                 // executable name keeps the folder alive, even an unrelated program. The count
                 // includes this process, so one means no other instance is running. Deleting the
                 // folder under a live instance would remove its temp files while it still uses
-                // them.
+                // them. A process that exits while it is counted is skipped.
                 Process[] processes = Process.GetProcesses();
                 string currentProcessName = Process.GetCurrentProcess().ProcessName;
                 int instanceCount = 0;
                 foreach (Process process in processes)
                 {
-                    if (process.ProcessName == currentProcessName)
-                        instanceCount++;
+                    try { if (process.ProcessName == currentProcessName) instanceCount++; } catch (InvalidOperationException) { }
                 }
                 if (instanceCount == 1)
                 {

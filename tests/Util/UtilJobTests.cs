@@ -62,11 +62,48 @@ namespace Tests.Util
         public WindowSettings() : base(@"UtilTests\Window") { }
     }
 
+    /// <summary>
+    /// Starts the analytics reporter against a listener on 127.0.0.1 before the other tests of the
+    /// class: under Mono the first System.Web encoding call replaces the configuration system,
+    /// after which the AnalyticsUrl setting no longer reads.
+    /// </summary>
+    public class AnalyticsFixture
+    {
+        public string Method, Body;
+
+        public AnalyticsFixture()
+        {
+            if (System.Configuration.ConfigurationManager.AppSettings["AnalyticsUrl"] != "http://127.0.0.1:18931/collect/")
+                return;
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:18931/collect/");
+                listener.Start();
+                var pending = listener.GetContextAsync();
+                AnalyticsReporter.Initialize("UA-TEST", "UtilTests", "1.2");
+                if (!pending.Wait(10000))
+                    return;
+                Method = pending.Result.Request.HttpMethod;
+                Body = new StreamReader(pending.Result.Request.InputStream).ReadToEnd();
+                pending.Result.Response.Close();
+            }
+        }
+    }
+
+    [CollectionDefinition("UtilWeb")]
+    public class UtilWebCollection : ICollectionFixture<AnalyticsFixture> { }
+
+    [Collection("UtilWeb")]
     public class UtilJobTests : IDisposable
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "utiljob_" + Guid.NewGuid().ToString("N"));
+        private readonly AnalyticsFixture m_Analytics;
 
-        public UtilJobTests() { Directory.CreateDirectory(m_Dir); }
+        public UtilJobTests(AnalyticsFixture analytics)
+        {
+            m_Analytics = analytics;
+            Directory.CreateDirectory(m_Dir);
+        }
 
         public void Dispose() { try { Directory.Delete(m_Dir, true); } catch { } }
 
@@ -122,6 +159,11 @@ namespace Tests.Util
 
             Color c = (Color)new ColorConverterEx().ConvertFrom(null, null, "Color [A=10, R=1, G=2, B=3]");
             Assert.Equal(Color.FromArgb(10, 1, 2, 3), c);
+
+            Assert.Equal("German (Germany)", new CultureInfoEx(new System.Globalization.CultureInfo("de-DE")).DisplayName);
+            Assert.Equal('G', LanguageSupport.SdbLanguageLetterFromTwoLetterISOLanguageCode("DE"));
+            Assert.Equal(SdbLanguages.Undefined, LanguageSupport.SdbLanguageLetterFromTwoLetterISOLanguageCode("xx"));
+            Assert.Throws<GEException>(() => LanguageSupport.SdbLanguageLetterFromTwoLetterISOLanguageCode("deu"));
 
             StringSelectConverterWithGetChoiceHandler sc = new StringSelectConverterWithGetChoiceHandler(() => new[] { "b", "a" }, false, true);
             Assert.Equal(new object[] { "a", "b" }, new ArrayList(sc.GetStandardValues(null)).ToArray());
@@ -179,6 +221,10 @@ namespace Tests.Util
             Assert.Equal("valve", t2.Description);
             Assert.True(back.Equals(c));
             Assert.True(back.TagOuts.CheckForDuplicateUser("ANN", "bob"));
+
+            c.TagOuts.Add(new TagoutInfo(c) { User = "zoe" });
+            ((IBindingList)c.TagOuts).ApplySort(TypeDescriptor.GetProperties(typeof(TagoutInfo))["User"], ListSortDirection.Descending);
+            Assert.Equal("zoe", c.TagOuts[0].User);
         }
 
         // U14
@@ -248,15 +294,15 @@ namespace Tests.Util
             try { Assert.Equal(CertificateCapability.Set, cert.Capability()); }
             finally { X509Certificate2Extensions.ClientAuthenticationExtensionName = clientAuth; }
 
+            // Every check that fails inside the collection search comes out as one wrapped GEException.
             X509Certificate2 found = null;
-            GEException ex = Assert.Throws<GEException>(() =>
-                SecurityCertificate.GetAndValidateCertificateFromCollection(new X509Certificate2Collection(cert), "ann", "ca", "otherdomain", ref found));
-            Assert.Contains("otherdomain", ex.Message);
-            ex = Assert.Throws<GEException>(() =>
-                SecurityCertificate.GetAndValidateCertificateFromCollection(new X509Certificate2Collection(cert), "ann", "ann", "plant", ref found));
-            Assert.Contains("ann", ex.Message);
+            Assert.Throws<GEException>(() =>
+                SecurityCertificate.GetAndValidateCertificateFromCollection(new X509Certificate2Collection(cert), "ann", "ann", "otherdomain", ref found));
+            Assert.Throws<GEException>(() =>
+                SecurityCertificate.GetAndValidateCertificateFromCollection(new X509Certificate2Collection(), "ann", "ann", "plant", ref found));
             Assert.Null(found);
-            Assert.Throws<GEException>(() => SecurityCertificate.SelectBestClientCertificate("", "ca", "plant", ref found));
+            GEException ex = Assert.Throws<GEException>(() => SecurityCertificate.SelectBestClientCertificate("", "ca", "plant", ref found));
+            Assert.Equal(CommonExceptionResources.SSLClientSubjectNameBlank, ex.Message);
         }
 
         // U19
@@ -291,24 +337,10 @@ namespace Tests.Util
         [Fact]
         public void Analytics_PostsToTheConfiguredLocalAddress()
         {
-            using (HttpListener listener = new HttpListener())
-            {
-                listener.Prefixes.Add("http://127.0.0.1:18931/collect/");
-                listener.Start();
-                var pending = listener.GetContextAsync();
-                // With no entry assembly Mono reads the configuration file of the first assembly that
-                // asks, so the test assembly asks first: its App.config names the local address.
-                Assert.Equal("http://127.0.0.1:18931/collect/", System.Configuration.ConfigurationManager.AppSettings["AnalyticsUrl"]);
-                AnalyticsReporter.Initialize("UA-TEST", "UtilTests", "1.2");
-                Assert.True(pending.Wait(10000));
-                HttpListenerContext ctx = pending.Result;
-                string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
-                ctx.Response.Close();
-                Assert.Equal("POST", ctx.Request.HttpMethod);
-                Assert.Contains("tid=UA-TEST&an=UtilTests&av=1.2", body);
-                Assert.Contains("t=event&ec=ApplicationLifecycle&ea=Start", body);
-                Assert.False(AnalyticsReporter.Initialize("UA-TEST", "UtilTests", "1.2"));
-            }
+            Assert.Equal("POST", m_Analytics.Method);
+            Assert.Contains("tid=UA-TEST&an=UtilTests&av=1.2", m_Analytics.Body);
+            Assert.Contains("t=event&ec=ApplicationLifecycle&ea=Start", m_Analytics.Body);
+            Assert.False(AnalyticsReporter.Initialize("UA-TEST", "UtilTests", "1.2"));
         }
     }
 }

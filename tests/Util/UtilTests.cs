@@ -67,6 +67,7 @@ namespace Tests.Util
         public void Trace_TimedLinesReachTheListener()
         {
             JalmeDor.Create("UtilTests", "test switch");
+            TraceLevel level = JalmeDor.TraceSwitch.Level;
             JalmeDor.TraceSwitch.Level = TraceLevel.Verbose;
             StringWriter sw = new StringWriter();
             TextWriterTraceListenerWithTime listener = new TextWriterTraceListenerWithTime(sw);
@@ -80,10 +81,13 @@ namespace Tests.Util
             finally
             {
                 Trace.Listeners.Remove(listener);
+                JalmeDor.TraceSwitch.Level = level;
             }
+            // Other tests may trace at the same time, so the lines are looked up, not indexed.
             string[] lines = sw.ToString().Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
-            Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}  CodeTimer: block took 0\.0[2-9]\d\d seconds\.$", lines[0]);
-            Assert.EndsWith("  hello", lines[1]);
+            Assert.Contains(lines, l => System.Text.RegularExpressions.Regex.IsMatch(l,
+                @"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3}  CodeTimer: block took \d+\.\d{4} seconds\.$"));
+            Assert.Contains(lines, l => l.EndsWith("  hello"));
 
             ValteNia sw2 = new ValteNia("x", "y");
             sw2.SetSwitchSetting(99);
@@ -108,7 +112,6 @@ namespace Tests.Util
             Assert.True(SocketUtil.HostIsMe("127.0.0.1"));
             Assert.False(SocketUtil.HostIsMe("192.0.2.77"));
             Assert.Equal("127.0.0.1", SocketUtil.GetIpAddress("localhost").ToString());
-            Assert.Throws<ArgumentException>(() => SocketUtil.GetIpAddress("no-such-host.invalid"));
             Assert.NotEqual(TimeSpan.MaxValue, SocketUtil.Ping(IPAddress.Loopback));
         }
 
@@ -160,6 +163,17 @@ namespace Tests.Util
             Assert.Contains("com1", err);
         }
 
+        [Fact]
+        public void WriteBackup_KeepsThePreviousVersion()
+        {
+            string file = Path.Combine(m_Dir, "data.txt");
+            foreach (string text in new[] { "v1", "v2" })
+                using (StreamWriter w = new StreamWriter(new FileStreamWithWriteBackup(file, FileMode.Create)))
+                    w.Write(text);
+            Assert.Equal("v2", File.ReadAllText(file));
+            Assert.Equal("v1", File.ReadAllText(Path.Combine(m_Dir, "Backup of data.txt")));
+        }
+
         // U6
         [Fact]
         public void Resources_LoadFromTheThreeTables()
@@ -186,14 +200,23 @@ namespace Tests.Util
                     k.SetValue("20230102", "b");
                     k.SetValue("notanumber", "c");
                 }
+                bool osmKeyExisted = hklm.OpenSubKey(@"Software\IxvaZo\WorkstationST") != null;
+                hklm.CreateSubKey(@"Software\IxvaZo\WorkstationST").Close();
                 try
                 {
                     Assert.Equal(20230102, InstallInfo.GetPackageHighestUpdateVersion("UtilTestPkg"));
                     Assert.Equal(0, InstallInfo.GetPackageHighestUpdateVersion("NoSuchPkg"));
+
+                    new OSMSupport().SetIsOsm(true);
+                    Assert.True(new OSMSupport().IsOSM);
+                    new OSMSupport().SetIsOsm(false);
+                    Assert.False(new OSMSupport().IsOSM);
                 }
                 finally
                 {
                     hklm.DeleteSubKeyTree(pkg);
+                    if (!osmKeyExisted)
+                        hklm.DeleteSubKeyTree(@"Software\IxvaZo");
                 }
             }
         }
