@@ -5,6 +5,7 @@ using EgdCfgClientLibrary;
 
 // The local EGD document repository through the library's factory:
 //   EgdConfigExample <repository folder> <command> [args]
+//   EgdConfigExample http://127.0.0.1:<port> <command> [args]   (through the EGD configuration server)
 // commands: put <file> [pid] [overwrite]   (the document type is the file name up to its first '.', e.g. ProducedData.xml)
 //           get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip>
 //           unused <pid> | whereused <pid> [variable] | compare <file> <pid>   (the file against the repository's copy)
@@ -14,7 +15,7 @@ using EgdCfgClientLibrary;
 //           aliases [csv]   (symbol table aliases plus a CSV of alias,variable under a header line; kept in <repository>/VariableAliases.xml)
 static class Program
 {
-    const string Usage = "usage: EgdConfigExample <repository folder> put <file> [pid] [overwrite] | get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip> | unused <pid> | whereused <pid> [variable] | compare <file> <pid> | bind <pid> | validate <pid> <doctype> | tools register <name> <program> [single] | tools list | tools unregister <name> | tools launch <pid> [args] | device <address:port> <pid> | aliases [csv]";
+    const string Usage = "usage: EgdConfigExample <repository folder>|http://127.0.0.1:<port> put <file> [pid] [overwrite] | get <pid> <doctype> | delete <pid> <doctype> | delete-device <pid> | summary | backup <zip> | unused <pid> | whereused <pid> [variable] | compare <file> <pid> | bind <pid> | validate <pid> <doctype> | tools register <name> <program> [single] | tools list | tools unregister <name> | tools launch <pid> [args] | device <address:port> <pid> | aliases [csv]";
 
     static int Main(string[] args)
     {
@@ -24,8 +25,15 @@ static class Program
             return 2;
         }
         IEgdCfgClient client = new EgdClassFactory().CreateEgdCfgClient();
-        client.UseServer = false;
-        client.LocalRootDirectory = Path.GetFullPath(args[0]);
+        // http://127.0.0.1:<port> works through the EGD configuration server (a temporary local folder mirrors it).
+        Uri server;
+        client.UseServer = Uri.TryCreate(args[0], UriKind.Absolute, out server) && server.Scheme == "http";
+        client.LocalRootDirectory = client.UseServer ? Path.Combine(Path.GetTempPath(), "EgdConfigExample-" + server.Port) : Path.GetFullPath(args[0]);
+        if (client.UseServer)
+        {
+            client.Server.ServerIpAddress = server.Host;
+            client.Server.ServerPort = server.Port;
+        }
         string result = null;
         // The reports answer through their own LastError.
         Func<bool> isError = client.IsError;
