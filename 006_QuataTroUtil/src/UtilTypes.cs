@@ -82,6 +82,17 @@ namespace QuataTro.Util
         Download
     }
 
+    /// <summary>
+    /// crypt32 system store locations (CERT_SYSTEM_STORE_* flags) that WindowsStoreManagement enumerates.
+    /// </summary>
+    public enum WindowsStoreType : uint
+    {
+        CurrentUser = 0x00010000,
+        LocalMachine = 0x00020000,
+        Services = 0x00050000,
+        Users = 0x00060000
+    }
+
     public enum DataGridSortOrder
     {
         Ascending,

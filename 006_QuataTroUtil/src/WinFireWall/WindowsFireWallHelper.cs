@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using NetFwTypeLib;
+using IPProtocol = NetFwTypeLib.NET_FW_IP_PROTOCOL_;
+using Scope = NetFwTypeLib.NET_FW_SCOPE_;
 
 namespace QuataTro.Util.WinFireWall
 {
@@ -62,7 +65,7 @@ namespace QuataTro.Util.WinFireWall
 				        // The TryParse result is not checked, so a non-numeric first entry leaves
 				        // portNum at 0 and port 0 is assigned.
 				        Int64.TryParse(ports[0], out portNum);
-				        myPort.Port = portNum;
+				        myPort.Port = (int)portNum;
 				    }
 
 					myPort.Protocol = protocol;
@@ -206,7 +209,7 @@ namespace QuataTro.Util.WinFireWall
                         // On a parse failure portNum stays 0, and Remove is called for port 0.
                         Int64.TryParse(ports[0], out portNum);
                     }
-                    m_FirewallManager.LocalPolicy.CurrentProfile.GloballyOpenPorts.Remove(portNum, protocol);
+                    m_FirewallManager.LocalPolicy.CurrentProfile.GloballyOpenPorts.Remove((int)portNum, protocol);
                 }
 
                 return true;
@@ -237,7 +240,7 @@ namespace QuataTro.Util.WinFireWall
                 // collection removes by number and protocol, not by name.
                 if (HasPortBasedOnNameAndProtocolNotNumber(protocol, portName, out  portNum))
                 {
-                    m_FirewallManager.LocalPolicy.CurrentProfile.GloballyOpenPorts.Remove(portNum, protocol);
+                    m_FirewallManager.LocalPolicy.CurrentProfile.GloballyOpenPorts.Remove((int)portNum, protocol);
                 }
 
                 return true;

@@ -1,0 +1,162 @@
+using System.Collections;
+using System.Runtime.InteropServices;
+
+// Windows Firewall COM API (hnetcfg.dll / FirewallAPI.dll, netfw.idl), declared with only the members
+// WindowsFireWallHelper calls. The interfaces are dual; they are declared as IDispatch so that each
+// member is reached by its DISPID and the vtable members left out don't matter.
+namespace NetFwTypeLib
+{
+    public enum NET_FW_IP_PROTOCOL_
+    {
+        NET_FW_IP_PROTOCOL_TCP = 6,
+        NET_FW_IP_PROTOCOL_UDP = 17,
+        NET_FW_IP_PROTOCOL_ANY = 256
+    }
+
+    public enum NET_FW_SCOPE_
+    {
+        NET_FW_SCOPE_ALL = 0,
+        NET_FW_SCOPE_LOCAL_SUBNET = 1,
+        NET_FW_SCOPE_CUSTOM = 2
+    }
+
+    public enum NET_FW_PROFILE_TYPE2_
+    {
+        NET_FW_PROFILE2_DOMAIN = 1,
+        NET_FW_PROFILE2_PRIVATE = 2,
+        NET_FW_PROFILE2_PUBLIC = 4,
+        NET_FW_PROFILE2_ALL = 0x7FFFFFFF
+    }
+
+    public enum NET_FW_ACTION_
+    {
+        NET_FW_ACTION_BLOCK = 0,
+        NET_FW_ACTION_ALLOW = 1
+    }
+
+    public enum NET_FW_RULE_DIRECTION_
+    {
+        NET_FW_RULE_DIR_IN = 1,
+        NET_FW_RULE_DIR_OUT = 2
+    }
+
+    /// <summary>HNetCfg.FwMgr</summary>
+    [ComImport, Guid("304CE942-6E39-40D8-943A-B913C40C9CD4")]
+    public class NetFwMgr
+    {
+    }
+
+    [ComImport, Guid("F7898AF5-CAC4-4632-A2EC-DA06E5111AF2"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwMgr
+    {
+        [DispId(1)] INetFwPolicy LocalPolicy { get; }
+    }
+
+    [ComImport, Guid("D46D2478-9AC9-4008-9DC7-5563CE5536CC"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwPolicy
+    {
+        [DispId(1)] INetFwProfile CurrentProfile { get; }
+    }
+
+    [ComImport, Guid("174A0DDA-E9F9-449D-993B-21AB667CA456"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwProfile
+    {
+        [DispId(2)] bool FirewallEnabled { get; }
+        [DispId(7)] INetFwIcmpSettings IcmpSettings { get; }
+        [DispId(8)] INetFwOpenPorts GloballyOpenPorts { get; }
+        [DispId(10)] INetFwAuthorizedApplications AuthorizedApplications { get; }
+    }
+
+    [ComImport, Guid("A6207B2E-7CDD-426A-951E-5E1CBC5AFEAD"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwIcmpSettings
+    {
+        [DispId(3)] bool AllowInboundEchoRequest { get; set; }
+    }
+
+    /// <summary>HNetCfg.FWOpenPort creates one.</summary>
+    [ComImport, Guid("E0483BA0-47FF-4D9C-A6D6-7741D0B195F7"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwOpenPort
+    {
+        [DispId(1)] string Name { get; set; }
+        [DispId(3)] NET_FW_IP_PROTOCOL_ Protocol { get; set; }
+        [DispId(4)] int Port { get; set; }
+        [DispId(5)] NET_FW_SCOPE_ Scope { get; set; }
+        [DispId(6)] string RemoteAddresses { get; set; }
+        [DispId(7)] bool Enabled { get; set; }
+    }
+
+    [ComImport, Guid("C0E9D7FA-E07E-430A-B19A-090CE82D92E2"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwOpenPorts
+    {
+        [DispId(2)] void Add(INetFwOpenPort port);
+        [DispId(3)] void Remove(int portNumber, NET_FW_IP_PROTOCOL_ ipProtocol);
+        [DispId(-4)] IEnumerator _NewEnum
+        {
+            [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler")]
+            get;
+        }
+    }
+
+    /// <summary>HNetCfg.FwAuthorizedApplication creates one.</summary>
+    [ComImport, Guid("B5E64FFA-C2C5-444E-A301-FB5E00018050"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwAuthorizedApplication
+    {
+        [DispId(1)] string Name { get; set; }
+        [DispId(2)] string ProcessImageFileName { get; set; }
+        [DispId(4)] NET_FW_SCOPE_ Scope { get; set; }
+        [DispId(5)] string RemoteAddresses { get; set; }
+        [DispId(6)] bool Enabled { get; set; }
+    }
+
+    [ComImport, Guid("644EFD52-CCF9-486C-97A2-39F352570B30"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwAuthorizedApplications
+    {
+        [DispId(2)] void Add(INetFwAuthorizedApplication app);
+        [DispId(3)] void Remove(string imageFileName);
+        [DispId(-4)] IEnumerator _NewEnum
+        {
+            [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler")]
+            get;
+        }
+    }
+
+    /// <summary>HNetCfg.FwPolicy2 creates one.</summary>
+    [ComImport, Guid("98325047-C671-4174-8D81-DEFCD3F03186"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwPolicy2
+    {
+        /// <summary>FirewallEnabled of one profile.</summary>
+        [DispId(2), System.Runtime.CompilerServices.IndexerName("FirewallEnabled")]
+        bool this[NET_FW_PROFILE_TYPE2_ profileType] { get; }
+        [DispId(7)] INetFwRules Rules { get; }
+    }
+
+    /// <summary>HNetCfg.FwRule creates one.</summary>
+    [ComImport, Guid("AF230D27-BABA-4E42-ACED-F524F22CFCE2"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwRule
+    {
+        [DispId(1)] string Name { get; set; }
+        [DispId(2)] string Description { get; set; }
+        [DispId(3)] string ApplicationName { get; set; }
+        [DispId(4)] string serviceName { get; set; }
+        [DispId(5)] int Protocol { get; set; }
+        [DispId(6)] string LocalPorts { get; set; }
+        [DispId(7)] string RemotePorts { get; set; }
+        [DispId(8)] string LocalAddresses { get; set; }
+        [DispId(11)] NET_FW_RULE_DIRECTION_ Direction { get; set; }
+        [DispId(13)] string InterfaceTypes { get; set; }
+        [DispId(14)] bool Enabled { get; set; }
+        [DispId(15)] string Grouping { get; set; }
+        [DispId(16)] int Profiles { get; set; }
+        [DispId(18)] NET_FW_ACTION_ Action { get; set; }
+    }
+
+    [ComImport, Guid("9C4C6277-5027-441E-AFAE-CA1F542DA009"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    public interface INetFwRules : IEnumerable
+    {
+        [DispId(2)] void Add(INetFwRule rule);
+        [DispId(3)] void Remove(string name);
+        [DispId(-4)]
+        [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler")]
+        new IEnumerator GetEnumerator();
+    }
+}
