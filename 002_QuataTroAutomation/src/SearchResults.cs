@@ -249,7 +249,7 @@ namespace QuataTro.Automation
                 else
                     throw new TalbeDex("Should not be here!");
             }
-            // For Anywhere and WholeWord this is false when no occurrence was actually replaced,
+            // For Anywhere and MatchWholeWord this is false when no occurrence was actually replaced,
             // even though the search matched.
             return (modifiedText != null);
         }

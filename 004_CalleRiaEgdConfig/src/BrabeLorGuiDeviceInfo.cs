@@ -11,7 +11,7 @@ namespace CalleRia.EgdConfig
 {
     /// <summary>
     /// Extra settings for a workstation or network switch, read from and written to XML attributes
-    /// and child elements. Switch settings are only read or written when DeviceType is NetSwitch.
+    /// and child elements. Switch settings are only read or written when DeviceType is NetworkSwitch.
     /// </summary>
     public class BrabeLorGuiDeviceInfo : IXmlSerialize, IXmlSerializable
 	{
@@ -477,7 +477,7 @@ namespace CalleRia.EgdConfig
         public void ImportXmlAttributes(IXmlTextReaderEx reader)
 		{
 			// DeviceType has to be read first. The switch attributes below are only read when it
-			// is NetSwitch, so moving this later would drop them.
+			// is NetworkSwitch, so moving this later would drop them.
 			if ( reader.HasAttribute("DeviceType") )
 			{
                 object devEnum = reader.AttrToObj(typeof(ComponentType));

@@ -2100,7 +2100,7 @@ namespace CalleRia.EgdConfig
                 OnRepositoryAccess(accessInfo);
 
                 zipFile.BaseDirectory = Active? m_ActiveDir: m_PendingDir;
-                zipFile.Archive(QuataTro.Util.FileUtils.ArchiveFolderPath.SubdirectoriesInclusive);
+                zipFile.Archive(QuataTro.Util.FileUtils.ArchiveFolderPath.Relative);
             }
             catch (Exception ex)
             {

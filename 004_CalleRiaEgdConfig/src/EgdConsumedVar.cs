@@ -278,8 +278,8 @@ namespace CalleRia.EgdConfig
 
             writer.WriteAttr("Name",Name);
 
-            // UInt8 is left out of the output. A reader that finds no DType keeps the variable's
-            // existing type rather than forcing UInt8.
+            // USINT is left out of the output. A reader that finds no DType keeps the variable's
+            // existing type rather than forcing USINT.
             if ( DType != EgdDataTypes.USINT )
                 writer.WriteAttr("DType",DType);
 

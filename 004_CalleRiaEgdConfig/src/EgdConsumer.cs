@@ -405,7 +405,7 @@ namespace CalleRia.EgdConfig
         }
 
         /// <summary>
-        /// Returns the girth (local, site or Internet) of the producer destination (unicast or multicast).
+        /// Returns the girth (broadcast, multicast or unicast) of the producer destination (unicast or multicast).
         /// </summary>
         /// <param name="producerDest">EGD Destination object to test.</param>
         /// <returns>Returns the girth of the destination address specified.</returns>
@@ -433,7 +433,7 @@ namespace CalleRia.EgdConfig
                 }
             }
             // A unicast destination that is not the broadcast address of any local subnet counts
-            // as Site.
+            // as Unicast.
             return EgdDestinationGirth.Unicast;
         }
 

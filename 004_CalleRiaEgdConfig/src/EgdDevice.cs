@@ -599,7 +599,7 @@ namespace CalleRia.EgdConfig
 						return GeSymbolTable;
 				}
 			}
-			// Zero is rejected for every type except DeviceProperties. Such a request, and any
+			// Zero is rejected for every type except Repository_Properties. Such a request, and any
 			// unrecognised type under this device's own ID, falls through to DocumentDoesNotExist.
 			if ((producerId == 0) && (docType != EgdConfigDocType.Repository_Properties))
 			{

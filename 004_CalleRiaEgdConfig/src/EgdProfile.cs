@@ -297,7 +297,6 @@ namespace CalleRia.EgdConfig
                         }
                 return m_ProfileDeviceInfo;
             }
-            set { m_ProfileDeviceInfo = value; }
         }
 
         /// <summary>

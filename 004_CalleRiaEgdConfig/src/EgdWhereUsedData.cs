@@ -714,9 +714,9 @@ namespace CalleRia.EgdConfig
 				try
 				{				
 					// Enum.IsDefined is case sensitive while the Parse below ignores case, so a
-					// name with different case falls to Invalid. A null value throws
+					// name with different case falls to UNDEFINED. A null value throws
 					// ArgumentNullException, which is an ArgumentException and so also gives
-					// Invalid.
+					// UNDEFINED.
 					if (Enum.IsDefined(typeof(EgdDataTypes), value))
 					{
 						m_DataType = (EgdDataTypes)Enum.Parse(typeof(EgdDataTypes), value, true);
@@ -887,7 +887,7 @@ namespace CalleRia.EgdConfig
 
 
 			// DataType is compared as the enum's text, so two unparseable type names both read as
-			// Invalid and compare equal.
+			// UNDEFINED and compare equal.
 			if (string.Compare(this.DataType, obj.DataType, true) != 0)
 			{
 				HarderFailure = true;

@@ -224,7 +224,7 @@ namespace CalleRia.EgdConfig
            }
        }
 
-       //  In this phase, the status is most probably or CSC_GENERAL_INTERNAL ERROR or General OK.
+       //  In this phase, the status is most probably or InternalError or General OK.
        // Handling only exceptions that are actually caused by failures to communicate.
        // Mostly we want to capture and report various HttpWebExceptions.
 

@@ -48,7 +48,7 @@ namespace CalleRia.EgdConfig {
             }
             set {
                 m_DocType = value;
-                // Setting a deviceConfig type forces EntireDevice to true, but any other type
+                // Setting the Unknown type (a whole-device request) forces EntireDevice to true, but any other type
                 // leaves it as it was, so a flag set earlier stays set after the type changes.
                 if (m_DocType == EgdCfgClientLibrary.EgdConfigDocType.Unknown)
                     EntireDevice = true;

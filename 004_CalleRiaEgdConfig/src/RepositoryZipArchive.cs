@@ -176,13 +176,13 @@ namespace CalleRia.EgdConfig
 						string archName = null;
 						switch (archivePath)
 						{
-							case ArchiveFolderPath.DontStorePath:
+							case ArchiveFolderPath.None:
 								archName = fi.Name;
 								break;
-							case ArchiveFolderPath.StoreFullPath:
+							case ArchiveFolderPath.Absolute:
 								archName = fi.FullName;
 								break;
-							case ArchiveFolderPath.StoreRelativePath:
+							case ArchiveFolderPath.Relative:
 								// The extra 1 skips the directory separator after the base path.
 								// For example, base "C:\r" and file "C:\r\5\A.xml" give "5\A.xml".
 								int index = baseDir.FullName.Length + 1;

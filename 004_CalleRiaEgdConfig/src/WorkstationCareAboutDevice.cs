@@ -34,7 +34,7 @@ namespace CalleRia.EgdConfig
         }
 
         /// <summary>
-        /// This convenience form starts a device as not sourced in the SDB, at DoNotCare, and with
+        /// This convenience form starts a device as not sourced in the SDB, at CareAboutLevel.No, and with
         /// empty proxy names.
         /// </summary>
         public WorkstationCareAboutDevice(string name, WorkstationCareAboutDeviceType deviceType,

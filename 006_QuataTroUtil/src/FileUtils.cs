@@ -59,14 +59,9 @@ namespace QuataTro.Util
         {
             None,                           // File contents are added to archive ignoring current paths, so each file goes into the archives root folder
             Absolute,
-            Relative,                       // Each file added to the archive maintains a relative path to the folder being archived. So if your folder 
-                                            // "D:\Products\ExpertTouch\Documentation" contains a subfolder "User Guides" then all files in "User Guides" will 
+            Relative                        // Each file added to the archive maintains a relative path to the folder being archived. So if your folder 
+        }                                   // "D:\Products\ExpertTouch\Documentation" contains a subfolder "User Guides" then all files in "User Guides" will 
                                             // have their entries recorded as "User Guides\<file.ext>"   
-            DontStorePath = None,
-            StoreFullPath = Absolute,
-            StoreRelativePath = Relative,
-            SubdirectoriesInclusive = Relative  // Every file under the folder, each stored with its path relative to it
-        }
 
         public enum TraceFileCategory
         {

@@ -1820,7 +1820,7 @@ namespace QuataTro.Util
 					{
 						System.Array tDtArr = (System.Array)objVal;
 
-						// DATE_AND_TIME elements are spaced by PlcLen / (8 * arrayLength) bytes.
+						// DT elements are spaced by PlcLen / (8 * arrayLength) bytes.
 						// The reader steps by 8 bytes per element, so the two agree only when that
 						// width is 8.
 						int SingleByteSize = PlcLen / (8 * arrayLength);
@@ -1848,7 +1848,7 @@ namespace QuataTro.Util
 					{
 						TimeSpan tVal = (TimeSpan)objVal;
 						// A TimeSpan is carried through a DateTime with the same tick count, so it
-						// is written the same way DATE_AND_TIME is.
+						// is written the same way DT is.
 						DateTime dt = new DateTime(tVal.Ticks);
 						TimeSpec ts = new TimeSpec(dt);
 						ts.CopyTo(destBuff, PlcOffset);

@@ -36,7 +36,6 @@ namespace QuataTro.Util
         private StreamingContextStates m_ContextState = StreamingContextStates.All;
         private Hashtable m_ContextHints;
         private object m_ParentContext;
-        private IProgressBar m_ProgressBar;
         private XmlParseException m_FirstError;
 
         public event XmlReaderEventHandler ReaderEvent;
@@ -490,18 +489,10 @@ namespace QuataTro.Util
         }
 
         /// <summary>
-        /// The bar that UpdateProgressBar steps, if any.
+        /// No progress bar is attached to this reader, so there is nothing to step.
         /// </summary>
-        public IProgressBar ProgressBar
-        {
-            get { return m_ProgressBar; }
-            set { m_ProgressBar = value; }
-        }
-
         public void UpdateProgressBar()
         {
-            if (m_ProgressBar != null)
-                m_ProgressBar.PerformStep();
         }
         #endregion
     }

@@ -32,11 +32,6 @@ namespace QuataTro.Util
         {
         }
 
-        public XmlTextWriter(Stream output, Encoding encoding)
-            : base(output, encoding)
-        {
-        }
-
         public XmlTextWriter(string filePath, Encoding encoding)
             : base(filePath, encoding)
         {

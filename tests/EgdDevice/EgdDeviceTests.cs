@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using CalleRia.EgdConfig;
 using EgdCfgClientLibrary;
 using Xunit;
@@ -22,10 +20,7 @@ namespace Tests.EgdDevice
 
         public EgdDeviceTests()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            m_Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            m_Port = Tests.EgdServer.EgdServerTests.FreePort();
             m_Device = new EgdConfigServer.Server(Path.Combine(m_Root, "device"), m_Port);
             m_Device.Start();
         }

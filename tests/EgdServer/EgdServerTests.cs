@@ -36,7 +36,7 @@ namespace Tests.EgdServer
             try { Directory.Delete(m_Root, true); } catch (IOException) { }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
