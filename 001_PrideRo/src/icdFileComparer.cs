@@ -486,9 +486,7 @@ namespace PrideRo
         //  S_diffs() called to compare services, and update error list(s)
         public void S_diffs(IEnumerable<XElement> elem1, IEnumerable<XElement> elem2, bool bUROnly)
         {
-            // Unlike S_XminusY, the UR filter here reads desc on the Services element itself, not
-            // on its parent.
-            var s = from s1 in elem1.Descendants() where s1.Parent.Name.LocalName == "Services" from s2 in elem2.Descendants() where s2.Parent.Name.LocalName == "Services" && s2.Name.LocalName == s1.Name.LocalName && s2.Parent.Parent.Name.LocalName == s1.Parent.Parent.Name.LocalName where (bUROnly == false || (s1.Parent.Attribute("desc") != null && s1.Parent.Attribute("desc").Value.ToString() == "UR" && s2.Parent.Attribute("desc") != null && s2.Parent.Attribute("desc").Value.ToString() == "UR")) where NV(s2.Parent.Parent.Attribute("name")) == NV(s1.Parent.Parent.Attribute("name")) select new { s1, s2 };
+            var s = from s1 in elem1.Descendants() where s1.Parent.Name.LocalName == "Services" from s2 in elem2.Descendants() where s2.Parent.Name.LocalName == "Services" && s2.Name.LocalName == s1.Name.LocalName && s2.Parent.Parent.Name.LocalName == s1.Parent.Parent.Name.LocalName where (bUROnly == false || (s1.Parent.Parent.Attribute("desc") != null && s1.Parent.Parent.Attribute("desc").Value.ToString() == "UR" && s2.Parent.Parent.Attribute("desc") != null && s2.Parent.Parent.Attribute("desc").Value.ToString() == "UR")) where NV(s2.Parent.Parent.Attribute("name")) == NV(s1.Parent.Parent.Attribute("name")) select new { s1, s2 };
 
             foreach (var e in s)
             {
@@ -863,7 +861,7 @@ namespace PrideRo
                     if (!dl2.ContainsKey(kvP.Key))
                     {
                         //deleted
-                        String sDetails = "Private:  " + ((dictMM != null && dictMM.ContainsKey(kvP.Key.modbus) == true) ? "Name=" + dictMM[kvP.Key.modbus] : "Modbus=" + Convert.ToString(kvP.Key.modbus)) + "; Module=" + Convert.ToString(kvP.Key.module) + "; Item=" + Convert.ToString(kvP.Key.item) + "; Value=" + kvP.Value.ToString() + ";";
+                        String sDetails = "Private:  " + ((dictMM != null && dictMM.ContainsKey(kvP.Key.modbus) == true) ? "Name=" + dictMM[kvP.Key.modbus] : "Modbus=" + Convert.ToString(kvP.Key.modbus)) + "; Group=" + Convert.ToString(kvP.Key.grp) + "; Module=" + Convert.ToString(kvP.Key.module) + "; Item=" + Convert.ToString(kvP.Key.item) + "; Value=" + kvP.Value.ToString() + ";";
                         AddSingleErrorLine(true, sDetails);
                     }
 

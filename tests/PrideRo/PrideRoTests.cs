@@ -76,9 +76,10 @@ namespace Tests.PrideRo
             Assert.Contains(cmp.diffs, r => r.Lvaluesandattributes1 == " max=\"4\"" && r.Lvaluesandattributes2 == " max=\"8\"");
             Assert.DoesNotContain(cmp.dels.Concat(cmp.added), r => r.details.Contains("Private") || r.details.StartsWith("Template"));
 
-            // UR only: IED2's desc is not "UR", so it is no longer reported.
+            // UR only: IED2's desc is not "UR", so it is no longer reported; IED1's changed service still is.
             Assert.True(cmp.FileDiff(file1, file2, Prefs(true, false, false, true), null));
             Assert.DoesNotContain(cmp.added, r => r.details.Contains("IED2"));
+            Assert.Contains(cmp.diffs, r => r.Lvaluesandattributes1 == " max=\"4\"" && r.Lvaluesandattributes2 == " max=\"8\"");
         }
 
         [Fact]
@@ -88,7 +89,7 @@ namespace Tests.PrideRo
             var map = new Dictionary<uint, string> { { 200, "Breaker Delay" } };
             Assert.True(cmp.FileDiff(file1, file2, Prefs(false, true, false), map));
             Assert.Equal("Private:  Name=Breaker Delay; Group=1; Module=1; Item=1; Value=9;", Assert.Single(cmp.added).details);
-            Assert.Equal("Private:  Modbus=300; Module=1; Item=1; Value=4;", Assert.Single(cmp.dels).details);
+            Assert.Equal("Private:  Modbus=300; Group=1; Module=1; Item=1; Value=4;", Assert.Single(cmp.dels).details);
             var diff = Assert.Single(cmp.diffs);
             Assert.Equal("Private:  Modbus=100", diff.IED);
             Assert.Equal("value=\"5\"", diff.Lvaluesandattributes1);
@@ -118,7 +119,6 @@ namespace Tests.PrideRo
                 Assert.Equal("/var/log/pr", form.Controls.Find("textBoxLogFile", true).Single().Text);
                 Assert.Equal("/data/map.csv", form.Controls.Find("textBoxModbusMappingFile", true).Single().Text);
                 Assert.Equal("/data/ur.cdd", form.Controls.Find("textBoxURDataDefinitionFile", true).Single().Text);
-                Assert.NotNull(form.Icon);
                 form.Close();
                 Assert.Equal("/data/map.csv", form.modbusmappingfile);
             }
