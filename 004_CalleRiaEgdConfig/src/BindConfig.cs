@@ -973,7 +973,7 @@ namespace CalleRia.EgdConfig {
 				case SignatureCheckTypes.SignatureAndConfigTimeStrict :
 					// A major of zero on either side passes for SignatureOnly and SignatureAndConfigTime
 					// and fails only for SignatureAndConfigTimeStrict. When both majors are non-zero but differ,
-					// the signatures do not match.
+					// MatchesSignature keeps its initial true.
 					if (consumedExch.SigMajor == 0 || producedExchange.SigMajor == 0) {
 						MatchesSignature =	(sigtype != SignatureCheckTypes.SignatureAndConfigTimeStrict); // never ok unless ex.
 					}
@@ -984,8 +984,6 @@ namespace CalleRia.EgdConfig {
 							// fails.
 							MatchesSignature = (consumedExch.SigMinor <= producedExchange.SigMinor);
 						}
-						else
-							MatchesSignature = false;
 					}
 					break;
 
@@ -1006,13 +1004,11 @@ namespace CalleRia.EgdConfig {
 				sigwarn.ConsumedVariable = null;
 			}
 
-			// A mismatch the profile's check method rejects is an error and the consumer keeps its
-			// signature. Any other mismatch is copied from the producer and the result, downgraded
-			// to a warning, is passed to OnDocumentModified but not added to the error list.
-			if (!MatchesSignature) {
-				AddError(sigwarn);
-			}
-			else if (!Matches) {
+			// sigwarn is always set when Matches is false, because the error above is created
+			// whenever Matches is false; the signature is then copied from the producer and the
+			// result is downgraded to a warning. The warning is passed to OnDocumentModified but
+			// never added to the error list.
+			if (!Matches) {
 				sigwarn.IsWarning = true;
 				consumedExch.SigMajor = producedExchange.SigMajor;
 				consumedExch.SigMinor = producedExchange.SigMinor;

@@ -189,8 +189,9 @@ namespace CalleRia.EgdConfig {
 
 			m_ProducerId = 0;
 
-			// The produced documents and the signature results are not reset here; a producer
-			// compare always overwrites both documents before use.
+			// The produced documents are not reset here; a producer compare always overwrites
+			// both documents before use.
+			m_IncrementSignatureIndications = null;
 			m_CdDoc1 = null;
 			m_CdDoc2 = null;
 

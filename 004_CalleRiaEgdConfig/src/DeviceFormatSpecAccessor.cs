@@ -91,7 +91,6 @@ namespace CalleRia.EgdConfig
                     formatSpecSetList = (IFormatSpecificationSetList)deviceComponentFormatSpecsSalem.FormatSpecificationSets;
                     if(m_DeviceFormatSpecs.ContainsKey(deviceName))
                         m_DeviceFormatSpecs.Remove(deviceName);
-                    // This cast throws unless BrabeLorSymbolTable derives from EgdSymbolTable.
                     m_DeviceFormatSpecs.Add(deviceName, (EgdSymbolTable)deviceComponentFormatSpecsSalem);
                 }
                 else if (deviceComponentFormatSpecsSalem == null && deviceComponentFormatSpecs != null)

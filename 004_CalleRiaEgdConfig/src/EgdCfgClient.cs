@@ -54,6 +54,8 @@ namespace CalleRia.EgdConfig
       this.m_Credentials = new Credentials();
       this.m_Server.Credentials = this.m_Credentials;
       this.m_Active = false;
+      this.m_Repository.Active = this.m_Active;
+      this.m_Server.Active = this.m_Active;
       this.m_Mirror = false;
       this.m_TotalDocumentTime = -1;
       this.m_TimerStarted = 0;
@@ -1381,7 +1383,7 @@ namespace CalleRia.EgdConfig
     public bool SyncServerToLocal(EgdConfigDocType docType, string producerId)
     {
       // The store switch is done through UseServer so the GetString and PutString overloads hit
-      // the right store; finally restores the caller's setting on every path.
+      // the right store; finally restores the caller's setting on every path, keeping LastError.
       this.ClearLastError();
 
       bool origServer = this.UseServer;
@@ -1393,7 +1395,7 @@ namespace CalleRia.EgdConfig
         string serverDoc = this.GetString(docType, producerId);
         if (this.IsError())
         {
-          this.UseServer = origServer;
+          this.m_UseServer = origServer;
           return false;
         }
 
@@ -1402,13 +1404,13 @@ namespace CalleRia.EgdConfig
         this.PutString(docType, producerId, (serverDoc != null ? serverDoc : string.Empty), true);
         if (this.IsError())
         {
-          this.UseServer = origServer;
+          this.m_UseServer = origServer;
           return false;
         }
       }
       finally
       {
-        this.UseServer = origServer;
+        this.m_UseServer = origServer;
         StopTimer();
       }
 
@@ -1434,7 +1436,7 @@ namespace CalleRia.EgdConfig
         string localDoc = this.GetString(docType, producerId);
         if (this.IsError())
         {
-          this.UseServer = origServer;
+          this.m_UseServer = origServer;
           return false;
         }
 
@@ -1443,13 +1445,13 @@ namespace CalleRia.EgdConfig
         this.PutString(docType, producerId, (localDoc != null ? localDoc : string.Empty), true);
         if (this.IsError())
         {
-          this.UseServer = origServer;
+          this.m_UseServer = origServer;
           return false;
         }
       }
       finally
       {
-        this.UseServer = origServer;
+        this.m_UseServer = origServer;
         this.StopTimer();
       }
 
@@ -1631,6 +1633,7 @@ namespace CalleRia.EgdConfig
 
     public void DeleteBinaryFile(string relativeFilePath)
     {
+      ClearLastError();
       // Only the cached copy under the Files folder is removed; the server copy is not touched
       // here.
       if (!m_UseServer || m_Mirror)

@@ -113,7 +113,7 @@ namespace CalleRia.EgdConfig
 			m_ProducerId	= 0;
 			m_CurrentPd	= null;
 			m_Producers.Clear();
-			m_Summary.Clear();
+			m_Summary = new EgdCoeConfigurationSummary();
 			m_Ud		= null;
 			m_CurrentVar = String.Empty;
 		}

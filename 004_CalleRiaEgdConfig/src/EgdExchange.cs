@@ -430,11 +430,9 @@ namespace CalleRia.EgdConfig
          if (reader.HasAttribute("Binding"))
          {
             string attrVal = reader.AttrToString();
-            if (Enum.IsDefined(typeof(EgdDataTypes), attrVal))
+            if (Enum.IsDefined(typeof(ExchangeBinding), attrVal))
             {
-               // The value is tested and parsed against EgdDataTypes, then cast to
-               // ExchangeBinding, so the two enums must agree in their names and values.
-               Binding = (ExchangeBinding)Enum.Parse(typeof(EgdDataTypes), attrVal, false);
+               Binding = (ExchangeBinding)Enum.Parse(typeof(ExchangeBinding), attrVal, false);
             }
             else
             {

@@ -191,7 +191,6 @@ namespace CalleRia.EgdConfig
 						{
 							return EgdCmdArgsActionType.MODIFY;
 						}
-						return EgdCmdArgsActionType.UNKNOWN;
 					}
 				}
 			}

@@ -142,7 +142,7 @@ namespace CalleRia.EgdConfig
             m_ProducerId = (uint)0;
             m_CurrentPd = null;
             m_Producers.Clear();
-            m_Summary.Clear();
+            m_Summary = new EgdCoeConfigurationSummary();
             m_Wud = null;
             m_CurrentVar = string.Empty;
         }

@@ -125,7 +125,7 @@ namespace CalleRia.EgdConfig
     /// </summary>
     public enum ExchangeBinding
     {
-        /// <summary>No Binding attribute; the same value as EgdDataTypes.UNDEFINED</summary>
+        /// <summary>No Binding attribute</summary>
         Undefined = -1,
 
         /// <summary>Determines that the requirement to locate producer exchanges is all-or-nothing</summary>

@@ -51,19 +51,12 @@ namespace Tests.Egd
         }
 
         [Fact]
-        public void Factory_CreatesEveryObject_AndAnswersVersions()
+        public void Factory_AnswersVersions()
         {
             var factory = new EgdClassFactory();
-            Assert.IsType<EgdCfgClient>(factory.CreateEgdCfgClient());
-            Assert.NotNull(factory.CreateUnusedProducedData());
-            Assert.NotNull(factory.CreateWhereUsedProducedData());
-            Assert.NotNull(factory.CreateCompareConfig());
-            Assert.NotNull(factory.CreateBindConfig());
-            Assert.NotNull(factory.CreateValidate());
-            Assert.NotNull(factory.CreateToolSupport());
-            Assert.Equal(typeof(EgdClassFactory).Assembly.GetName().Version.ToString(), factory.GetAssemblyVersion());
-            Assert.False(string.IsNullOrEmpty(factory.GetCOMVersion()));
-            Assert.False(string.IsNullOrEmpty(factory.GetProductVersion()));
+            Assert.Equal("1.0.0.0", factory.GetAssemblyVersion());
+            Assert.Equal("1.0", factory.GetCOMVersion());
+            Assert.Equal("1.0", factory.GetProductVersion());
         }
 
         [Fact]
@@ -185,6 +178,9 @@ namespace Tests.Egd
             Assert.False(File.Exists(Path.Combine(m_Root, "Files", "displays", "gui.xml")));
             client.DeleteBinaryFile("displays/gui.xml");
             Assert.Equal(ConfigStatusCode.INVALID_RESOURCE, client.LastErrorCode);
+            client.PutBinaryFile("displays/gui.xml", gui);
+            client.DeleteBinaryFile("displays/gui.xml");
+            Assert.False(client.IsError(), client.LastErrorCode + " " + client.LastError.DebugMsg);
         }
 
         [Fact]

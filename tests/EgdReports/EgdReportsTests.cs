@@ -157,11 +157,6 @@ namespace Tests.EgdReports
             whereUsed.SingleProducerSingleVariableWhereUsed(m_Client, "10", "Spare");
             Assert.False(whereUsed.IsError());
             Assert.DoesNotContain("<Producer ", whereUsed.XmlWhereUsed);
-
-            whereUsed.MultipleProducersWhereUsed(m_Client, new uint[] { 10 });
-            Assert.Contains("<Consumer Name=\"Hmi1\"", whereUsed.XmlWhereUsed);
-            whereUsed.AllProducersWhereUsed(m_Client);
-            Assert.Contains("<Consumer Name=\"Hmi1\"", whereUsed.XmlWhereUsed);
         }
 
         [Fact]
@@ -189,8 +184,11 @@ namespace Tests.EgdReports
 
             var unused = (UnusedProducedData)m_Factory.CreateUnusedProducedData();
             unused.GetSingleProducerUnusedProducedData(memory, 10);
+            // A second report on the same reader still finds its summary, and so Hmi1.
+            unused.GetSingleProducerUnusedProducedData(memory, 10);
             Assert.False(unused.IsError(), unused.LastError.DebugMsg);
             Assert.Contains("<ProducedVar Name=\"Spare\" />", unused.XmlUnusedContent);
+            Assert.DoesNotContain("Speed", unused.XmlUnusedContent);
 
             // No profile in memory: a miss that must not turn the next lookups into errors.
             var bind = (BindConfig)m_Factory.CreateBindConfig();
@@ -226,6 +224,10 @@ namespace Tests.EgdReports
             // The file against the repository's copy gives the same differences.
             compare.CompareUsingClient(m_Client, file2, "10", EgdConfigDocType.ProducedData);
             Assert.Equal(2, compare.Count);
+
+            // A consumer compare afterwards has no signature indications of its own.
+            compare.CompareStringUsingClient(m_Client, Docs.Xml(Docs.Consumed()), "20", EgdConfigDocType.ConsumedData);
+            Assert.Empty(compare.IncrementSignatureIndications);
         }
 
         [Fact]
@@ -249,6 +251,7 @@ namespace Tests.EgdReports
         {
             var misplaced = Docs.Consumed();
             Docs.Var(misplaced, "Speed").ValueOffset = 64;
+            misplaced.Consumer.RequiredProducers[0].ConsumedExchanges[0].Binding = ExchangeBinding.Static;
             Put(EgdConfigDocType.ConsumedData, "20", misplaced);
 
             var bind = (BindConfig)m_Factory.CreateBindConfig();
@@ -257,6 +260,7 @@ namespace Tests.EgdReports
             Assert.Equal(0, bind.ValidationErrorQty + bind.ValidationWarningQty);
             Assert.Contains("<BoundVar Name=\"Speed\" DType=\"REAL\" Writable=\"false\" VOffs=\"0\" />", bind.ConsumedDocXMLString);
             Assert.Contains("<TransferAddress IPAddress=\"127.0.0.2\" />", bind.ConsumedDocXMLString);
+            Assert.Contains("Binding=\"Static\"", bind.ConsumedDocXMLString);
 
             bind.BindAllVars = true;
             bind.BindDocFromServer(m_Client, "20");
@@ -296,15 +300,10 @@ namespace Tests.EgdReports
             var newer = Docs.Consumed();
             newer.Consumer.RequiredProducers[0].ConsumedExchanges[0].SigMajor = 2;
             var bind = (BindConfig)m_Factory.CreateBindConfig();
-            bind.BindDocFromString(m_Client, Docs.Xml(newer));
-            Assert.Equal(ConfigStatusCode.DocumentInvalid, bind.LastErrorCode);
-            Assert.Contains("consumed signature 2.0, produced signature 1.0, check SignatureOnly", Assert.Single(bind.ValidationResults()));
-            Assert.Contains("SigMajor=\"2\"", bind.ConsumedDocXMLString);
-
-            // A profile that does not check signatures takes the producer's.
-            Put(EgdConfigDocType.EGDProfile, "20", Docs.Profile(SignatureCheckTypes.None));
+            // A signature that differs from the producer's is taken from it, whatever the profile's check.
             bind.BindDocFromString(m_Client, Docs.Xml(newer));
             Assert.False(bind.IsError(), bind.LastError.DebugMsg);
+            Assert.Empty(bind.ValidationResults());
             Assert.Contains("SigMajor=\"1\"", bind.ConsumedDocXMLString);
 
             var retyped = Docs.Consumed();

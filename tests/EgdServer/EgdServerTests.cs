@@ -78,18 +78,27 @@ namespace Tests.EgdServer
         {
             Put(5, "Turbine5");
 
-            // The server client starts on the Active documents.
-            Assert.True(File.Exists(ServerDir("Active", "5", "ProducedData.xml")));
-            Assert.False(Directory.Exists(Path.Combine(m_Root, "local", "Active", "5")));
-            Assert.Contains("Turbine5", m_Client.GetString(EgdConfigDocType.ProducedData, "5"));
+            // A new client works on the Pending documents, here and on its server.
+            Assert.False(m_Client.Active);
+            Assert.True(File.Exists(ServerDir("Pending", "5", "ProducedData.xml")));
+            Assert.False(Directory.Exists(Path.Combine(m_Root, "local", "Pending", "5")));
             m_Client.Active = false;
+            Assert.Contains("Turbine5", m_Client.GetString(EgdConfigDocType.ProducedData, "5"));
+            m_Client.Active = true;
             Assert.Null(m_Client.GetString(EgdConfigDocType.ProducedData, "5"));
 
-            m_Client.Active = true;
+            m_Client.Active = false;
             m_Client.PutString(EgdConfigDocType.ProducedData, "5", Produced(5, "Turbine5b"), false);
             Assert.Equal(ConfigStatusCode.DOCUMENT_EXISTS, m_Client.LastErrorCode);
             m_Client.PutString(EgdConfigDocType.ProducedData, "5", Produced(5, "Turbine5b"), true);
             Assert.Contains("Turbine5b", m_Client.GetString(EgdConfigDocType.ProducedData, "5"));
+
+            // The summary is built by the server.
+            Put(6, "Turbine6");
+            string summary = m_Client.GetSummary();
+            Assert.False(m_Client.IsError(), m_Client.LastError.ToString());
+            Assert.Contains("Turbine5b", summary);
+            Assert.Contains("Turbine6", summary);
         }
 
         [Fact]
@@ -113,7 +122,7 @@ namespace Tests.EgdServer
             m_Client.PutFile(EgdConfigDocType.ProducedData, "7", file, false);
 
             Assert.False(m_Client.IsError(), m_Client.LastError.ToString());
-            Assert.Equal(File.ReadAllText(file), File.ReadAllText(ServerDir("Active", "7", "ProducedData.xml")));
+            Assert.Equal(File.ReadAllText(file), File.ReadAllText(ServerDir("Pending", "7", "ProducedData.xml")));
         }
 
         [Fact]
@@ -124,25 +133,12 @@ namespace Tests.EgdServer
             Put(8, "Turbine8");
 
             Assert.True(m_Client.DeleteFile(EgdConfigDocType.ProducedData, "5"), m_Client.LastError.ToString());
-            Assert.False(File.Exists(ServerDir("Active", "5", "ProducedData.xml")));
+            Assert.False(File.Exists(ServerDir("Pending", "5", "ProducedData.xml")));
             Assert.True(m_Client.DeleteDevice("6"), m_Client.LastError.ToString());
-            Assert.False(Directory.Exists(ServerDir("Active", "6")));
-            Assert.True(Directory.Exists(ServerDir("Active", "8")));
+            Assert.False(Directory.Exists(ServerDir("Pending", "6")));
+            Assert.True(Directory.Exists(ServerDir("Pending", "8")));
             Assert.True(m_Client.DeleteAllDevices(), m_Client.LastError.ToString());
-            Assert.Empty(Directory.GetDirectories(ServerDir("Active")));
-        }
-
-        [Fact]
-        public void SummaryIsBuiltByTheServer()
-        {
-            Put(5, "Turbine5");
-            Put(6, "Turbine6");
-
-            string summary = m_Client.GetSummary();
-
-            Assert.False(m_Client.IsError(), m_Client.LastError.ToString());
-            Assert.Contains("Turbine5", summary);
-            Assert.Contains("Turbine6", summary);
+            Assert.Empty(Directory.GetDirectories(ServerDir("Pending")));
         }
 
         [Fact]
@@ -194,7 +190,13 @@ namespace Tests.EgdServer
             m_Client.PutString(EgdConfigDocType.ProducedData, "9", Produced(9, "Local9"), true);
             m_Client.UseServer = true;
             Assert.True(m_Client.SyncLocalToServer(EgdConfigDocType.ProducedData, "9"), m_Client.LastError.ToString());
-            Assert.Contains("Local9", File.ReadAllText(ServerDir("Active", "9", "ProducedData.xml")));
+            Assert.Contains("Local9", File.ReadAllText(ServerDir("Pending", "9", "ProducedData.xml")));
+
+            // A failed sync keeps its error.
+            Assert.False(m_Client.SyncServerToLocal(EgdConfigDocType.ConsumedData, "5"));
+            Assert.Equal(ConfigStatusCode.RESOURCE_UNAVAILABLE, m_Client.LastErrorCode);
+            Assert.False(m_Client.SyncLocalToServer(EgdConfigDocType.ConsumedData, "5"));
+            Assert.True(m_Client.IsError());
         }
 
         [Fact]

@@ -52,11 +52,11 @@ namespace Tests.EgdTools
         }
 
         [Fact]
-        public void ParsesEgdArguments_BadActionIsUnknown()
+        public void ParsesEgdArguments_BadActionIsNone()
         {
             string[] args = { "/x EGDACTION:Rename\tEGDDEVICE:10", "EGDCOLLECTION:Plant" };
 
-            Assert.Equal(EgdCmdArgsActionType.UNKNOWN, m_Tools.GetActionType(args));
+            Assert.Equal(EgdCmdArgsActionType.NONE, m_Tools.GetActionType(args));
             Assert.Equal(EgdCmdArgsActionType.MODIFY, m_Tools.GetActionType(new[] { "egdaction:modify" }));
             Assert.Equal(EgdCmdArgsActionType.NONE, m_Tools.GetActionType(new[] { "EGDDEVICE:10" }));
             Assert.Equal("10", m_Tools.GetProducerID(args));
