@@ -76,7 +76,7 @@ namespace QuataTro.Automation
                 if (errors != null && errors.Length > i)
                 {
                     p.hrErrorID = (int)errors[i];
-                    if (firstError < errors[i])
+                    if ((uint)firstError < errors[i])
                         firstError = (int)errors[i];
                 }
                 if (values != null && values.Length > i)

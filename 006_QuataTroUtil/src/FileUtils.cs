@@ -1583,8 +1583,8 @@ namespace QuataTro.Util
             using (ZipFile zip = new ZipFile(zipFilePath))
             {
                 zip.CompressionLevel = ConvertCompressionLevelToIonicCompressionLevel(level);
-                string name = Path.GetFileName(fileToAdd);
-                // A root-level entry with the same file name is removed first, since DotNetZip
+                string name = Path.Combine(subDirInZip ?? "", Path.GetFileName(fileToAdd)).Replace('\\', '/');
+                // An entry under the name the file is added as is removed first, since DotNetZip
                 // refuses to add a second entry under an existing name.
                 if (zip.EntryFileNames.Contains(name))
                     zip.RemoveEntry(name);

@@ -224,10 +224,9 @@
                         if (IsVersionInstalled(key))
 						return true;
 				}
-				// This is reached when allversions is true and every version checked out. It is
-				// also reached when allversions is false and no version was found, which still
-				// returns true.
-				return true;
+				// This is reached when allversions is true and every version checked out, or when
+				// allversions is false and no version was found.
+				return allversions;
 			}
 
 			// **** accessors ****

@@ -23,7 +23,7 @@ namespace QuataTro.Util
 		private string m_Description;
 		private string m_Category;
 		/// <summary>
-		/// The real storage for the item's value; Value and the constructor reach it only through
+		/// The real storage for the item's value; Value and the parent's AddItem reach it only through
 		/// the parent's virtual indexer, so an override of this[int] sees every read and write.
 		/// </summary>
 		internal object m_InternalValue;
@@ -70,7 +70,6 @@ namespace QuataTro.Util
 			m_DisplayName = displayName;
 			m_Description = description;
 			m_Category = category;
-			parent[index] = val;
 		}
 
 		#region Inner object
@@ -275,7 +274,8 @@ namespace QuataTro.Util
 		{
 			// The index passed is the list count before the add, so each item's Index equals the
 			// position it is added at.
-			m_ItemList.Add(new OAPItem(this, m_ItemList.Count, name, description, category, val));
+			int index = m_ItemList.Add(new OAPItem(this, m_ItemList.Count, name, description, category, val));
+			this[index] = val;
 		}
 		#endregion
 

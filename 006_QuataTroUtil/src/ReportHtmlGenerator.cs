@@ -394,7 +394,7 @@ namespace QuataTro.Util
 			else
 				m_view.ApplyDefaultSort = true;
 			
-			removeColumnsForView();
+			removeColumnsForView(m_view);
 			makeColumnHeaderLinks();
 
 			m_grid.DataSource = m_view;
@@ -402,9 +402,9 @@ namespace QuataTro.Util
 
 			m_ShowHidden = getTableForHiddenFields();
 		}
-		protected void removeColumnsForView()
+		protected void removeColumnsForView(DataView view)
 		{
-			DataTable dt = m_view.Table;
+			DataTable dt = view.Table;
 			ReportHtmlFileInfo copyPD = curDisplayProperties.Copy();
 
 			for(int i = 0; i < dt.Columns.Count; i++)
@@ -692,7 +692,7 @@ namespace QuataTro.Util
 				else
 					dataView.ApplyDefaultSort = true;
 						
-				removeColumnsForView();
+				removeColumnsForView(dataView);
 
 				grid.DataSource = dataView;
 				grid.DataBind();

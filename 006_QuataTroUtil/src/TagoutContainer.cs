@@ -441,9 +441,8 @@ namespace QuataTro.Util
 				DirInfo.Create();
 			}
 
-			// The FileName property is appended only when the directory part equals the whole
-			// argument.
-			if(FilePath == filepath)
+			// The FileName property is appended only when the argument is an existing directory.
+			if(System.IO.Directory.Exists(filepath))
 			{
 				//only directory was passed in..append file name
 				string NewFilePath = System.IO.Path.Combine(filepath, FileName);
@@ -479,7 +478,7 @@ namespace QuataTro.Util
 			//see if we can load the directory..first register a new directory
 			if(System.IO.Directory.Exists(FilePath))
 			{
-				if(FilePath == path)
+				if(System.IO.Directory.Exists(path))
 				{
 					//if this is true, they are only sending in a directory path..need to add filename
 					string NewFilePath = System.IO.Path.Combine(path, FileName);

@@ -242,6 +242,8 @@ namespace QuataTro.Util
          {
             JalmeDor.WriteLineIf(JalmeDor.TraceError, "XML Decryption FromRijn exception : " + ex.Message);
             CryptString = null;
+            // Disposing a stream whose final block failed would throw the same exception again.
+            stream = null;
          }
          finally
          {

@@ -246,6 +246,7 @@ namespace QuataTro.Util
                 if (iter == null)
                 {
                     ReadMembers(val);
+                    memberVal = val;
                 }
             }
 

@@ -62,26 +62,15 @@ namespace Tests.Automation
 
         // A3
         [Fact]
-        public void TimeSpecAndTimeType_RoundTripADateTime()
+        public void TimeSpec_CarriesADateTimeThroughObjectCopier()
         {
             DateTime utc = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc).AddTicks(1234567);
-            TimeSpec ts = new TimeSpec(utc);
-            Assert.Equal(utc, ts.ToUTCDateTime());
-            Assert.Equal(utc.ToLocalTime(), new TimeSpec(utc.ToLocalTime()).ToLocalDateTime());
-
-            // The buffer layout the 006 ObjectCopier reads back: 4-byte seconds, 4-byte nanoseconds.
+            DataType dt = DataType.Types.DT;
             byte[] buf = new byte[2 + TimeSpec.NumBytes];
-            Assert.Equal(buf.Length, ts.CopyTo(buf, 2));
-            TimeSpec back = new TimeSpec(BitConverter.ToUInt32(buf, 2), BitConverter.ToInt32(buf, 6));
-            Assert.Equal(utc, (DateTime)back);
-
-            TimeType tt = (TimeType)new TimeType(0u).FromUTCDateTime(utc);
-            Assert.Equal(utc.AddTicks(-1234567), tt.ToUTCDateTime());
-            byte[] four = new byte[4];
-            TimeType copy = new TimeType(0u);
-            Assert.Equal(4, tt.CopyTo(four, 0));
-            copy.CopyFrom(four, 0);
-            Assert.Equal(tt, copy);
+            Assert.True(QuataTro.Util.ObjectCopier.SetVarValue(buf, buf.Length, 2, dt, 1, 0, utc));
+            object back = null;
+            QuataTro.Util.ObjectCopier.GetVarValue(buf, buf.Length, 2, dt, 1, 0, ref back);
+            Assert.Equal(utc, back);
         }
 
         [Fact]

@@ -222,6 +222,13 @@ namespace Tests.Util
             Assert.True(back.Equals(c));
             Assert.True(back.TagOuts.CheckForDuplicateUser("ANN", "bob"));
 
+            // A folder takes the container's FileName.
+            c.Save(m_Dir);
+            Assert.True(File.Exists(Path.Combine(m_Dir, c.FileName)));
+            back = new TagoutContainer { FullyQualifiedTagoutStatusVariable = "Pump1/Status" };
+            back.Open(Path.GetDirectoryName(file));
+            Assert.True(back.Equals(c));
+
             c.TagOuts.Add(new TagoutInfo(c) { User = "zoe" });
             ((IBindingList)c.TagOuts).ApplySort(TypeDescriptor.GetProperties(typeof(TagoutInfo))["User"], ListSortDirection.Descending);
             Assert.Equal("zoe", c.TagOuts[0].User);

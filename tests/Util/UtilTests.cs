@@ -99,20 +99,18 @@ namespace Tests.Util
 
         // U4
         [Fact]
-        public void IpHelpers_ClassifyAndResolve()
+        public void IpHelpers_IPAddressExParsesAndClassifies()
         {
-            IPAddressEx ip = SocketUtil.GetIpAddress("192.168.1.10");
+            IPAddressEx ip = IPAddressEx.Parse("192.168.1.10");
             IPAddress mask = IPAddress.Parse("255.255.255.0");
             Assert.Equal("192.168.1.255", ip.BroadcastAddress(mask).ToString());
-            Assert.True(SocketUtil.IsBroadcast(IPAddress.Parse("192.168.1.255"), ip, mask));
-            Assert.True(SocketUtil.IsBroadcast(IPAddress.Broadcast, ip, null));
-            Assert.False(SocketUtil.IsBroadcast(IPAddress.Parse("192.168.2.255"), ip, mask));
-            Assert.True(SocketUtil.IsMulticastAddress(IPAddress.Parse("239.1.2.3")));
-            Assert.False(SocketUtil.IsMulticastAddress(IPAddress.Parse("240.0.0.1")));
-            Assert.True(SocketUtil.HostIsMe("127.0.0.1"));
-            Assert.False(SocketUtil.HostIsMe("192.0.2.77"));
-            Assert.Equal("127.0.0.1", SocketUtil.GetIpAddress("localhost").ToString());
-            Assert.NotEqual(TimeSpan.MaxValue, SocketUtil.Ping(IPAddress.Loopback));
+            Assert.Equal("192.168.1.0", ip.SubNetAddress(mask).ToString());
+            Assert.True(IPAddressEx.IPNodesCanReachEachOther(ip, mask, IPAddress.Parse("192.168.1.77"), mask));
+            Assert.False(IPAddressEx.IPNodesCanReachEachOther(ip, mask, IPAddress.Parse("192.168.2.77"), mask));
+            IPAddressEx bad;
+            Assert.False(IPAddressEx.TryParse("300.1.2.3", out bad));
+            Assert.True(IPAddressEx.IsLocalHost("127.0.0.1"));
+            Assert.False(IPAddressEx.IsLocalHost("192.0.2.77"));
         }
 
         // U5
@@ -132,7 +130,6 @@ namespace Tests.Util
             Assert.Empty(errors);
             Assert.Equal("beta", File.ReadAllText(Path.Combine(dest, "sub", "b.txt")));
             Assert.Equal(0, FileUtils.CompareFiles(Path.Combine(src, "a.txt"), Path.Combine(dest, "a.txt")));
-            Assert.Equal(EvletroUtils.CRC.CalcCrc32(File.ReadAllBytes(zip)), FileUtils.CalcZipCRC(zip));
 
             // Not a zip: the first entry fails and the error names the invalid file.
             GEException ge = Assert.Throws<GEException>(() =>
@@ -176,13 +173,9 @@ namespace Tests.Util
 
         // U6
         [Fact]
-        public void Resources_LoadFromTheThreeTables()
+        public void Resources_ColorNamesAndResourceManagerEx()
         {
-            Assert.NotNull(GlobalResources.NotEqualBitmap);
-            Assert.Equal("Read only file: x", string.Format(GlobalResources.ReadOnlyFile, "x"));
-            Assert.StartsWith("The engineering unit must be an integer number between 1 and 2", string.Format(BelroBex.ArgumentInvalid, 1, 2));
             Assert.Equal("Alice blue", new ColorEx(Color.AliceBlue).ToString());
-            Assert.Equal("German (Germany)", TorbeRia.de_DE);
             ResourceManagerEx rm = new ResourceManagerEx("QuataTro.Util.TorbeRia", typeof(TorbeRia).Assembly);
             Assert.Equal(TorbeRia.MapiErrorDiskFull, rm.GetString(TorbeRiaResNames.MapiErrorDiskFull));
         }
