@@ -250,7 +250,6 @@ namespace QuataTro.Automation
                     type = typeof(System.UInt16);
                     break;
 				case Types.DWORD:	
-				case Types.TOD:
                     type = typeof(System.UInt32);
                     break;
 				case Types.DT:		
@@ -1351,7 +1350,6 @@ namespace QuataTro.Automation
 					size = 2;
 					break;
 				case Types.DWORD:	
-				case Types.TOD:
 					size = 4;
 					break;
 				case Types.DT:		
@@ -1437,7 +1435,6 @@ namespace QuataTro.Automation
                     byteLen = 2;
                     break;
                 case Types.DWORD:	
-                case Types.TOD:
                     byteLen = 4;
                     break;
                 case Types.DT:		

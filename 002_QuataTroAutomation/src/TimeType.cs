@@ -17,11 +17,6 @@ namespace QuataTro.Automation
             m_Seconds = unchecked((int)seconds);
         }
 
-        public static TimeType Now
-        {
-            get { return (TimeType)new TimeType(0u).FromUTCDateTime(DateTime.UtcNow); }
-        }
-
         public int Seconds
         {
             get { return m_Seconds; }

@@ -299,29 +299,6 @@ namespace CalleRia.EgdConfig
             }
         }
 
-        /// <summary>
-        /// Writes the routing details into their config extension, reusing the first match or
-        /// adding one; does nothing when the profile has none.
-        /// </summary>
-        private void ExportProfileDeviceInfoConfigExtension()
-        {
-            if (m_ProfileDeviceInfo == null)
-                return;
-
-            IEgdConfigExtension configExt = null;
-            if (HasConfigExtensions)
-                foreach (IEgdConfigExtension ext in ConfigExtensions)
-                    if (ext.Company == EgdSymbolTableBase.GeEgdConfigNameSpace
-                        && ext.ExtensionCode == BrabeLorEgdProfileDeviceInfo.XmlConfigExtensionCode)
-                    {
-                        configExt = ext;
-                        break;
-                    }
-            if (configExt == null)
-                configExt = ConfigExtensions.Add(EgdSymbolTableBase.GeEgdConfigNameSpace, BrabeLorEgdProfileDeviceInfo.XmlConfigExtensionCode);
-            configExt.InnerXml = XmlDocWriter.WriteToString(m_ProfileDeviceInfo, null, false);
-        }
-
         #region IXmlAble Members
 
         // -------------------------------------------------------------------
@@ -382,7 +359,6 @@ namespace CalleRia.EgdConfig
         // -------------------------------------------------------------------
         public void ExportXml(IXmlTextWriterEx writer)
         {
-            ExportProfileDeviceInfoConfigExtension();
             writer.WriteAttr("EGDSpecVersion", m_EgdSpecVersion);
             writer.WriteAttr("ConfigTimeSecs", m_ConfigTime.Seconds);
             if (m_ConfigTime.Nanoseconds != 0)

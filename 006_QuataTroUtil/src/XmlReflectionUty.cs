@@ -135,7 +135,6 @@ namespace QuataTro.Util
         public MethodInfo AddMethod
         {
             get { return m_AddMethod; }
-            set { m_AddMethod = value; }
         }
     }
 }
