@@ -53,9 +53,7 @@ namespace CalleRia.EgdConfig
       this.m_Server.PingBeforeConnect = true;
       this.m_Credentials = new Credentials();
       this.m_Server.Credentials = this.m_Credentials;
-      this.m_Active = false;
-      this.m_Repository.Active = this.m_Active;
-      this.m_Server.Active = this.m_Active;
+      this.Active = false;
       this.m_Mirror = false;
       this.m_TotalDocumentTime = -1;
       this.m_TimerStarted = 0;
