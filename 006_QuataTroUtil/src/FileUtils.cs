@@ -1586,7 +1586,7 @@ namespace QuataTro.Util
                 string name = Path.Combine(subDirInZip ?? "", Path.GetFileName(fileToAdd)).Replace('\\', '/');
                 // An entry under the name the file is added as is removed first, since DotNetZip
                 // refuses to add a second entry under an existing name.
-                if (zip.EntryFileNames.Contains(name))
+                if (zip[name] != null)
                     zip.RemoveEntry(name);
                 zip.AddFile(fileToAdd, subDirInZip);
                 zip.Save();

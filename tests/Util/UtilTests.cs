@@ -135,6 +135,17 @@ namespace Tests.Util
             GEException ge = Assert.Throws<GEException>(() =>
                 FileUtils.RestoreFolderContents(Encoding.ASCII.GetBytes("not a zip at all"), dest, FileUtils.ArchiveFolderPath.Relative, false));
             Assert.IsType<ICSharpCode.SharpZipLib.Zip.ZipException>(ge.InnerException);
+
+            // A file added twice at the archive root replaces its entry.
+            string root = Path.Combine(m_Dir, "root.zip");
+            string note = Path.Combine(m_Dir, "note.txt");
+            FileUtils.CreateEmptyZipFile(root);
+            File.WriteAllText(note, "old");
+            FileUtils.AddFileInZip(root, note, ".", FileUtils.CompressionLevel.Default);
+            File.WriteAllText(note, "new");
+            FileUtils.AddFileInZip(root, note, ".", FileUtils.CompressionLevel.Default);
+            FileUtils.RestoreFolderContents(File.ReadAllBytes(root), dest, FileUtils.ArchiveFolderPath.Relative, false);
+            Assert.Equal("new", File.ReadAllText(Path.Combine(dest, "note.txt")));
         }
 
         [Fact]
