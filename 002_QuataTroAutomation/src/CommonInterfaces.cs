@@ -85,11 +85,7 @@ namespace QuataTro.Automation
 
     public enum UserStructureIdentifier : ushort
     {
-        /// <summary>
-        /// ChannelDiagnosis is 0x800, not 0x8001 like the pattern of its neighbours; values are
-        /// compared as written, so changing one alters what is matched.
-        /// </summary>
-        ChannelDiagnosis = 0x800,
+        ChannelDiagnosis = 0x8000,
         ExtendedChannelDiagnosis = 0x8002,
         QuaifiedChannelDiagnosis = 0x8003,
         MaintenanceItem = 0x8100
