@@ -556,11 +556,11 @@ namespace QuataTro.Automation
                         return UInt32.MaxValue;
                     case Types.DT:
 						{
-							return Convert.ToDouble(DateTime.MaxValue);
+							return DateTime.MaxValue.Ticks;
 						}
                     case Types.TIME:
 						{
-							return Convert.ToDouble(TimeSpan.MaxValue);
+							return TimeSpan.MaxValue.Ticks;
 						}
                     case Types.IPADDR:
                         return UInt32.MaxValue;
@@ -607,11 +607,11 @@ namespace QuataTro.Automation
                         return 0d;
                     case Types.DT:
 						{
-							return Convert.ToDouble(DateTime.MinValue);
+							return DateTime.MinValue.Ticks;
 						}
                     case Types.TIME:
 						{
-							return Convert.ToDouble(TimeSpan.MinValue);
+							return TimeSpan.MinValue.Ticks;
 						}
                     case Types.IPADDR:
                         return 0d;
