@@ -39,6 +39,11 @@ namespace QuataTro.Automation
                     // Substring(2) drops the leading "0" and the separator. For example, 0.25 with
                     // two places formats as "0.25" and keeps "25".
                     string formatted = string.Format("{0:N" + numDecimalPlaces + "}", remainderSeconds);
+                    if (formatted[0] == '1')
+                    {
+                        elapsed = elapsed.Add(TimeSpan.FromSeconds(1));
+                        result = string.Format(format, elapsed.Days, elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
+                    }
                     result = string.Format("{0}{1}{2}", result, ndes, formatted.Substring(2));
                 }
             }
@@ -53,6 +58,11 @@ namespace QuataTro.Automation
                     string ndes = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
                     double remainderSeconds = Convert.ToDouble(adjustedDisplayTime.Ticks % 10000000) / 10000000d;
                     string formatted = string.Format("{0:N" + numDecimalPlaces + "}", remainderSeconds);
+                    if (formatted[0] == '1' && adjustedDisplayTime < DateTime.MaxValue.AddSeconds(-1))
+                    {
+                        adjustedDisplayTime = adjustedDisplayTime.AddSeconds(1);
+                        result = string.Format("{0} {1}", adjustedDisplayTime.ToShortDateString(), adjustedDisplayTime.ToString("HH:mm:ss"));
+                    }
                     result = string.Format("{0}{1}{2}", result, ndes, formatted.Substring(2));
                 }
                 else
@@ -151,6 +161,11 @@ namespace QuataTro.Automation
                 {
                     var remainderSeconds = Convert.ToDouble(elapsed.Ticks % 10000000) / 10000000d;
                     var formatted = string.Format("{0:N" + numDecimalPlaces + "}", remainderSeconds);
+                    if (formatted[0] == '1')
+                    {
+                        elapsed = elapsed.Add(TimeSpan.FromSeconds(1));
+                        result = string.Format("{0:000} {1:00}:{2:00}:{3:00}", elapsed.Days, elapsed.Hours, elapsed.Minutes, elapsed.Seconds);
+                    }
                     result = string.Format("{0}.{1}", result, formatted.Substring(2));
                 }
             }
@@ -162,6 +177,11 @@ namespace QuataTro.Automation
                 {
                     var remainderSeconds = Convert.ToDouble(adjustedTime.Ticks % 10000000) / 10000000d;
                     var formatted = string.Format("{0:N" + numDecimalPlaces + "}", remainderSeconds);
+                    if (formatted[0] == '1')
+                    {
+                        adjustedTime = adjustedTime.AddSeconds(1);
+                        result = string.Format("{0} {1}", adjustedTime.ToShortDateString(), adjustedTime.ToString("HH:mm:ss"));
+                    }
                     result = string.Format("{0}.{1}", result, formatted.Substring(2));
                 }
             }
