@@ -228,7 +228,10 @@ namespace QuataTro.Automation
 
         public override int GetHashCode()
         {
-            return ToString().GetHashCode();
+            int hash = Count;
+            for (int i = 0; i < Count; ++i)
+                hash = unchecked(hash * 31 + (this[i] == null ? 0 : StringComparer.InvariantCultureIgnoreCase.GetHashCode(this[i])));
+            return hash;
         }
 
         /// <summary>
