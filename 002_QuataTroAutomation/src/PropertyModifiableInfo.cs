@@ -88,16 +88,30 @@ namespace QuataTro.Automation
 
 			/// <summary>
 			/// Asks for a bump only when the value differs from DefaultValue and the component's
-			/// minimum sorts below MinimumVersion. Versions are compared as ordinal strings, so
-			/// "10.0" sorts before "6.20".
+			/// minimum sorts below MinimumVersion. Major numbers are compared as numbers, so
+			/// "10.0" sorts after "6.20"; equal majors fall back to string comparison.
 			/// </summary>
 			public override bool NeedsToBump(PropertyModifiableInfo info, string value, IVersionedComponent component)
 			{
 				if(value == DefaultValue)
 					return false;
-				if(component.MinimumCompatibleVersion.CompareTo(MinimumVersion) < 0)
+				if(CompareVersions(component.MinimumCompatibleVersion, MinimumVersion) < 0)
 					return true;
 				return false;
+			}
+
+			private static int CompareVersions(string a, string b)
+			{
+				if(a == null || b == null)
+					return a.CompareTo(b);
+				int dotA = a.IndexOf('.');
+				int dotB = b.IndexOf('.');
+				int majorA, majorB;
+				if(int.TryParse(dotA < 0 ? a : a.Substring(0, dotA), out majorA)
+					&& int.TryParse(dotB < 0 ? b : b.Substring(0, dotB), out majorB)
+					&& majorA != majorB)
+					return majorA.CompareTo(majorB);
+				return a.CompareTo(b);
 			}
 		}
 
