@@ -156,7 +156,7 @@ namespace QuataTro.Automation
 			catch(Exception e)
 			{
 				m_CompileLog = "Scripter: Compile failed: " + e.Message;
-				LogMessage(m_CompileLog);
+				LogMessage("{0}", m_CompileLog);
 			}
 		}
 
@@ -207,6 +207,8 @@ namespace QuataTro.Automation
 			
 			// Starts a new domain, loaded with the assembly from disk
 			AppDomain domain = AppDomain.CreateDomain(Path.GetFileNameWithoutExtension(m_AssemblyFile));
+			try
+			{
 
 			// Create the program in the new domain (which loads this assembly there too, from its file)
 			ScriptProgramFactory pf = (ScriptProgramFactory) domain.CreateInstanceFromAndUnwrap(typeof(ScriptProgramFactory).Assembly.Location,typeof(ScriptProgramFactory).FullName);
@@ -220,7 +222,11 @@ namespace QuataTro.Automation
 			// Get rid of the proxy and the domain
 			pf = null;
 			p = null;
-			AppDomain.Unload(domain);
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
 		
 			// Reset for read, return result
 			m_Stdout.Seek(0, SeekOrigin.Begin);
