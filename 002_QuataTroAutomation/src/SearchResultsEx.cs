@@ -16,7 +16,8 @@ namespace QuataTro.Automation
 
 		/// <summary>
 		/// A cancelled search throws instead of returning false, so every caller stops. Without
-		/// MatchCase, both strings are upper-cased before any mode runs.
+		/// MatchCase, both strings are upper-cased before any mode runs, except that a regular
+		/// expression keeps its pattern and ignores case instead.
 		/// </summary>
 		public static bool SearchString(string searchText, string textToBeSearched, HowToSearch howTo, SearchOptions options, bool searchWhenReplacing, ref bool searchCancelled)
 		{
@@ -35,7 +36,8 @@ namespace QuataTro.Automation
 
 			if((options & SearchOptions.MatchCase) != SearchOptions.MatchCase)
 			{
-				searchText = searchText.ToUpper();
+				if(howTo != HowToSearch.RegExp)
+					searchText = searchText.ToUpper();
 				textToBeSearched = textToBeSearched.ToUpper();
 			}
 
@@ -48,7 +50,7 @@ namespace QuataTro.Automation
 				{
 					// An invalid pattern gives ArgumentException and is treated as no match. Other
 					// exceptions pass through.
-					return Regex.IsMatch(textToBeSearched, searchText);
+					return Regex.IsMatch(textToBeSearched, searchText, (options & SearchOptions.MatchCase) == SearchOptions.MatchCase ? RegexOptions.None : RegexOptions.IgnoreCase);
 				}
 				catch(Exception e)
 				{
@@ -126,21 +128,25 @@ namespace QuataTro.Automation
 			if( FindToken( textToBeSearched, tokens[numtokens-1] , start) != start )
 				return false;
 
+			if( numtokens == 1 )
+				return tokens[0].Length == textToBeSearched.Length;
+
 			if( numtokens == 2 )
-				return true;
+				return tokens[0].Length <= start;
 
 			// Now search all the middle parts
 			int i= 1;
-			int strstart = 0;
-			// Starts at token 1 and includes the last token again. Each search resumes at the
-			// previous match's start index, not after its end.
-			for( ; i< numtokens; i++ )
+			int strstart = tokens[0].Length;
+			// Starts at token 1 and stops before the last token. Each search resumes after the
+			// previous match's end.
+			for( ; i< numtokens - 1; i++ )
 			{
 				strstart = FindToken( textToBeSearched, tokens[i] , strstart);
 				if( strstart == -1)
 					return false;
+				strstart += tokens[i].Length;
 			}
-			return true;
+			return strstart <= start;
 		}
 
 		// seach for a search string with wildcards within a string, firl ooking at start index,
