@@ -203,7 +203,14 @@ namespace QuataTro.Automation
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = Count;
+                foreach (string s in this)
+                    hash = hash * 31 + (s == null ? 0 : s.GetHashCode());
+                hash = hash * 31 + (m_Hint == null ? 0 : m_Hint.GetHashCode());
+                return hash;
+            }
         }
 
         /// <summary>
