@@ -199,10 +199,10 @@ namespace CalleRia.EgdConfig
             writer.WriteAttr("EnableAliasDevicePrefix", EnableAliasDevicePrefix);
             writer.WriteAttr("FFAlertsDefined", m_FFAlertsDefined);
 
-            // The child element is written only when a severity is above its default, and then
-            // both are written. A severity below its default, such as an active severity of 1 or
-            // 0, is never written and reads back as the default.
-            if ((m_ActiveDiagnosticSeverity > 2) || (m_NormalDiagnosticSeverity > 1))
+            // The child element is written only when a severity differs from its default, and then
+            // both are written. When both severities are at their defaults, nothing is written and
+            // they read back as the defaults.
+            if ((m_ActiveDiagnosticSeverity != 2) || (m_NormalDiagnosticSeverity != 1))
             {
                 // Written from the attribute method, not ExportXmlElements, which is empty; moving
                 // this changes where the element ends up in the output.
