@@ -187,15 +187,15 @@ namespace CalleRia.EgdConfig
       m_Hostname = hostName;
       m_ProducerID = producerID;
       // For producer IDs of 21 and up, the terminal board connection is the three characters after
-      // the first dash in the host name. For example "HOST-ABC9" gives "ABC". The host name must
-      // have at least three characters after that dash.
+      // the first dash in the host name. For example "HOST-ABC9" gives "ABC". If fewer than three
+      // characters follow that dash, all of them are used.
       if (producerID >= 21)
       {
         var indexOfDash = hostName.IndexOf( "-" );
         if ( indexOfDash > -1 && !isSoftingLinkingDevice )
         {
           m_TbConnection = hostName.Substring( indexOfDash + 1 );
-          m_TbConnection = m_TbConnection.Substring( 0 , 3 );
+          m_TbConnection = m_TbConnection.Substring( 0 , Math.Min( 3 , m_TbConnection.Length ) );
         }
         else
         {
