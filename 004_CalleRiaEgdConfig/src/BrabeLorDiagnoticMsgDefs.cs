@@ -434,7 +434,7 @@ namespace CalleRia.EgdConfig
                             int bytePart = (int)((float)oparams[2] + .5);
                             int bitPart = (int)((float)oparams[1] + .5);
 
-                            string MPOKey = IOTypeName + "_" + version.ToString();
+                            string MPOKey = MakePntKey(IOTypeName, version);
 
                             // if module point info collection contains io module type and version
                             if (DiagnosticModulePointInfos.ContainsKey(MPOKey))
@@ -750,34 +750,19 @@ namespace CalleRia.EgdConfig
                 //Initialize the userDiagnosticMessage list
 				for (string sElement = reader.FirstChild(); sElement != null; sElement = reader.NextChild())
 				{
-                    // This is the each DiagAlm
-                    if (reader.Name == "DiagAlm")
+                    // DiagAlm entries may be grouped under a DiagAlms element
+                    if (reader.Name == "DiagAlms")
                     {
-                        string sIoType = "";
-                        uint iMsgID = 0;
-                        string sMsg = "";
-                        string sAltMsg = "";
-                        string sVersion = "";
-
-                        sIoType = reader.AttrToString("IOType");
-
-                        //adjust for the new column AlmID
-                        if (reader.HasAttribute("AlmID"))
-                            iMsgID = reader.AttrToUInt32("AlmID");
-                        else if (reader.HasAttribute("MsgID"))
-                            iMsgID = reader.AttrToUInt32("MsgID");
-
-                        if (reader.HasAttribute("Msg"))
-                            sMsg = reader.AttrToString();
-
-                        if (reader.HasAttribute("AltMsg"))
-                            sAltMsg = reader.AttrToString();
-
-                        if (reader.HasAttribute("Version"))
-                            sVersion = reader.AttrToString();
-
-                        // Duplicate type, id and version entries keep the first text read.
-                        AddMsg(sIoType, iMsgID, sMsg, sAltMsg, sVersion);
+                        for (string sAlm = reader.FirstChild(); sAlm != null; sAlm = reader.NextChild())
+                        {
+                            if (reader.Name == "DiagAlm")
+                                ImportDiagAlm(reader);
+                        }
+                    }
+                    // This is the each DiagAlm
+                    else if (reader.Name == "DiagAlm")
+                    {
+                        ImportDiagAlm(reader);
                     }
                 }
 
@@ -851,7 +836,7 @@ namespace CalleRia.EgdConfig
                         }
 
                         // add modPointInfo to point defs using io module_version as key
-                        string key = type + "_" + version;
+                        string key = MakePntKey(type, version);
                         // Only the first Module element for a type and version is kept.
                         if (!m_ModulePointDefs.ContainsKey(key)) m_ModulePointDefs.Add(key, modPointInfo);
                     }
@@ -861,6 +846,35 @@ namespace CalleRia.EgdConfig
             }            
 
             return false;
+        }
+
+        private void ImportDiagAlm(IXmlTextReaderEx reader)
+        {
+            string sIoType = "";
+            uint iMsgID = 0;
+            string sMsg = "";
+            string sAltMsg = "";
+            string sVersion = "";
+
+            sIoType = reader.AttrToString("IOType");
+
+            //adjust for the new column AlmID
+            if (reader.HasAttribute("AlmID"))
+                iMsgID = reader.AttrToUInt32("AlmID");
+            else if (reader.HasAttribute("MsgID"))
+                iMsgID = reader.AttrToUInt32("MsgID");
+
+            if (reader.HasAttribute("Msg"))
+                sMsg = reader.AttrToString();
+
+            if (reader.HasAttribute("AltMsg"))
+                sAltMsg = reader.AttrToString();
+
+            if (reader.HasAttribute("Version"))
+                sVersion = reader.AttrToString();
+
+            // Duplicate type, id and version entries keep the first text read.
+            AddMsg(sIoType, iMsgID, sMsg, sAltMsg, sVersion);
         }
 
         public void ExportXmlAttributes(IXmlTextWriterEx writer)
