@@ -125,7 +125,7 @@ namespace CalleRia.EgdConfig
 					httpStatus = System.Net.HttpStatusCode.NotImplemented;
 					break;
 				case EgdCfgClientLibrary.ConfigStatusCode.AuthorizationRequired:		//a valid password has not been sent in the request.
-					httpStatus = System.Net.HttpStatusCode.ServiceUnavailable;
+					httpStatus = System.Net.HttpStatusCode.Unauthorized;
 					break;
 				case EgdCfgClientLibrary.ConfigStatusCode.UnauthorizedUser:				//a valid password has been sent in the request, but the password does not grant access to this resource.
 					httpStatus = System.Net.HttpStatusCode.Forbidden;
