@@ -713,6 +713,10 @@ namespace CalleRia.EgdConfig
             {
                 m_Name = other.Name;
                 m_ProducerId = other.ProducerId;
+                if (other is NodeSummary otherNode)
+                {
+                    m_Collection = otherNode.m_Collection;
+                }
                 if (other.HasDocuments)
                 {
                     m_Documents = other.Documents.DeepClone();
