@@ -128,25 +128,25 @@ namespace CalleRia.EgdConfig
                 // Attributes are read before the inner import, which passes this extension's
                 // ExtensionCode and Company to the override.
                 configExtension.ImportXmlAttributes(reader);
-                configExtension = ImportEgdConfigExtension(configExtension, reader);
+                EgdCoeConfigExtension importedExtension = ImportEgdConfigExtension(configExtension, reader);
                 // A null result means a derived class discarded it: nothing is stored, so it is
                 // not written on export either.
-                if (configExtension != null)
+                if (importedExtension != null)
                 {
                     if (m_ConfigExtensions == null)
                     {
                         m_ConfigExtensions = new EgdCoeConfigExtensionCollection();
                     }
-                    m_ConfigExtensions.Add(configExtension);
-                    // The next extension follows on the same line, so it is imported here by
-                    // recursion; each chained extension adds one level of recursion.
-                    if (configExtension.m_NextExtensionIsOnSameLine)
-                    {
-                        // Signals that there is not a newline between the start of the next extension element.
-                        configExtension.m_NextExtensionIsOnSameLine = false;
-                        // The recursive result is ignored; this call returns true either way.
-                        ImportXmlElement(reader);
-                    }
+                    m_ConfigExtensions.Add(importedExtension);
+                }
+                // The next extension follows on the same line, so it is imported here by
+                // recursion; each chained extension adds one level of recursion.
+                if (configExtension.m_NextExtensionIsOnSameLine)
+                {
+                    // Signals that there is not a newline between the start of the next extension element.
+                    configExtension.m_NextExtensionIsOnSameLine = false;
+                    // The recursive result is ignored; this call returns true either way.
+                    ImportXmlElement(reader);
                 }
                 // True even when the extension was discarded, because the element was still
                 // handled.
