@@ -54,7 +54,7 @@ namespace CalleRia.EgdConfig
             {
                 // Each required producer is copied without its bindings and stored under the same
                 // Producer ID, so the copy has the same keys as this consumer.
-                EgdRequiredProducer co = rp.CreateUnboundCopy(this, rp.ProducerId);
+                EgdRequiredProducer co = rp.CreateUnboundCopy(c, rp.ProducerId);
                 c.m_RequiredProducers.Add(rp.ProducerId, (IEgdRequiredProducer)co);
             }
             return c;
