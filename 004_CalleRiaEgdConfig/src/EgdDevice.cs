@@ -156,11 +156,11 @@ namespace CalleRia.EgdConfig
 			if (m_GuiDevice.Name.Length == 0)
 			{
 				// Try first to get name from Producer
-				if (ProducedData != null && ProducedData.Producer.Name.Length > 0)
+				if (ProducedData != null && ProducedData.Producer != null && ProducedData.Producer.Name.Length > 0)
 				{
 					m_GuiDevice.Name = ProducedData.Producer.Name;
 				}
-				else if (ConsumedData != null && ConsumedData.Consumer.Name.Length > 0)
+				else if (ConsumedData != null && ConsumedData.Consumer != null && ConsumedData.Consumer.Name.Length > 0)
 				{
 					m_GuiDevice.Name = ConsumedData.Consumer.Name;
 				}
@@ -231,12 +231,11 @@ namespace CalleRia.EgdConfig
 			{
 				// Setting Name propagates the value to every document that is present, so all
 				// documents report the same name.
-				m_NodeIpInfo.Name = value;
-
 				if (GuiDevice == null)
 				{
 					GenerateDefaultGuiDevice();
 				}
+				m_NodeIpInfo.Name = value;
 				GuiDevice.Name = value;
 				if (ProducedData != null && ProducedData.Producer != null)
 				{
@@ -274,12 +273,11 @@ namespace CalleRia.EgdConfig
 			{
 				// Setting ProducerId propagates the value to every document that is present. Keep
 				// this list in step with the Name setter.
-				m_NodeIpInfo.ProducerId = value;
-
 				if (GuiDevice == null)
 				{
 					GenerateDefaultGuiDevice();
 				}
+				m_NodeIpInfo.ProducerId = value;
 				GuiDevice.ProducerId = value;
 				if (ProducedData != null && ProducedData.Producer != null)
 				{
