@@ -558,8 +558,8 @@ namespace CalleRia.EgdConfig
         public void Update(IEgdDeviceInfo other)
         {
             m_Name = other.Name;
-            m_ProducerId = other.ProducerId;
-            m_DeviceType = other.DeviceType;
+            ProducerId = other.ProducerId;
+            DeviceType = other.DeviceType;
             m_EgdClass = other.DeviceClass;
             // Both time specs must already be set; the constructor leaves them null, so calling
             // Update before they are assigned fails here.
