@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Security;
 using System.Text;
 using System.Xml.Serialization;
 using EgdCfgClientLibrary;
@@ -314,11 +315,8 @@ namespace CalleRia.EgdConfig
 					w.WriteLine("<TR><TD NOWRAP>{0}</TD><TD colspan = 2>{1}</TD></TR>", "Time Processed", Time);
 				}
 
-				// Stores a single space back into the description, so later text or XML output
-				// shows " " instead of an empty value.
 				if(m_DifferenceDescription.Length == 0)
 				{
-					m_DifferenceDescription = " ";
 					w.WriteLine("<TR><TD NOWRAP>{0}</TD><TD colspan = 2>&nbsp</TD></TR>", "Differences Description"); // add space for empty differences description
 				}
 				else
@@ -329,7 +327,6 @@ namespace CalleRia.EgdConfig
 
 				if(m_DescriptionDoc1.Length == 0)
 				{
-					m_DescriptionDoc1 = " ";
 					w.WriteLine("<TR><TD NOWRAP>{0}</TD><TD colspan = 2>&nbsp</TD></TR>", "Document 1 Description"); // add space for empty doc 1 description
 				}
 				else
@@ -343,7 +340,6 @@ namespace CalleRia.EgdConfig
 
 				if(m_DescriptionDoc2.Length == 0)
 				{
-					m_DescriptionDoc2 = " ";
 					w.WriteLine("<TR><TD NOWRAP>{0}</TD><TD colspan = 2>&nbsp</TD></TR>", "Document 2 Description"); // add space for empty doc 2 description
 				}
 				else
@@ -368,19 +364,20 @@ namespace CalleRia.EgdConfig
 					}
 
 					//clean up for display
-					if(local.Value1.Length == 0)
+					string value1 = local.Value1;
+					string value2 = local.Value2;
+					if(value1.Length == 0)
 					{
-						// Changes the stored entry, so any later text or XML output carries
-						// "&nbsp" for this value.
-						local.Value1 = "&nbsp";
+						// Only the displayed copy is changed; the stored entry keeps its value.
+						value1 = "&nbsp";
 					}
 
-					if(local.Value2.Length == 0)
+					if(value2.Length == 0)
 					{
-						local.Value2 = "&nbsp";
+						value2 = "&nbsp";
 					}
 
-					w.WriteLine("<TR><TD NOWRAP>{0}</TD><TD NOWRAP>{1}</TD><TD NOWRAP>{2}</TD></TR>", local.Attribute, local.Value1, local.Value2);
+					w.WriteLine("<TR><TD NOWRAP>{0}</TD><TD NOWRAP>{1}</TD><TD NOWRAP>{2}</TD></TR>", local.Attribute, value1, value2);
 				}
 
 				w.WriteLine("</TABLE>");
@@ -413,6 +410,7 @@ namespace CalleRia.EgdConfig
 			{
 				string xmlLine;
 				string context = string.Empty;
+				bool locationOpen = false;
 				w.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
 				w.WriteLine("<?MelteZa type=\"CalleRia.EgdConfig.EgdDocumentDifferences, EgdDocumentDifferences\"?>");
 				w.WriteLine("<EgdDocumentDifferences>");
@@ -443,18 +441,19 @@ namespace CalleRia.EgdConfig
 					foreach(EgdDocumentDifferencesValue value in m_Diff)
 					{
 						// open a context block
-						if(context != value.Context)
+						if(!locationOpen || context != value.Context)
 						{
-							// An empty context means no Location is open yet, so the first group
-							// needs no closing tag.
-							if(context != string.Empty)
+							// No Location is open yet for the first group, so it needs no closing
+							// tag.
+							if(locationOpen)
 							{
 								w.WriteLine("</Location>");
 							}
-							w.WriteLine(string.Format("<Location Value=\"{0}\" >", value.Context));
+							w.WriteLine(string.Format("<Location Value=\"{0}\" >", SecurityElement.Escape(value.Context)));
 							context = value.Context;
+							locationOpen = true;
 						}
-						xmlLine = string.Format("<Attr Attribute=\"{0}\" Doc1Value=\"{1}\" Doc2Value =\"{2}\" />", value.Attribute, value.Value1, value.Value2);
+						xmlLine = string.Format("<Attr Attribute=\"{0}\" Doc1Value=\"{1}\" Doc2Value =\"{2}\" />", SecurityElement.Escape(value.Attribute), SecurityElement.Escape(value.Value1), SecurityElement.Escape(value.Value2));
 						w.WriteLine(xmlLine);
 					}
 					// Closes the last open group. This is reached only when there is at least one
