@@ -227,7 +227,7 @@ namespace CalleRia.EgdConfig
             }
          }
          int calcedDataLength = highWaterMark / 8;
-         if (highWaterMark % 8 != 0)
+         if (highWaterMark % 8 > 0)
             calcedDataLength += 1;
             
          if (modifyDataLength)
@@ -844,7 +844,7 @@ namespace CalleRia.EgdConfig
            if ( RefreshTimeoutPeriod.Equals( obj.RefreshTimeoutPeriod ) == false )
            {
               TimeSpan ts1 = RefreshTimeoutPeriod.ToTimeSpan();
-              TimeSpan ts2 = obj.RefreshTimeoutPeriod.ToTimeSpan();
+              TimeSpan ts2 = (obj.RefreshTimeoutPeriod == null) ? TimeSpan.Zero : obj.RefreshTimeoutPeriod.ToTimeSpan();
               dc.Add( new EgdDocumentDifferencesValue( myName, context, "RefreshTimeout", ts1.ToString(), ts2.ToString() ) );
            }
          }

@@ -276,7 +276,7 @@ namespace CalleRia.EgdConfig
             }
 
             int cbl = maxBit / 8;
-            if ((maxBit % 8) != 0)
+            if ((maxBit % 8) > 0)
             {
                 cbl++;
             }
