@@ -525,6 +525,7 @@ namespace CalleRia.EgdConfig
                             {
                                 CsvErrorEventArgs evt = new CsvErrorEventArgs(this, ex.Message, CsvErrorType.ErrorTypeInvalidColumnValue,
                                     csvData.LineNumber(csvData.Index), csvData.ColumnNumber(name), name, o.ToString());
+                                errorHandler(this, evt);
                             }
                             else
                             {
