@@ -519,12 +519,11 @@ namespace CalleRia.EgdConfig
 		{
 			var csvData = new CsvData();
 			ICsvData accumulatedCsvData = null;
-			foreach(string name in FormatSpecificationSetNames)
+			foreach(string name in FlatFormatSpecificationNames)
 			{
-				// This looks up a spec by a set's name, so only sets whose name is also a spec
-				// name contribute rows.
-				var set = GetFormatSpecification(name);
-				var csvAble = set as ICsvAble;
+				// Each spec is looked up by its own name and contributes its rows.
+				var spec = GetFormatSpecification(name);
+				var csvAble = spec as ICsvAble;
 				if(csvAble != null)
 				{
 					if(accumulatedCsvData == null)
