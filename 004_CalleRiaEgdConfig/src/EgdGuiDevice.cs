@@ -507,9 +507,10 @@ namespace CalleRia.EgdConfig
         {
             get
             {
-                // Cached the first time it is read. The IP columns reflect the address count at
-                // that moment and are not rebuilt when addresses are added later.
-                if (m_CsvColumnDescriptor == null)
+                // Cached once built, and rebuilt when the address count no longer matches the
+                // IP columns it holds.
+                if (m_CsvColumnDescriptor == null
+                    || m_CsvColumnDescriptor.AllColumnNames.Length != 5 + 4 * this.IPAddresses.Count)
                 {
                     ArrayList colNames = new ArrayList();
                     colNames.Add("GuiName");
