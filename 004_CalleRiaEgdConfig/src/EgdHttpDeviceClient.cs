@@ -291,6 +291,7 @@ namespace CalleRia.EgdConfig
 			// repository error.
 			if ( ((IHasLastError)cfgRepository).IsError() )
 			{
+				m_LastStatus = status as ConfigStatus;
 				return status;
 			}
 			m_LastStatus = new ConfigStatus( ((IHasLastError)cfgRepository).LastError);
@@ -411,15 +412,17 @@ namespace CalleRia.EgdConfig
 			m_ReturnXml = client.GetString(m_DocType, m_ProducerId, m_ClientConfigTime);
 			m_LastStatus = new ConfigStatus(client.LastError);
 
-			// 304 (not modified) and 203 (possibly inactive) fall through to the Success status
-			// below, so only the HTTP code tells them apart.
+			// 304 (not modified) and 203 (possibly inactive) keep the status from the client,
+			// so the HTTP code tells them apart.
 			if (m_LastStatus.HttpStatusCode == 304)
 			{
 				JalmeDor.WriteLineIf(TrSw.TraceVerbose, "GetHttpDocument: " + m_ProducerId + "/" + m_DocType + " is NotModified.");
+				return;
 			}
 			else if (m_LastStatus.HttpStatusCode == 203)
 			{
 				JalmeDor.WriteLineIf(TrSw.TraceVerbose, "GetHttpDocument: " + m_ProducerId + "/" + m_DocType + " may not be active.");
+				return;
 			}
 			else if (m_LastStatus.ErrorCode != ConfigStatusCode.Success)
 			{
