@@ -159,7 +159,7 @@ namespace CalleRia.EgdConfig
 					byte y = byte.Parse(parts[2]);
 					byte z = byte.Parse(parts[3]);
 
-					if (w == 1 && x == 1 && y == 1 && z == 1)
+					if (w == 0 && x == 0 && y == 0 && z == 0)
 					{
 						string errorMsgXML = string.Format(EgdCoeConfigResources.ErrorMsgXML_IPAddressBadAddress, Address, context);
 						EgdValidationResult error = new EgdValidationResult(errorMsgXML);
