@@ -209,8 +209,8 @@ namespace CalleRia.EgdConfig
       /// <summary>
       /// Offsets and sizes are in bits, and the result is rounded up to whole bytes. For example, a
       /// variable at bit 20 with 12 bits ends at 32, giving 4 bytes, and an end at 33 gives 5. A
-      /// health bit is counted only by its offset, not by offset + 1. With no variables the mark
-      /// stays -1 and the result is 0.
+      /// health bit at offset h ends at h + 1. With no variables the mark stays -1 and the result
+      /// is 0.
       /// </summary>
       public int CalcHighWaterMark(bool modifyDataLength)
       {
@@ -223,7 +223,7 @@ namespace CalleRia.EgdConfig
             if (var.HealthOffset >= 0)
             {
                if (var.Health)
-                  highWaterMark = Math.Max(highWaterMark, var.HealthOffset);
+                  highWaterMark = Math.Max(highWaterMark, var.HealthOffset + 1);
             }
          }
          int calcedDataLength = highWaterMark / 8;

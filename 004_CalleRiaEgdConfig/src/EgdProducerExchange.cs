@@ -271,7 +271,7 @@ namespace CalleRia.EgdConfig
                 maxBit = Math.Max(maxBit, currBit);
                 if (var.HealthOffset >= 0)
                 {
-                    maxBit = Math.Max(maxBit, var.HealthOffset);
+                    maxBit = Math.Max(maxBit, var.HealthOffset + 1);
                 }
             }
 
