@@ -624,8 +624,8 @@ namespace CalleRia.EgdConfig
 		/// </summary>
 		bool IConfigurableSymbol.IsArray
         {
-			// Length 1 already counts as an array; only 0 or a negative length counts as a scalar.
-			get { return this.Length >= 1; }
+			// Only a length greater than 1 counts as an array; length 1 or less counts as a scalar.
+			get { return this.Length > 1; }
         }
         
 		/// <summary>
