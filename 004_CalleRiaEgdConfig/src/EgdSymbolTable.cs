@@ -497,6 +497,8 @@ namespace CalleRia.EgdConfig {
     public virtual IEgdSymbolTable Clone() {
       EgdSymbolTable res = new EgdSymbolTable();
       res.Copy(this);
+      res.EnableAliasDevicePrefix = this.EnableAliasDevicePrefix;
+      res.FFAlertsDefined = this.FFAlertsDefined;
       // Each symbol is copied into a new EgdSymbol. Add sets its Owner to the clone's Device, not
       // the source's.
       foreach (IEgdSymbol sym in this) {
