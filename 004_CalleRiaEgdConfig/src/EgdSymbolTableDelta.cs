@@ -559,9 +559,12 @@ namespace CalleRia.EgdConfig
         public override void ExportXmlAttributes(IXmlTextWriterEx writer)
         {
             base.ExportXmlAttributes(writer);
-            // Assumes m_PreviousConfigTime is set, which the parameterless constructor and an
-            // import without PrevConfigTimeSecs leave unassigned.
-            writer.WriteAttr("PrevConfigTimeSecs", m_PreviousConfigTime.Seconds);
+            // The attribute is left out when m_PreviousConfigTime is unassigned, as after the
+            // parameterless constructor or an import without PrevConfigTimeSecs.
+            if (m_PreviousConfigTime != null)
+            {
+                writer.WriteAttr("PrevConfigTimeSecs", m_PreviousConfigTime.Seconds);
+            }
         }
 
         // ExportXml Element method
