@@ -441,7 +441,7 @@ namespace CalleRia.EgdConfig
 			// Update the node summaries first, then the detail nodes
 			//
 
-			if ((oldSummary == null) ||
+			if ((oldSummary == null) || (summary == null) ||
 			    (!oldSummary.ConfigTime.Equals(summary.ConfigTime)) ||
 			    (ForcedDocumentGets < MAXFORCEDDOCUMENTGETS))
 			{
@@ -706,12 +706,11 @@ namespace CalleRia.EgdConfig
 					{
 						// get any new documents:
 						bool newDocs = false;
-						// Assumes every requested node already held was also in the previous
-						// summary.
+						// A node absent from the previous summary counts as having new documents.
 						IEgdNodeSummary previousDocSummary = previousSummary.NodeSummaries[prodId];
 						foreach (IEgdNodeDocumentSummary docSummary in nodesummary.Documents)
 						{
-							IEgdNodeDocumentSummary previousNodeDocSummary = 
+							IEgdNodeDocumentSummary previousNodeDocSummary = (previousDocSummary == null) ? null :
 								previousDocSummary.Documents[docSummary.DocType];
 							if (previousNodeDocSummary == null ||
 								!docSummary.DoesModifiedTimeMatch(
