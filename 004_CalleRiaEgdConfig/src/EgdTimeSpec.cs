@@ -178,6 +178,10 @@ namespace CalleRia.EgdConfig
                 m_Seconds = (uint)(ticks / 10000000);
                 m_Nanoseconds = (int)((ticks % 10000000) * 100);
             }
+            else
+            {
+                throw new ArgumentOutOfRangeException("Time outside allowed POSIX time range");
+            }
 
             //  valid POSIX range for our EgdTimeSpec?
             if ((this < MinValue) || (this > MaxValue))
