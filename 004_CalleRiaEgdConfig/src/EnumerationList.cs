@@ -182,10 +182,10 @@ namespace CalleRia.EgdConfig {
     }
 
     public void CopyTo(Array array, int index) {
-      IEnumeration[] typedArray = new IEnumeration[m_Enumerations.Count - index];
-      m_Enumerations.Values.CopyTo(typedArray, index);
+      IEnumeration[] typedArray = new IEnumeration[m_Enumerations.Count];
+      m_Enumerations.Values.CopyTo(typedArray, 0);
       for (int i = 0; i < typedArray.Length; i++) {
-        array.SetValue(typedArray[i], i);
+        array.SetValue(typedArray[i], i + index);
       }
     }
 
