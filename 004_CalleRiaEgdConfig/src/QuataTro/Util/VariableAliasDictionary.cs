@@ -596,11 +596,18 @@ namespace QuataTro.Util
                         m_VariablesByAliasName.Add(kvp.Key, kvp.Value);
                     }
                 }
-            }
-            // Dictionary.Add throws if this alias already has a duplicate entry here.
+            // An alias that already has a duplicate entry here gets the other parents added to it.
             foreach (VariableAliasDuplicateAlias other_dupAlias in other.m_DuplicateAliases.Values)
             {
-                m_DuplicateAliases.Add(other_dupAlias.AliasName, other_dupAlias);
+                VariableAliasDuplicateAlias existingDup;
+                if (m_DuplicateAliases.TryGetValue(other_dupAlias.AliasName, out existingDup))
+                {
+                    foreach (string pVar in other_dupAlias.ParentVariables)
+                        existingDup.AddParentVariable(pVar);
+                }
+                else
+                    m_DuplicateAliases.Add(other_dupAlias.AliasName, other_dupAlias);
+            }
 
 
                 
@@ -831,7 +838,7 @@ namespace QuataTro.Util
                     // writes no files.
                     VariableAliasDictionary singleVa = new VariableAliasDictionary(
                         m_IncludeGeSymbols);
-                    singleVa.AddAliases(geSyms);
+                    singleVa.AddAliases(geSyms, addGeSymsRegardlessOfIncludeGeSymbolsFlag);
                     try
                     {
                         XmlDocWriter.WriteToFile(singleVa, dir);
