@@ -924,9 +924,9 @@ namespace CalleRia.EgdConfig
 				}
 			}
 
-			// flag is null when the key lacks SingleInstance, or after an error caught above, so
-			// ToUpper can throw here.
-			return ( flag.ToUpper() == "TRUE" );
+			// flag is null when the key lacks SingleInstance, and that counts as not single
+			// instance.
+			return ( flag != null && flag.ToUpper() == "TRUE" );
 		}
 
 		/// <summary>
@@ -1282,9 +1282,8 @@ namespace CalleRia.EgdConfig
 					toolName );
 				return;
 			}
-			// A missing SingleInstance value leaves this null, and ToUpper would throw.
-			// LaunchToolByName traces and records that.
-			if ( SingleInstance.ToUpper() == "TRUE" )
+			// A missing SingleInstance value leaves this null, which counts as not single instance.
+			if ( SingleInstance != null && SingleInstance.ToUpper() == "TRUE" )
 			{
 				// check for an existing instance once key has been established
 				if ( LaunchSingleInstanceProcess( ProcessName, ToolPath, cmdarg, argPID ) )
