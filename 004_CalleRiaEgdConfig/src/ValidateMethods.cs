@@ -473,12 +473,12 @@ namespace CalleRia.EgdConfig
                     currentNumBits = currentVar.NumBits;
                     currentStartingBitIndex = currentVar.ValueOffset;
                     // This is the byte just past the end: 16 bits at offset 8 end in byte 3.
-                    currentEndingByte = (currentStartingBitIndex + currentNumBits) / 8;
+                    currentEndingByte = (currentStartingBitIndex + currentNumBits + 7) / 8;
                     currentLocationString = (currentVar.ValueOffset / 8).ToString("0000") + '.' + (currentVar.ValueOffset % 8).ToString();
                 }
                 else
                 {
-                    currentEndingByte = currentVar.HealthOffset / 8;
+                    currentEndingByte = currentVar.HealthOffset / 8 + 1;
                     currentLocationString = (currentVar.HealthOffset / 8).ToString("0000") + '.' + (currentVar.HealthOffset % 8).ToString();
                 }
                 // Starting at or before the last occupied bit counts as an overlap.
