@@ -177,10 +177,10 @@ namespace QuataTro.Automation
 			{
 				return EgdDataTypes.DINT;
 			}
-			// LINT narrows to DINT here, though FromEgdType maps LINT back to the SDB LINT value.
+			// LINT maps to LINT, matching FromEgdType, which maps LINT back to the SDB LINT value.
 			if ( sdbDataType==SDBLINT )
 			{
-				return EgdDataTypes.DINT;
+				return EgdDataTypes.LINT;
 			}
 			if ( sdbDataType==SDBUDINT ) 
 			{
