@@ -54,7 +54,7 @@ namespace QuataTro.Util
                     RegistryKey installedKey = Registry.LocalMachine.OpenSubKey(installkey);
                     if (installedKey != null) {
                         // Get array of all subkeys
-                        string[] installstamps = installedKey.GetValueNames();
+                        string[] installstamps = installedKey.GetSubKeyNames();
 
                         // Note that the installer will never write a new uninstall entry for the same product version
                         // unless the user had previously uninstalled the product; unistall will delete the key and all subkeys.
