@@ -18,7 +18,7 @@ namespace QuataTro.Util
             // Null gives 0.0 rather than an exception. Any other text that cannot be parsed still
             // throws a FormatException.
             return value==null ? 0.0d 
-                : double.Parse(value, NumberStyles.Float);
+                : double.Parse(value, NumberStyles.Float, CultureInfo.CurrentUICulture);
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace QuataTro.Util
         public static float ToFloatNoGroups(this string value)
         {
             return value==null ? 0.0f 
-                : float.Parse(value, NumberStyles.Float);
+                : float.Parse(value, NumberStyles.Float, CultureInfo.CurrentUICulture);
         }
         /// <summary>
         /// Float version of IsValidDoubleNoGroups, with the same null and culture rules.
