@@ -437,9 +437,9 @@ namespace QuataTro.Util{
                     }
                 }
             }
-            // An empty last field is not added here; the trailing separator check below adds it,
-            // so "a,b," gives three fields.
-            if(tokenBuffer.Length>0)
+            // An empty unquoted last field is not added here; the trailing separator check below
+            // adds it, so "a,b," gives three fields.
+            if(tokenBuffer.Length>0 || (line.Length>0 && line[line.Length-1]=='\"'))
             {
                 if(trimSpaces)
                 {
