@@ -20,6 +20,10 @@ namespace QuataTro.Util
         /// When false, the backup made during Close is deleted once the new file is in place.
         /// </summary>
         private bool m_CreateBackup;
+        /// <summary>
+        /// Set once Close has run, so a later call from Dispose does nothing more.
+        /// </summary>
+        private bool m_Closed;
 
 		/// <summary>
 		/// Picks the path the stream really opens. Any stale temp file is deleted first. Append and
@@ -42,6 +46,8 @@ namespace QuataTro.Util
                     string tempPath1 = Path.Combine( Path.GetDirectoryName( filePath ),
                                                      strFileName );
                     File.Delete( tempPath1 );
+                    if ( fileMode == FileMode.Truncate )
+                        File.Create( tempPath1 ).Dispose();
 
                     return tempPath1;
 					
@@ -104,6 +110,8 @@ namespace QuataTro.Util
 					string tempPath1 = Path.Combine( Path.GetDirectoryName( filePath ),
 						                             strFileName );
 					File.Delete( tempPath1 );
+					if ( fileMode == FileMode.Truncate )
+						File.Create( tempPath1 ).Dispose();
 
 					return tempPath1;
 
@@ -188,6 +196,10 @@ namespace QuataTro.Util
 		{
 			// Close the file stream
 			base.Close();
+
+			if ( m_Closed )
+				return;
+			m_Closed = true;
 
 			// Make sure we use a rooted name
 			if ( !Path.IsPathRooted( m_TargetFile ) )
