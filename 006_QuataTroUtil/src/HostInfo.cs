@@ -63,12 +63,11 @@ namespace QuataTro.Util
 				return false;
 			
 			// does the host support the version of the plugin?
-			if(plugin.MinimumToolVersion != "" && string.Compare(Version, plugin.MinimumToolVersion) < 0)
+			if(plugin.MinimumToolVersion != "" && CompareVersions(Version, plugin.MinimumToolVersion) < 0)
 				return false;
-			// Versions are compared as plain culture-sensitive strings, not numerically, so "10.0"
-			// sorts before "9.0"; both host and plugins must use a format that orders correctly as
-			// text.
-			if(plugin.MaximumToolVersion != "" && string.Compare(plugin.MaximumToolVersion, Version) < 0)
+			// Versions are compared part by part between the dots, numerically where both parts are
+			// numbers, so "10.0" sorts after "9.0"; non-numeric parts are compared as text.
+			if(plugin.MaximumToolVersion != "" && CompareVersions(plugin.MaximumToolVersion, Version) < 0)
 				return false;
 			// now check flags
 			// required flags
@@ -78,6 +77,24 @@ namespace QuataTro.Util
 			if((plugin.FeatureFlags & DeniedFlags) != 0)
 				return false;
 			return true;
+		}
+
+		private static int CompareVersions(string a, string b)
+		{
+			if(a == null || b == null)
+				return string.Compare(a, b);
+			string[] pa = a.Split('.');
+			string[] pb = b.Split('.');
+			for(int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+			{
+				string x = i < pa.Length ? pa[i] : "0";
+				string y = i < pb.Length ? pb[i] : "0";
+				long nx, ny;
+				int c = long.TryParse(x, out nx) && long.TryParse(y, out ny) ? nx.CompareTo(ny) : string.Compare(x, y);
+				if(c != 0)
+					return c;
+			}
+			return 0;
 		}
 	}
 }
