@@ -143,6 +143,12 @@ namespace QuataTro.Util
                 }
 			}
 
+			if (temp.AddressFamily != AddressFamily.InterNetwork)
+			{
+				if (useTryParse)
+					return null;
+				throw new FormatException();
+			}
 			byte []bytes = temp.GetAddressBytes();
 			// The same in-memory byte order as the Address property, so comparisons between
 			// instances stay consistent.
@@ -304,8 +310,12 @@ namespace QuataTro.Util
 						continue;
 					ipAddresses.Clear();
 					ipSubnets.Clear();
-					ipAddresses.AddRange((string[])mgtObj["IPAddress"]);
-					ipSubnets.AddRange((string[])mgtObj["IPSubnet"]);
+					string[] adapterAddresses = (string[])mgtObj["IPAddress"];
+					string[] adapterSubnets = (string[])mgtObj["IPSubnet"];
+					if (adapterAddresses == null || adapterSubnets == null)
+						continue;
+					ipAddresses.AddRange(adapterAddresses);
+					ipSubnets.AddRange(adapterSubnets);
 					for (int i=0; i<ipAddresses.Count; i++)
 					{
 						string hasAnIP = ipAddresses[i];
