@@ -309,8 +309,15 @@ namespace QuataTro.Util
             s = string.Format("{0}{1}:  {2}{3}", new string(' ', nDepth * 2), perfKey, perfMessage, Environment.NewLine);
 
             // Every start and end line is appended to this file as well as to the trace output. A
-            // file error propagates to the caller.
-            File.AppendAllText(@"C:\Temp\TBPerf.txt", s);
+            // file error is ignored.
+            try
+            {
+                File.AppendAllText(@"C:\Temp\TBPerf.txt", s);
+            }
+            catch
+            {
+                // intentionally left blank
+            }
             Trace.Write(s);
         }
     }
