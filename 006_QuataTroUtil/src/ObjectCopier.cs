@@ -1369,10 +1369,10 @@ namespace QuataTro.Util
 
 			//Check the PLC buffer overflow (By DataType)
 			int PE = bitOffset + PlcLen - 1;
-			// This is the last bit the value occupies, counted from the start of the buffer. For
+			// This is the last bit the value occupies, counted from srcBuffOffset. For
 			// example, bitOffset 3 with a 16-bit value gives PE = 18, so the buffer needs at least
-			// 3 bytes. If any bit would fall past the end, nothing is read and null is returned.
-			if (PE >= (srcBuff.Length * 8))
+			// 3 bytes from srcBuffOffset. If any bit would fall past the end, nothing is read and null is returned.
+			if (PE >= ((srcBuff.Length - srcBuffOffset) * 8))
 				return null;
 
 			//Calculate the PlcOffset
@@ -1402,10 +1402,10 @@ namespace QuataTro.Util
 
 						//Fill items of array
 						int srcBuffLen = srcBuff == null ? 0 : srcBuff.Length;
-						// The loop stops at the smaller of arrayLength and the buffer length in
-						// bytes, not bits. Bits are taken least significant first from each byte,
+						// The loop stops at arrayLength or at the end of the buffer. Bits are
+						// taken least significant first from each byte,
 						// and the walk moves to the next byte after bit 7.
-						for (int i = 0; i < arrayLength && i < srcBuffLen; i++)
+						for (int i = 0; i < arrayLength && tmpPBO < srcBuffLen; i++)
 						{
 							((bool[])objValue)[i] = ((srcBuff[tmpPBO] & (1 << (tmpBOB))) != 0);
 
@@ -1996,7 +1996,7 @@ namespace QuataTro.Util
 						String tString = (String)objVal;
 
 						// Prepare strings
-						byte[] pBuf = new byte[arrayLength];
+						byte[] pBuf = new byte[System.Text.Encoding.UTF8.GetMaxByteCount(arrayLength)];
 						// Truncate string if necessary
 						int Length = tString.Length;
 						// The string is cut to arrayLength characters before encoding, then the
