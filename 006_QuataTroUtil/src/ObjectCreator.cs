@@ -58,11 +58,13 @@ namespace QuataTro.Util
             // them, and the first one holding the type wins.
             foreach (Assembly referencingAssembly in referencingAssemblies)
             {
+                if (referencingAssembly == null)
+                    continue;
                 foreach (AssemblyName referencedAssemblyName in referencingAssembly.GetReferencedAssemblies())
                 {
-                    Assembly referencedAssembly = Assembly.Load(referencedAssemblyName);
                     try
                     {
+                        Assembly referencedAssembly = Assembly.Load(referencedAssemblyName);
                         type = referencedAssembly.GetType(className);
                     }
                     catch
