@@ -58,6 +58,11 @@ namespace QuataTro.Util
             }
             set
             {
+                if (key == null)
+                {
+                    throw new ArgumentNullException();
+                }
+
                 // Setting an existing key overwrites its value in place, so the list never holds a
                 // duplicate key.
                 for (PropertyNode<TKey, TValue> node = m_PropertyHead; node != null; node = node.Next)
