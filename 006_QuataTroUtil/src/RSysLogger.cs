@@ -12,8 +12,11 @@ namespace QuataTro.Util
     /// </summary>
     public class RSysLogger
     {
+        [ThreadStatic]
         private static Socket sending_socket;
+        [ThreadStatic]
         private static IPAddress send_to_address;
+        [ThreadStatic]
         private static IPEndPoint sending_end_point;
         private static int serverPortNumber;
 
