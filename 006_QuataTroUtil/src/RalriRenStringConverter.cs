@@ -804,10 +804,10 @@ namespace QuataTro.Util
 				return m_NotLogged;
 			}
 			
-			// In long-term mode 0 means Change Detect, unlike normal mode where 0 is Logged.
+			// In long-term mode 0 and 1 mean Change Detect, unlike normal mode where 0 is Logged.
 			if( m_Boolean && m_LongTermDeadBand && destinationType == typeof(string) && value is double )
 			{
-				if( (double)value == 0 )
+				if( (double)value == 0 || (double)value == 1.0 )
 					return m_LoggedChangeDetect;
 			}
 			else if( m_Boolean && destinationType == typeof(string) && value is double )
@@ -935,7 +935,7 @@ namespace QuataTro.Util
 		{
 			// A null value skips this check and makes value.ToString() throw.
 			if ( value is string )
-				if ( value == null || (string)value == "" )
+				if ( value == null || string.IsNullOrWhiteSpace( (string)value ) )
 					value = m_DefaultValue;
 			
 			// Parsing here is case-sensitive, unlike the base class.
