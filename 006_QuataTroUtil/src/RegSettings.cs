@@ -58,14 +58,23 @@ namespace QuataTro.Util
 					return;	// this doesn't make sense. Spooky.
 				if(m_Key == null)
 					return;	// makes no sense to ask to open a writable key, but there is an intention of creating one
-				m_Writable = value;
 				string keyName = m_Key.Name;
 				RegistryKey structKey = null;
 				try 
 				{ 
-					// This only opens the key to test it and closes it straight away, and m_Key
-					// itself is never reopened.
-					structKey = m_Key.OpenSubKey(keyName, m_Writable); 
+					// The key is reopened from its root hive with the requested writability and
+					// replaces m_Key.
+					int sep = keyName.IndexOf('\\');
+					RegistryKey root = RootOf(sep < 0 ? keyName : keyName.Substring(0, sep));
+					if(root != null && sep >= 0)
+						structKey = root.OpenSubKey(keyName.Substring(sep + 1), value);
+					if(structKey != null)
+					{
+						m_Key.Close();
+						m_Key = structKey;
+						structKey = null;
+						m_Writable = value;
+					}
 				} 
 				finally 
 				{ 
@@ -77,6 +86,19 @@ namespace QuataTro.Util
 
 		protected RegistryKey m_Key;
 		public RegistryKey Key { get { return m_Key; } }
+
+		private static RegistryKey RootOf(string hive)
+		{
+			switch(hive)
+			{
+				case "HKEY_CURRENT_USER": return Registry.CurrentUser;
+				case "HKEY_LOCAL_MACHINE": return Registry.LocalMachine;
+				case "HKEY_CLASSES_ROOT": return Registry.ClassesRoot;
+				case "HKEY_USERS": return Registry.Users;
+				case "HKEY_CURRENT_CONFIG": return Registry.CurrentConfig;
+				default: return null;
+			}
+		}
 
 		public object GetValue(string name) 
 		{ 
