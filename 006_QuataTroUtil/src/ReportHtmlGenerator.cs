@@ -296,6 +296,9 @@ namespace QuataTro.Util
 				return true;
 			}
 
+			if(!fileExists(fileName))
+				return false;
+
 			// Set the current fileName to use this properties
 			curDisplayProperties = (ReportHtmlFileInfo)fileHash[fileName];
 
@@ -676,11 +679,13 @@ namespace QuataTro.Util
 
 			ReportDataGrid grid = new ReportDataGrid();
             Panel headerPanel = null;
+			ReportHtmlFileInfo savedProperties = curDisplayProperties;
 
 			// Bind and load grid into worksheet
 			try
 			{
 				DataView dataView = new DataView(dataTable.Copy());
+				curDisplayProperties = info;
 				
 				if(dataView.Table.Columns.Contains(curDisplayProperties.SortBy))
 				{
@@ -730,6 +735,7 @@ namespace QuataTro.Util
 					grid.Dispose();
                 if (headerPanel != null)
                     headerPanel.Dispose();
+				curDisplayProperties = savedProperties;
 			}
 		}
 
