@@ -44,9 +44,9 @@ namespace QuataTro.Util
                         string[] resNames = asm.GetManifestResourceNames();
                         string resBaseName = null;
 
-                        // The file extension is cut off and the last remaining dotted segment is
-                        // compared with the assembly name, so "QuataTro.Util.vb.resources" gives
-                        // "QuataTro.Util.vb" and the segment "vb". If several names match, the last
+                        // The file extension is cut off and the rest must equal the assembly name
+                        // or end with a dot followed by it, so "QuataTro.Util.vb.resources" gives
+                        // "QuataTro.Util.vb". If several names match, the last
                         // one wins. A name with no dot throws, and the catch below then returns
                         // null.
                         foreach( string resName in resNames )
@@ -55,7 +55,7 @@ namespace QuataTro.Util
 							// p.ex. QuataTro.Util.vb.resources
 							string s1 = resName.Remove( resName.LastIndexOf('.'), resName.Length - resName.LastIndexOf('.') );
 							string s2 = s1.Substring( s1.LastIndexOf( '.' ) + 1 );
-							if( s2 == currentAsmBaseName )
+							if( s1 == currentAsmBaseName || s1.EndsWith( "." + currentAsmBaseName, StringComparison.Ordinal ) )
 							{
                                 resBaseName = s1;
 							}
