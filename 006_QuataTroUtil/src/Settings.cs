@@ -6,8 +6,7 @@ namespace QuataTro.Util
     public class Settings
     {
 		/// <summary>
-		/// Guards only the per-product dictionary; the two default instances are created lazily
-		/// without a lock.
+		/// Guards the per-product dictionary and the creation of the two default instances.
 		/// </summary>
 		static object m_LockMMFsByProduct = new object();
 		static System.Collections.Generic.Dictionary<string, SettingsMemoryMappedFile> m_MMFsByProduct =
@@ -22,7 +21,11 @@ namespace QuataTro.Util
 			{
 				if (m_AllUsersApplicationSettingsData == null)
 				{
-					m_AllUsersApplicationSettingsData = new SettingsMemoryMappedFile(FileUtils.AllUsersApplicationSettingsFilePath);
+					lock (m_LockMMFsByProduct)
+					{
+						if (m_AllUsersApplicationSettingsData == null)
+							m_AllUsersApplicationSettingsData = new SettingsMemoryMappedFile(FileUtils.AllUsersApplicationSettingsFilePath);
+					}
 				}
 				return m_AllUsersApplicationSettingsData;
 			}
@@ -33,7 +36,11 @@ namespace QuataTro.Util
 			{
 				if (m_CurrentUserApplicationSettings == null)
 				{
-					m_CurrentUserApplicationSettings = new SettingsMemoryMappedFile(FileUtils.PerUserApplicationSettingsFilePath);
+					lock (m_LockMMFsByProduct)
+					{
+						if (m_CurrentUserApplicationSettings == null)
+							m_CurrentUserApplicationSettings = new SettingsMemoryMappedFile(FileUtils.PerUserApplicationSettingsFilePath);
+					}
 				}
 				return m_CurrentUserApplicationSettings;
 			}
