@@ -452,7 +452,9 @@ namespace QuataTro.Util
 			out bool reBuilt)
 		{
 			reBuilt = false;
-			if (nextFreePosition > positionMax)
+			// The block is only reloaded when the XML file can take the current settings first.
+			if (nextFreePosition > positionMax && Directory.Exists(Path.GetDirectoryName(m_Path))
+				&& !(File.Exists(m_Path) && new FileInfo(m_Path).IsReadOnly))
 			{
 				WriteToXmlFromMMF(m_Path, accessor);
 				ReadFromXml(m_Path, accessor);
@@ -590,7 +592,13 @@ namespace QuataTro.Util
 				m_Accessor.Write(0, ref header);
 
 				bool reBuilt;
+				string keyName = ReadStringNode(m_Accessor, keyNode.keyName);
 				m_Parent.CheckFreeSpace(m_Accessor, newFreeSpace, out reBuilt);
+				// A rebuild moves every node, so the key's position is looked up again.
+				if (reBuilt)
+				{
+					m_Parent.FindKeyNode(keyName, m_Accessor, out m_PositionKeyNode);
+				}
 			}
 
 			public void Dispose()
