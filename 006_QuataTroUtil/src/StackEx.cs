@@ -56,8 +56,8 @@ namespace QuataTro.Util
         {
             // When full, the bottom (oldest) item is discarded: ToArray lists top first, so
             // pushing indices capacity-2 down to 0 rebuilds the stack without the last one. With
-            // capacity 0, Count is 0, so this runs and the loop starts at -2 and pushes nothing.
-            if (this.Count == m_Capacity)
+            // capacity 0, Count is never below it, so this runs and the loop starts at -2 and pushes nothing.
+            if (this.Count >= m_Capacity)
             {
                 object[] keep = ToArray();
                 this.Clear();
