@@ -64,7 +64,16 @@ namespace QuataTro.Util
             set
             {
                 if (BaseStream != null)
+                {
+                    // The line number is recounted from the start up to the new position.
+                    m_LineNumber = 0;
+                    BaseStream.Position = 0;
+                    for (int i = 0, b; i < value && (b = BaseStream.ReadByte()) != -1; i++)
+                        if (b == '\n')
+                            m_LineNumber++;
                     BaseStream.Position = value;
+                    DiscardBufferedData();
+                }
             }
         }
 
