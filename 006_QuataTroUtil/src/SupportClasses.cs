@@ -307,14 +307,18 @@ namespace QuataTro.Util
 		
 		public static int CompareVersions(Version x, Version y)
 		{
-			// Returns -1 when x sorts before y, 0 when their full texts match, and 1 otherwise.
+			// Returns -1 when x sorts before y, 0 when their full texts match, and 1 when x sorts
+			// after y. Versions that match in their first ten characters are ordered by full text.
 			if (x < y)
 				return -1;
 				
 			if (x == y)
 				return 0;
 				
-			return 1;
+			if (x > y)
+				return 1;
+
+			return Math.Sign(String.CompareOrdinal(x.ToString(), y.ToString()));
     }
       
     public int CompareTo( object obj )
