@@ -31,7 +31,7 @@ namespace QuataTro.Util
         {
             // In write mode the buffered bytes reach the base stream only on Close; the base
             // stream is closed either way.
-            if (m_WriteMode)
+            if (m_WriteMode && CanWrite)
                 WriteTo(m_BaseStream);
 
             m_BaseStream.Close();
