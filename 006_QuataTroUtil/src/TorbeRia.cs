@@ -66,7 +66,7 @@ namespace QuataTro.Util
 		private const uint GENERIC_READ				   = 0x80000000;
 		private const uint GENERIC_WRITE			   = 0x40000000;
 		private const uint IOCTL_DISK_GET_DRIVE_GEOMETRY = 0x70000;
-		private const uint IOCTL_STORAGE_CHECK_VERIFY2   = 0x2D4800;
+		private const uint IOCTL_STORAGE_CHECK_VERIFY2   = 0x2D0800;
 		private const int OPEN_EXISTING				   = 3;
 		private const int INVALID_HANDLE_VALUE		   = -1;
 		// From winbase.h
