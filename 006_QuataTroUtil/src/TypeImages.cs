@@ -51,6 +51,9 @@ namespace QuataTro.Util
 		[DllImport("shell32.dll")]
 		static extern uint SHGetFileInfo(string name, uint attr, ref ShFileInfo psfi, uint cbFileInfo, uint uFlags);
 
+		[DllImport("user32.dll")]
+		static extern bool DestroyIcon(IntPtr hIcon);
+
 		public ImageList ImageList
 		{
 			get { return m_Images; }
@@ -128,8 +131,9 @@ namespace QuataTro.Util
 			if ( ret == 0 )
 				return null;
 
-			// The HICON from the shell is not destroyed here.
+			// The HICON from the shell is destroyed once the bitmap holds a copy.
 			Bitmap bitmap = Bitmap.FromHicon( info.hIcon );			
+			DestroyIcon( info.hIcon );
 			return bitmap;
 		}
 
