@@ -43,6 +43,10 @@ namespace QuataTro.Util
             {
                 for (int i = 0; i < arguments.Count; i++)
                 {
+                    if (bufPos + 4 > 64)
+                    {
+                        throw new ApplicationException("too many arguments");
+                    }
                     int* iptr = (int*)(argBuf + bufPos);
                     *iptr = (int)arguments[i];
                     bufPos += 4;
