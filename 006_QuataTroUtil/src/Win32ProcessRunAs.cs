@@ -182,6 +182,7 @@ namespace QuataTro.Util
       //
       // STARTUPINFO, as defined in WinBase.h
       //
+      [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
       public struct STARTUPINFO
       {
          public Int32 cb;
@@ -274,6 +275,10 @@ namespace QuataTro.Util
                      {
                         DestroyEnvironmentBlock(environment);
                      }
+                  }
+                  else
+                  {
+                     return false;
                   }
                }
                finally
