@@ -130,7 +130,7 @@ namespace NetFwTypeLib
         [DispId(5)] int Protocol { get; set; }
         [DispId(6)] string LocalPorts { get; set; }
         [DispId(7)] string RemotePorts { get; set; }
-        [DispId(8)] string LocalAddresses { get; set; }
+        [DispId(9)] string RemoteAddresses { get; set; }
         [DispId(11)] NET_FW_RULE_DIRECTION_ Direction { get; set; }
         [DispId(13)] string InterfaceTypes { get; set; }
         [DispId(14)] bool Enabled { get; set; }

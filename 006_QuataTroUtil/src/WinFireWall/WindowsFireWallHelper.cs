@@ -149,9 +149,9 @@ namespace QuataTro.Util.WinFireWall
                         // is read from firewallapi.dll and should not be changed.
                         myrule.Grouping = "@firewallapi.dll,-23255";
                         
-                            // remoteAddresses goes into LocalAddresses on the rule path, unlike
-                            // the legacy path, which sets RemoteAddresses.
-                            myrule.LocalAddresses = remoteAddresses;
+                            // remoteAddresses goes into RemoteAddresses on the rule path, as
+                            // on the legacy path.
+                            myrule.RemoteAddresses = remoteAddresses;
                             myrule.InterfaceTypes = "All";
 
                         myrule.Direction = NET_FW_RULE_DIRECTION_.NET_FW_RULE_DIR_IN;
