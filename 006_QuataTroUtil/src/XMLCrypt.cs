@@ -181,7 +181,7 @@ namespace QuataTro.Util
             sa.Mode = CipherMode.CBC;//CBC = Cipher block chaining.
             sa.Padding = PaddingMode.PKCS7 ;
 
-            byte [] bSrc = Encoding.ASCII.GetBytes(saltString);
+            byte [] bSrc = Encoding.UTF8.GetBytes(saltString);
             memStream = new MemoryStream();
 
             stream = new CryptoStream (memStream,
@@ -236,7 +236,7 @@ namespace QuataTro.Util
             stream.Write(src, 0, src.Length);
             stream.FlushFinalBlock();
             byte [] plaintext = memStream.ToArray();
-            CryptString = System.Text.Encoding.ASCII.GetString(plaintext);
+            CryptString = System.Text.Encoding.UTF8.GetString(plaintext);
          }
          catch (Exception ex)
          {
