@@ -20,6 +20,7 @@ namespace Tests.Automation
             Assert.Equal(96, DataType.BitLength(dt, 3));
             dt.ConvertFromSystemType(typeof(TimeSpan));
             Assert.Equal("TIME", (string)dt);
+            Assert.Equal(TimeSpan.MaxValue.Ticks, dt.MaxValueAsDouble);
         }
 
         [Fact]
@@ -74,10 +75,23 @@ namespace Tests.Automation
         }
 
         [Fact]
+        public void ObjectCopier_ReadsPackedBoolsAndStopsAtTheBufferEnd()
+        {
+            object bits = null;
+            QuataTro.Util.ObjectCopier.GetVarValue(new byte[] { 0x00, 0x80 }, 2, 0, DataType.Types.BOOL, 16, 0, ref bits);
+            Assert.True(((bool[])bits)[15]);
+
+            // A DINT at offset 2 of a 4-byte buffer does not fit.
+            object v = null;
+            Assert.Null(QuataTro.Util.ObjectCopier.GetVarValue(new byte[4], 4, 2, DataType.Types.DINT, 1, 0, ref v));
+        }
+
+        [Fact]
         public void DateTimeEx_ShowsEarlyTimesAsElapsedSinceTheMinimumTime()
         {
             Assert.Equal("001 01:01:01.50", DateTimeEx.FormatTime(new TimeSpec(90061, 500000000), TimeSpan.Zero, 2, true));
             Assert.Equal("001 01:01:01", DateTimeEx.FormatTime(new TimeType(90061u), TimeSpan.Zero, true));
+            Assert.Equal("001 01:01:02.00", DateTimeEx.FormatTime(new TimeSpec(90061, 996000000), TimeSpan.Zero, 2, true));
         }
 
         // A4
@@ -107,6 +121,8 @@ namespace Tests.Automation
             Assert.False(SearchResults.SearchString("cat", "concat", HowToSearch.MatchWholeWord, 0));
             Assert.False(SearchResults.SearchString("cat", "concat Cat", HowToSearch.MatchWholeWord, SearchOptions.MatchCase));
             Assert.True(SearchResults.SearchString("mo*sp?ed", "MotorSpeed", HowToSearch.Wildcards, 0));
+            Assert.False(SearchResults.SearchString("ab", "abXab", HowToSearch.Wildcards, 0));
+            Assert.True(SearchResults.SearchString(@"^m\d+$", "M12", HowToSearch.RegExp, 0));
 
             string modified;
             Assert.True(SearchResults.ReplaceString("ab a", out modified, "a", "x", HowToSearch.MatchWholeWord, 0));

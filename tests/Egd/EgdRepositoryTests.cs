@@ -109,6 +109,24 @@ namespace Tests.Egd
         }
 
         [Fact]
+        public void PutObject_GetObject_GeSymbolTableKeepsDeviceSections()
+        {
+            var client = (IEgdCfgClientDotNet)m_Client;
+            var table = (BrabeLorSymbolTable)EgdDocumentAccessor.CreateEmptyObject(EgdConfigDocType.GeSymbolTable);
+            table.ProducerId = 21;
+            table.GeDeviceInfo.ActiveDiagnosticSeverity = 1;   // below its default of 2
+            table.GeDiagnoticMsgDefs.AddMsg("PDIO", 5, "Card fault", "", "1");
+            table.GeDiagnoticMsgDefs.AddDiagnosticModuleInfo("PDIO", 21, "PDIO-21", "", "", null, "PK-A", "", 1, "1", false, false, "", null, false);
+            client.PutObject(table, EgdConfigDocType.GeSymbolTable, 21, true);
+            Assert.False(client.IsError(), client.LastErrorCode + " " + client.LastError.DebugMsg);
+
+            var back = (BrabeLorSymbolTable)client.GetObject(EgdConfigDocType.GeSymbolTable, 21);
+            Assert.Equal(1u, back.GeDeviceInfo.ActiveDiagnosticSeverity);
+            Assert.Equal("Card fault", back.GeDiagnoticMsgDefs.GetRawDiagnosticMessage("PDIO", 5, "1"));
+            Assert.Equal("A", back.GeDiagnoticMsgDefs.DiagnosticModuleInfos[0].GetPackInfo(1).TbConnection);
+        }
+
+        [Fact]
         public void PutString_Checks()
         {
             m_Client.PutString(EgdConfigDocType.ProducedData, "10", "<ProducedData EGDSpecVersion=", true);

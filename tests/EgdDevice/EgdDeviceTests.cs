@@ -81,6 +81,9 @@ namespace Tests.EgdDevice
                 Assert.Equal(ConfigStatusCode.Success, fallback.ErrorCode);
                 Assert.Contains("Planned", client.ReturnXml);
                 Assert.False(client.ReturnIsActive);
+                // Neither the device nor the repository has it: the device's failure is kept as the status.
+                Assert.NotEqual(ConfigStatusCode.Success, client.GetDocFromDevice(EgdConfigDocType.SymbolTable, 10, null, config, true, seed).ErrorCode);
+                Assert.False(client.ReturnNotModified);
             }
 
             Assert.Equal("Running1", device.ProducedData.Producer.Name);

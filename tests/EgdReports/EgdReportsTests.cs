@@ -217,6 +217,7 @@ namespace Tests.EgdReports
             Assert.Contains("<Attr Attribute=\"DType\" Doc1Value=\"INT\" Doc2Value =\"DINT\" />", compare.XmlDifferences);
             Assert.Contains("<TD NOWRAP>DType</TD><TD NOWRAP>INT</TD><TD NOWRAP>DINT</TD>", compare.HtmlDifferences);
             Assert.Contains("ProducedData.Producer.Exchange[ExchangeId='1'].Var[Name='Spare'],DType,INT,DINT", compare.TextDifferences);
+            Assert.DoesNotContain("&nbsp", compare.TextDifferences);   // the HTML pass leaves the empty "IncrementSigMajor" value alone
             var sig = Assert.Single(compare.IncrementSignatureIndications);
             Assert.True(sig.IncrementMajor);
             Assert.Equal(1u, sig.ExchangeId);
@@ -240,6 +241,16 @@ namespace Tests.EgdReports
             Assert.False(compare.IsError(), compare.LastError.DebugMsg);
             Assert.Equal(1, compare.Count);
             Assert.Contains("BoundVar[Name='Speed'],VOffs,32,0", compare.TextDifferences);
+
+            // A refresh timeout the repository's copy has none of (null after import) is a difference, and a
+            // value holding markup characters still gives well-formed XML.
+            moved.Consumer.RequiredProducers[0].ConsumedExchanges[0].RefreshTimeoutPeriod.Seconds = 1;
+            moved.Consumer.RequiredProducers[0].Name = "Turbine<1> & \"2\"";
+            compare.CompareStringUsingClient(m_Client, Docs.Xml(moved), "20", EgdConfigDocType.ConsumedData);
+            Assert.False(compare.IsError(), compare.LastError.DebugMsg);
+            Assert.Contains(",RefreshTimeout,00:00:01,00:00:00", compare.TextDifferences);
+            var name = System.Xml.Linq.XDocument.Parse(compare.XmlDifferences).Descendants("Attr").Single(a => (string)a.Attribute("Attribute") == "Name");
+            Assert.Equal("Turbine<1> & \"2\"", (string)name.Attribute("Doc1Value"));
 
             compare.CompareStringUsingClient(m_Client, Docs.Xml(moved), "20", EgdConfigDocType.GuiDevice);
             Assert.Equal(ConfigStatusCode.BadArgument, compare.LastErrorCode);
@@ -318,6 +329,19 @@ namespace Tests.EgdReports
         }
 
         [Fact]
+        public void DataLength_CountsTheByteOfAHealthBitPastTheValues()
+        {
+            var e = Docs.Produced().Producer.Exchanges[0];
+            e.FindVar("Spare").HealthOffset = 48;   // Spare's value ends at bit 48
+            e.CalcDataLength();
+            Assert.Equal(7u, e.DataLength);
+            var ce = Docs.Consumed().Consumer.RequiredProducers[0].ConsumedExchanges[0];
+            ce.FindVar("Speed").HealthOffset = 32;  // Speed's value ends at bit 32
+            ce.FindVar("Speed").Health = true;
+            Assert.Equal(5, ce.CalcHighWaterMark(false));
+        }
+
+        [Fact]
         public void Validate_DocumentBreakingARule_SetsValidationError()
         {
             var validate = m_Factory.CreateValidate();
@@ -338,6 +362,14 @@ namespace Tests.EgdReports
             File.WriteAllText(file, Docs.Xml(unnamed));
             validate.ValidateDocFromFile(EgdConfigDocType.ProducedData, file);
             Assert.Equal(ConfigStatusCode.VALIDATION_ERROR, validate.LastErrorCode);
+
+            // A BOOL in the first bit past the exchange's 6 bytes lies beyond its end.
+            var overflow = Docs.Produced();
+            overflow.Producer.Exchanges[0].AddVar("Trip").DType = EgdDataTypes.BOOL;
+            overflow.Producer.Exchanges[0].FindVar("Trip").ValueOffset = 48;
+            validate.ValidateDocFromString(Docs.Xml(overflow), EgdConfigDocType.ProducedData);
+            Assert.Equal(ConfigStatusCode.VALIDATION_ERROR, validate.LastErrorCode);
+            Assert.Contains(validate.ValidationResults(), r => r.Contains("Trip at 0006.0 lies beyond the end of exchange 1"));
         }
 
         [Fact]

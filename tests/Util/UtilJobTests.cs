@@ -143,6 +143,29 @@ namespace Tests.Util
             public LegacySettings() : base(@"UtilTests\Legacy") { }
         }
 
+        public class BigSettings : SettingsObject
+        {
+            public string A;
+            public string B;
+            public BigSettings(string path) : base(SettingsCategory.None, path) { }
+        }
+
+        [Fact]
+        public void Settings_FieldsSavedAfterTheBlockIsRebuilt()
+        {
+            // The replaced value of "Other" is stale space before "Mine", so the rebuild that
+            // Mine's A crosses moves Mine's key; its B must still be stored under Mine.
+            SettingsMemoryMappedFile mmf = new SettingsMemoryMappedFile(Path.Combine(m_Dir, "big.xml"));
+            BigSettings other = new BigSettings("Other") { A = new string('a', 300000) };
+            other.SaveFieldsToMemoryMappedFile(mmf, false);
+            other.A = new string('b', 300000);
+            other.SaveFieldsToMemoryMappedFile(mmf, false);
+            new BigSettings("Mine") { A = new string('c', 350000), B = "x" }.SaveFieldsToMemoryMappedFile(mmf, false);
+            string b;
+            Assert.True(mmf.TryGetValue("Mine", "B", out b));
+            Assert.Equal("x", b);
+        }
+
         // U10
         [Fact]
         public void Converters_ParseAndFormat()
@@ -326,6 +349,10 @@ namespace Tests.Util
             stack.Push(2);
             stack.Push(3);
             Assert.Equal(new object[] { 3, 2 }, stack.ToArray());
+            StackEx none = new StackEx(0);
+            none.Push(1);
+            none.Push(2);
+            Assert.Equal(new object[] { 2 }, none.ToArray());
 
             Assert.Equal(12, Utils.ParseArrayIndex("a[12]"));
             Assert.Equal(-1, Utils.ParseArrayIndex("a[]"));

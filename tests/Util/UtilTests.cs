@@ -60,6 +60,9 @@ namespace Tests.Util
             Assert.Equal("extra", r["#Col_2"]);
             Assert.False(r.ReadNextLine());
             r.Close();
+
+            // An empty quoted last field is still a field.
+            Assert.Equal(new[] { "a", "" }, CsvFileReader.CsvSplit("a,\"\"", ","));
         }
 
         // U3
@@ -180,6 +183,37 @@ namespace Tests.Util
                     w.Write(text);
             Assert.Equal("v2", File.ReadAllText(file));
             Assert.Equal("v1", File.ReadAllText(Path.Combine(m_Dir, "Backup of data.txt")));
+
+            // Truncate on an existing target, closed inside a using block: Dispose must not swap twice.
+            using (FileStream s = new FileStreamWithWriteBackup(file, FileMode.Truncate))
+            {
+                s.Write(Encoding.ASCII.GetBytes("v3"), 0, 2);
+                s.Close();
+            }
+            Assert.Equal("v3", File.ReadAllText(file));
+            Assert.Equal("v2", File.ReadAllText(Path.Combine(m_Dir, "Backup of data.txt")));
+        }
+
+        [Fact]
+        public void Streams_TempMemoryAndReaderSeek()
+        {
+            string file = Path.Combine(m_Dir, "temp.txt");
+            using (TempMemoryStream t = new TempMemoryStream(new FileStream(file, FileMode.Create), true))
+            {
+                t.Write(new byte[] { 65, 66 }, 0, 2);
+                t.Close();
+            }
+            Assert.Equal("AB", File.ReadAllText(file));
+
+            File.WriteAllText(file, "one\ntwo\nthree\n");
+            using (StreamReaderEx r = new StreamReaderEx(file, Encoding.ASCII))
+            {
+                Assert.Equal("one", r.ReadLine());
+                Assert.Equal("two", r.ReadLine());
+                r.Position = 4;
+                Assert.Equal("two", r.ReadLine());
+                Assert.Equal(2u, r.LineNumber);
+            }
         }
 
         // U6
@@ -204,12 +238,15 @@ namespace Tests.Util
                     k.SetValue("20230102", "b");
                     k.SetValue("notanumber", "c");
                 }
+                using (RegistryKey k = hklm.CreateSubKey(pkg + @"\1.0\Installed by\20230102"))
+                    k.SetValue("DVDBuildNumber", "Build 12 Released");
                 bool osmKeyExisted = hklm.OpenSubKey(@"Software\IxvaZo\WorkstationST") != null;
                 hklm.CreateSubKey(@"Software\IxvaZo\WorkstationST").Close();
                 try
                 {
                     Assert.Equal(20230102, InstallInfo.GetPackageHighestUpdateVersion("UtilTestPkg"));
                     Assert.Equal(0, InstallInfo.GetPackageHighestUpdateVersion("NoSuchPkg"));
+                    Assert.Equal("Released", BuildQuality.GetDVDReleaseQuality("1.0", "UtilTestPkg"));
 
                     new OSMSupport().SetIsOsm(true);
                     Assert.True(new OSMSupport().IsOSM);

@@ -46,5 +46,13 @@ namespace Tests.UtilXml
             XmlParseException ex = Assert.ThrowsAny<XmlParseException>(() => XmlDocReader.ReadString(xml.Replace("<Motor Rpm=\"1500\" />", "<Motor>"), null, new Plain()));
             Assert.IsType<System.Xml.XmlException>(ex.InnerException);
         }
+
+        [Fact]
+        public void CryptedTextRoundTrips()
+        {
+            string text = "<User Name=\"Jürgen Müller\" />";
+            Assert.Equal(text, XmlDocWriter.DecryptString(XmlDocWriter.CryptString(text, false), false));
+            Assert.Equal(text, XmlDocWriter.DecryptString(XmlDocWriter.CryptString(text, true), true));
+        }
     }
 }
