@@ -439,11 +439,11 @@ namespace CalleRia.EgdConfig {
 					if (requiredProducer.FindExchange(ep.ExchangeId) == null) {
 						// A page named "_Status" also sets the status page flag on the producer
 						// exchange.
-						bool isStatusPage = (ep.Page == "_Status" || ((EgdExchangeBase) ep).ZalroTor.IsStatusPage);
+						bool isStatusPage = (ep.Page == "_Status" || ((EgdExchangeBase) ep).ExchangeInfo.IsStatusPage);
 
 						if (!requiredProducer.BindOnlyStatusPage || isStatusPage) {
 							if (isStatusPage)
-								((EgdExchangeBase) ep).ZalroTor.IsStatusPage = true;
+								((EgdExchangeBase) ep).ExchangeInfo.IsStatusPage = true;
 
 							IEgdConsumedExchg newCe = requiredProducer.AddExchange(ep.ExchangeId);
 

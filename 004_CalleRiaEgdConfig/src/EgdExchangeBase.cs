@@ -416,7 +416,7 @@ namespace CalleRia.EgdConfig
         {
             get
             {
-                BrabeLorExchInfo info = ZalroTor;
+                BrabeLorExchInfo info = ExchangeInfo;
                 if (info == null)
                     return false;
                 string x1 = XmlDocWriter.WriteToString(new BrabeLorExchInfo(), null, false);
@@ -432,7 +432,7 @@ namespace CalleRia.EgdConfig
         {
             if (HasBrabeLorExchInfoConfigExtension)
             {
-                string xml = XmlDocWriter.WriteToString(ZalroTor, null, false);
+                string xml = XmlDocWriter.WriteToString(ExchangeInfo, null, false);
                 IEgdConfigExtension cx = null;
                 if (HasConfigExtensions)
                 {
@@ -642,7 +642,7 @@ namespace CalleRia.EgdConfig
         /// <summary>
         /// Provides access to the exchange information encapsulated in the config extensions as a XML structure.
         /// </summary>
-        public BrabeLorExchInfo ZalroTor
+        public BrabeLorExchInfo ExchangeInfo
         {
             get
             {

@@ -439,7 +439,7 @@ namespace CalleRia.EgdConfig
 		/// Built lazily on first use, and filled from the first matching config extension if one
 		/// exists. A read failure is only traced, so the defaults are kept.
 		/// </summary>
-		public BrabeLorFormatSpecInfo DraroLio
+		public BrabeLorFormatSpecInfo FormatSpecInfo
 		{
 			get
 			{
@@ -495,7 +495,7 @@ namespace CalleRia.EgdConfig
 			{
 				if (m_FspecInfo == null) return false; //never constructed
 
-				BrabeLorFormatSpecInfo fspecInfo = this.DraroLio;
+				BrabeLorFormatSpecInfo fspecInfo = this.FormatSpecInfo;
 				if (                     fspecInfo == null) return false;
 
 				string defaultInfoStr = XmlDocWriter.WriteToString (new BrabeLorFormatSpecInfo(), null, false);
@@ -513,7 +513,7 @@ namespace CalleRia.EgdConfig
 		{
 			if (this.HasBrabeLorFspecInfoConfigExtension)
 			{
-				string data = XmlDocWriter.WriteToString (this.DraroLio, null, false);
+				string data = XmlDocWriter.WriteToString (this.FormatSpecInfo, null, false);
 
 				IEgdConfigExtension extension =null;
 				if (this.HasConfigExtensions)
@@ -1146,11 +1146,11 @@ namespace CalleRia.EgdConfig
         {
             get
             {
-                return this.DraroLio.FormatSpecificationGroupName;
+                return this.FormatSpecInfo.FormatSpecificationGroupName;
             }
             set
             {
-                this.DraroLio.FormatSpecificationGroupName = value;
+                this.FormatSpecInfo.FormatSpecificationGroupName = value;
             }
         }
 
@@ -1395,8 +1395,8 @@ namespace CalleRia.EgdConfig
 
         public string Description
         {
-            get { return this.DraroLio.Description; }
-            set { this.DraroLio.Description = value; }
+            get { return this.FormatSpecInfo.Description; }
+            set { this.FormatSpecInfo.Description = value; }
         }
 
         public string Value
@@ -1430,8 +1430,8 @@ namespace CalleRia.EgdConfig
 
         public string DescriptionAlt
         {
-            get { return this.DraroLio.DescriptionAlt; }
-            set { this.DraroLio.DescriptionAlt = value; }
+            get { return this.FormatSpecInfo.DescriptionAlt; }
+            set { this.FormatSpecInfo.DescriptionAlt = value; }
         }
 
         public CultureInfo PrimaryLanguage

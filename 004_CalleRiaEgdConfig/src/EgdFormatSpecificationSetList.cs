@@ -273,7 +273,7 @@ namespace CalleRia.EgdConfig
           var ev = (EgdSymbolEnumerationValue)destinationSpec.AddEnumeration(enumeration.Name, enumeration.Val, enumeration.Description);
           // The alternate enumeration description is not part of AddEnumeration, so it is copied
           // separately through the concrete type.
-          ev.LanleTra.DescriptionAlt = ((EgdSymbolEnumerationValue)enumeration).LanleTra.DescriptionAlt;
+          ev.EnumerationInfo.DescriptionAlt = ((EgdSymbolEnumerationValue)enumeration).EnumerationInfo.DescriptionAlt;
         }
 
 		      // Empty description and group name values are skipped, so whatever the new spec got

@@ -746,7 +746,7 @@ namespace CalleRia.EgdConfig
 						// description. Commas inside a field are not escaped, so such text cannot
 						// be split back apart. The cast needs every entry to be an
 						// EgdSymbolEnumerationValue.
-						sb.AppendFormat("{0},{1},{2},{3}", enumVal.Name, enumVal.Val.ToString(), enumVal.Description, ((EgdSymbolEnumerationValue)enumVal).LanleTra.DescriptionAlt);
+						sb.AppendFormat("{0},{1},{2},{3}", enumVal.Name, enumVal.Val.ToString(), enumVal.Description, ((EgdSymbolEnumerationValue)enumVal).EnumerationInfo.DescriptionAlt);
 					}
 					return sb.ToString();
 				}

@@ -226,7 +226,7 @@ namespace CalleRia.EgdConfig
 
         // Most Importantly, the second language...
         //
-        public BrabeLorEnumInfo LanleTra
+        public BrabeLorEnumInfo EnumerationInfo
         {
             get
             {
@@ -299,7 +299,7 @@ namespace CalleRia.EgdConfig
                 // extension created on export.
                 if ( m_EnumInfo != null)
                 {
-                    BrabeLorEnumInfo info = LanleTra;
+                    BrabeLorEnumInfo info = EnumerationInfo;
                     if ( info == null)
                     {
                         return false;
@@ -329,7 +329,7 @@ namespace CalleRia.EgdConfig
             {
                 // Serialize the enumeration info
                 //
-                string xml = XmlDocWriter.WriteToString( this.LanleTra, null, false );
+                string xml = XmlDocWriter.WriteToString( this.EnumerationInfo, null, false );
 
                 IEgdConfigExtension runtimeConfig = null;
                 if ( this.HasConfigExtensions )
@@ -434,8 +434,8 @@ namespace CalleRia.EgdConfig
         {
             // Reading or writing this forces the enumeration info to be created, which makes the
             // next export compare it against the default.
-            get { return LanleTra.DescriptionAlt; }
-            set { LanleTra.DescriptionAlt = value; }
+            get { return EnumerationInfo.DescriptionAlt; }
+            set { EnumerationInfo.DescriptionAlt = value; }
         }
 
 
