@@ -547,7 +547,7 @@ namespace QuataTro.Automation
                         return UInt16.MaxValue;
                     case Types.UDINT:	
                         return UInt32.MaxValue;
-                    case Types.ULINT:	return (double)UInt64.MaxValue;
+                    case Types.ULINT:	return UInt64.MaxValue;
                     case Types.BYTE:
                         return Byte.MaxValue;
                     case Types.WORD:
@@ -1355,10 +1355,10 @@ namespace QuataTro.Automation
 				case Types.DT:		
 					// DT and TIME take their size from TimeSpec.NumBytes, while BitLength uses a
 					// fixed 8 bytes for both.
-					size = (short)TimeSpec.NumBytes;
+					size = TimeSpec.NumBytes;
 					break;
 				case Types.TIME:	
-					size = (short)TimeSpec.NumBytes;
+					size = TimeSpec.NumBytes;
 					break;
 				case Types.STRING:	
 					// -1 marks a size that is not fixed: STRING, ANY_NUM, ANY and UNDEFINED.

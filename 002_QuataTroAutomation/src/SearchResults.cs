@@ -23,7 +23,7 @@ namespace QuataTro.Automation
         /// </summary>
         public static bool SearchCancelled;
 
-        public SearchResults() : this((IErrorContext)null) {}
+        public SearchResults() : this(null) {}
         public SearchResults(IErrorContext errorContext)
         {
             m_ErrorContext = errorContext;

@@ -313,7 +313,7 @@ namespace CalleRia.EgdConfig
             {
                 // The parent must implement IConfigurableSymbol, otherwise the cast throws, as it
                 // also does for a null parent.
-                return ((IConfigurableSymbol)parent).DataType;
+                return parent.DataType;
             }
             return m_DataType;
         }

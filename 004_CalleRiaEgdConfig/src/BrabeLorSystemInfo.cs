@@ -641,9 +641,9 @@ namespace CalleRia.EgdConfig {
                     transport = (NetworkTransport)obj;
                 }
 
-                NetWorkInfo net = new NetWorkInfo(name, (NetworkScope)scope,
-                    desc, gatewayAddr, subnetMask, (NetworkMedia)
-                    media, (NetworkTransport)transport);
+                NetWorkInfo net = new NetWorkInfo(name, scope,
+                    desc, gatewayAddr, subnetMask,
+                    media, transport);
 
                 // remove existing network if there is one
                 if (m_Networks.ContainsKey(name)) {

@@ -107,7 +107,7 @@ namespace CalleRia.EgdConfig
 		public static HttpStatusCode CalcHttpStatus(EgdCfgClientLibrary.IConfigStatus cfgError)
 		{
 			HttpStatusCode		httpStatus = (HttpStatusCode)cfgError.HttpStatusCode;
-			if((int)httpStatus == 0)
+			if(httpStatus == 0)
 			{
 				switch(cfgError.ErrorCode)
 				{

@@ -104,7 +104,7 @@ namespace CalleRia.EgdConfig
 			ConfigExtensions.Clear();
 			// Assumes the source also implements IHasConfigExtensions; any other source makes this
 			// cast throw.
-			ConfigExtensions.Copy(((IHasConfigExtensions)source).ConfigExtensions);
+			ConfigExtensions.Copy(source.ConfigExtensions);
 
 			
 			AcceptsDelete = source.AcceptsDelete;

@@ -53,7 +53,7 @@ namespace CalleRia.EgdConfig
                         if (cacheEdtCfgTime == null || deviceEFS.CfgTime.Seconds > cacheEdtCfgTime.Seconds)
                             cacheEdtCfgTime = deviceEFS.CfgTime;
                     if(cacheEdtCfgTime != null && cacheEdtCfgTime.Seconds == cachedFormatSpecs.ConfigTime.Seconds)
-                        return (IFormatSpecificationSetList)cachedFormatSpecs.FormatSpecificationSets;
+                        return cachedFormatSpecs.FormatSpecificationSets;
                 }
             }
             // While the documents load, the handler flags this device's symbol tables to load
@@ -88,14 +88,14 @@ namespace CalleRia.EgdConfig
                 // the cache is left unchanged and null is returned.
                 if (deviceComponentFormatSpecs == null && deviceComponentFormatSpecsSalem != null)
                 {
-                    formatSpecSetList = (IFormatSpecificationSetList)deviceComponentFormatSpecsSalem.FormatSpecificationSets;
+                    formatSpecSetList = deviceComponentFormatSpecsSalem.FormatSpecificationSets;
                     if(m_DeviceFormatSpecs.ContainsKey(deviceName))
                         m_DeviceFormatSpecs.Remove(deviceName);
-                    m_DeviceFormatSpecs.Add(deviceName, (EgdSymbolTable)deviceComponentFormatSpecsSalem);
+                    m_DeviceFormatSpecs.Add(deviceName, deviceComponentFormatSpecsSalem);
                 }
                 else if (deviceComponentFormatSpecsSalem == null && deviceComponentFormatSpecs != null)
                 {
-                    formatSpecSetList = (IFormatSpecificationSetList)deviceComponentFormatSpecs.FormatSpecificationSets;
+                    formatSpecSetList = deviceComponentFormatSpecs.FormatSpecificationSets;
                     if (m_DeviceFormatSpecs.ContainsKey(deviceName))
                         m_DeviceFormatSpecs.Remove(deviceName);
                     m_DeviceFormatSpecs.Add(deviceName, deviceComponentFormatSpecs);
@@ -103,7 +103,7 @@ namespace CalleRia.EgdConfig
                 else if(deviceComponentFormatSpecsSalem != null && deviceComponentFormatSpecs != null)
                 {
                     ((EgdFormatSpecificationSetList)deviceComponentFormatSpecs.FormatSpecificationSets).Merge(deviceComponentFormatSpecsSalem.FormatSpecificationSets);
-                    formatSpecSetList = (IFormatSpecificationSetList)deviceComponentFormatSpecs.FormatSpecificationSets;
+                    formatSpecSetList = deviceComponentFormatSpecs.FormatSpecificationSets;
                     if(deviceComponentFormatSpecsSalem.ConfigTime.Seconds > deviceComponentFormatSpecs.ConfigTime.Seconds)
                         deviceComponentFormatSpecs.ConfigTime.SetTime(deviceComponentFormatSpecsSalem.ConfigTime);
                     if(m_DeviceFormatSpecs.ContainsKey(deviceName))

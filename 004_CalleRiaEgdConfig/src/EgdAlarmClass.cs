@@ -325,7 +325,7 @@ namespace CalleRia.EgdConfig
             writer.WriteAttr("BlinkEnabled", BlinkEnabled);
             if (AlarmSymbol != AlarmSymbolShapes.CornerTriangle)
             {
-                writer.WriteAttr("AlarmSymbol",(object)AlarmSymbol);
+                writer.WriteAttr("AlarmSymbol",AlarmSymbol);
             }
             writer.WriteAttr("NormalOuterBorderColor", NormalOuterBorderColor);
             writer.WriteAttr("NormalInnerBorderColor", NormalInnerBorderColor);

@@ -164,7 +164,7 @@ namespace CalleRia.EgdConfig
         }
         public IEnumerator GetEnumerator() { return m_AlarmClasses.Values.GetEnumerator(); }
         public int Count { get { return m_AlarmClasses.Count; } }
-        public void Remove(IEgdAlarmClass alarmClass) { Remove(((IAlarmClass)alarmClass).Name); }
+        public void Remove(IEgdAlarmClass alarmClass) { Remove(alarmClass.Name); }
         /// <summary>
         /// Removing an unknown name does nothing.
         /// </summary>
@@ -175,7 +175,7 @@ namespace CalleRia.EgdConfig
         /// When the name already exists in any case, the stored entry is kept and the argument is
         /// returned anyway, not the stored one.
         /// </summary>
-        public IEgdAlarmClass Add(IEgdAlarmClass alarmClass) { if (!m_AlarmClasses.ContainsKey(((IAlarmClass)alarmClass).Name)) m_AlarmClasses.Add(((IAlarmClass)alarmClass).Name, alarmClass); return alarmClass; }
+        public IEgdAlarmClass Add(IEgdAlarmClass alarmClass) { if (!m_AlarmClasses.ContainsKey(alarmClass.Name)) m_AlarmClasses.Add(alarmClass.Name, alarmClass); return alarmClass; }
         public IEgdAlarmClass Add(string name)
         {
             IEgdAlarmClass alarmClass = new EgdAlarmClass(name);

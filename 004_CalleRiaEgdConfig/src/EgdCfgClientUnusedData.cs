@@ -426,7 +426,7 @@ namespace CalleRia.EgdConfig
                 Init();
                 ConvertProducerId(producerId);
                 // The other overload runs Init again and sets up its own timing.
-                GetSingleProducerUnusedProducedData(client as IEgdRepositoryReader, (uint)this.m_ProducerId);
+                GetSingleProducerUnusedProducedData(client as IEgdRepositoryReader, m_ProducerId);
             }
             catch (System.Exception e)
             {

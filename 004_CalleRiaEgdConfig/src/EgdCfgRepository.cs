@@ -1493,7 +1493,7 @@ namespace CalleRia.EgdConfig
                         }
                         else
                         {
-                            retObj = m_DocAcc.LoadDocument(new EgdSymbolTableDelta() as object, filename, true);
+                            retObj = m_DocAcc.LoadDocument(new EgdSymbolTableDelta(), filename, true);
                         }
                     }
                     if (m_DocAcc.IsError())
@@ -1973,7 +1973,7 @@ namespace CalleRia.EgdConfig
                         if (System.IO.File.Exists(symTabFile))
                         {
                             object oaTest = QuataTro.Util.XmlDocReader.ReadFile(symTabFile,
-                                        ((QuataTro.Automation.XmlReaderEventHandler)null), symTabDoc);
+                                        null, symTabDoc);
                             if (oaTest != null)
                             {
                                 m_VariableAliasDictionary.RemoveDeviceAliases(symTabDoc.Name, true);

@@ -69,14 +69,14 @@ namespace CalleRia.EgdConfig
 					{
 						xmlWriter.WriteStartElement(innerXml.Name);
 						innerXml.ExportXmlAttributes(xmlWriter);
-                        ((System.Xml.XmlWriter)xmlWriter).WriteEndElement();
+                        xmlWriter.WriteEndElement();
 					}
 				}
 			}
 			finally
 			{
 				if(xmlWriter != null)
-					((System.Xml.XmlWriter)xmlWriter).Close();
+					xmlWriter.Close();
 				if(strWriter != null)
 					strWriter.Close();
 			}

@@ -248,7 +248,7 @@ namespace CalleRia.EgdConfig
                     // This NodeSummary is added directly, without the duplicate name or producer
                     // id checks, so imported XML may hold duplicates.
                     var ns = new NodeSummary();
-                    reader.Import((IXmlSerialize)ns);
+                    reader.Import(ns);
                     m_NodeSummaries.Add(ns);
                 }
                 else if (reader.Name == "EGDConfigExtension")
@@ -280,7 +280,7 @@ namespace CalleRia.EgdConfig
                     var ns = new NodeSummary();
                     // The extension is removed only when its inner XML parses to a NodeSummary;
                     // otherwise it stays among the extensions and is written back out unchanged.
-                    if (XmlDocReader.ReadString(ext.InnerXml, (XmlReaderEventHandler)null, ns) is NodeSummary im)
+                    if (XmlDocReader.ReadString(ext.InnerXml, null, ns) is NodeSummary im)
                     {
                         ConfigExtensions.Remove(ext);
                         m_GlobalDocumentsSummary = im;
@@ -305,7 +305,7 @@ namespace CalleRia.EgdConfig
             // entry, so a list entry for id 0 is never written twice.
             if (IncludeGlobalDocumentsInMainXml && null == m_NodeSummaries[0] && null != m_GlobalDocumentsSummary)
             {
-                writer.Export((IXmlSerialize)m_GlobalDocumentsSummary, "NodeSummary");
+                writer.Export(m_GlobalDocumentsSummary, "NodeSummary");
             }
             NodeSummary ns2 = null;
             foreach (NodeSummary ns in m_NodeSummaries)
@@ -318,7 +318,7 @@ namespace CalleRia.EgdConfig
                     ns2 = ns;
                     continue;
                 }
-                writer.Export((IXmlSerialize)ns, "NodeSummary");
+                writer.Export(ns, "NodeSummary");
             }
             ExportXmlElements(writer);
             // The extension is written after the other extension elements, and it carries the
@@ -335,7 +335,7 @@ namespace CalleRia.EgdConfig
                     var ext = new EgdCoeConfigExtension("http://pdweb.salem.ge.com", "ConfigSummaryGlobalDocuments");
                     writer.WriteStartElement("EGDConfigExtension");
                     ext.ExportXmlAttributes(writer);
-                    writer.Export((IXmlSerialize)ns2, "NodeSummary");
+                    writer.Export(ns2, "NodeSummary");
                     writer.WriteEndElement();
                 }
             }
@@ -721,9 +721,9 @@ namespace CalleRia.EgdConfig
                 {
                     m_Documents = other.Documents.DeepClone();
                 }
-                if (((IHasConfigExtensions)other).HasConfigExtensions)
+                if (other.HasConfigExtensions)
                 {
-                    this.ConfigExtensions.Copy(((IHasConfigExtensions)other).ConfigExtensions);
+                    this.ConfigExtensions.Copy(other.ConfigExtensions);
                 }
                 return;
             }

@@ -60,7 +60,7 @@ namespace CalleRia.EgdConfig
         public void Copy(IEgdConsumedData other, bool recurse)
         {
             Copy(other);
-            this.m_EgdSpecVersion = ((IStandardEgdXmlDocument)other).EgdSpecVersion;
+            this.m_EgdSpecVersion = other.EgdSpecVersion;
             this.m_IoNetNamespace = other.IoNetNameSpace;
             this.m_ModbusNamespace = other.ModbusNameSpace;
             if (recurse)

@@ -66,7 +66,7 @@ namespace CalleRia.EgdConfig
         /// <param name="owner">Variable's owner. Could be null. Cannot be a string-typed owner.</param>
         /// <exception cref="EgdNameIsEmpty">name isn't specified.</exception>
         public EgdConsumedVar( IEgdProducerVar var, IVarOwner owner )
-            : this(((IEgdVar) var).Name,owner)
+            : this(var.Name,owner)
         {
             // The chained constructor has already set Health to false and MaxPeriod to zero. Only
             // the base fields come from the producer variable.

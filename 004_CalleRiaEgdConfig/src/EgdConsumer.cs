@@ -55,7 +55,7 @@ namespace CalleRia.EgdConfig
                 // Each required producer is copied without its bindings and stored under the same
                 // Producer ID, so the copy has the same keys as this consumer.
                 EgdRequiredProducer co = rp.CreateUnboundCopy(c, rp.ProducerId);
-                c.m_RequiredProducers.Add(rp.ProducerId, (IEgdRequiredProducer)co);
+                c.m_RequiredProducers.Add(rp.ProducerId, co);
             }
             return c;
         }
@@ -483,7 +483,7 @@ namespace CalleRia.EgdConfig
                 if (childName == "IPAddress")
                 {
                     EgdIPAddress ipa = new EgdIPAddress();
-                    reader.Import((IXmlSerialize)ipa);
+                    reader.Import(ipa);
                     m_IPAddresses.Add(ipa);
                 }
                 else if (childName == "RequiredProducer")
@@ -491,7 +491,7 @@ namespace CalleRia.EgdConfig
                     // The Producer ID 0 is only a placeholder until the import reads the real ID
                     // from the element.
                     EgdRequiredProducer rp = new EgdRequiredProducer(this, 0);
-                    reader.Import((IXmlAble)rp);
+                    reader.Import(rp);
                     // the first required producer with a given Producer ID wins
                     if (!m_RequiredProducers.ContainsKey(rp.ProducerId))
                         m_RequiredProducers.Add(rp.ProducerId, rp);
@@ -617,13 +617,13 @@ namespace CalleRia.EgdConfig
                 {
                     // A throwaway required producer with Producer ID 1 serves only to obtain the
                     // column descriptor for required-producer rows.
-                    EgdRequiredProducer ep = new EgdRequiredProducer(this, (UInt32)1);
+                    EgdRequiredProducer ep = new EgdRequiredProducer(this, 1);
                     cd = ep.CsvColumnDescriptor;
                 }
             }
             else
             {
-                EgdRequiredProducer ep = new EgdRequiredProducer(this, (UInt32)1);
+                EgdRequiredProducer ep = new EgdRequiredProducer(this, 1);
                 cd = ep.CsvColumnDescriptor;
             }
 

@@ -250,7 +250,7 @@ namespace CalleRia.EgdConfig {
                 return null;
             }
 
-            return LoadDocument(obj as IStandardEgdXmlDocument, xmlSource, sourceIsFile);
+            return LoadDocument(obj, xmlSource, sourceIsFile);
         }
 
         /// <summary>

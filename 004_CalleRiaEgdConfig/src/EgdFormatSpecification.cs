@@ -160,12 +160,12 @@ namespace CalleRia.EgdConfig
 					// re-added so the set still holds it, and then the exception is passed on.
 					try
 					{
-						m_OwningSet.Add ((IEgdFormatSpecification)this);
+						m_OwningSet.Add (this);
 					}
 					catch
 					{
 						m_MeasurementSystem = old;
-						m_OwningSet.Add ((IEgdFormatSpecification)this);
+						m_OwningSet.Add (this);
 						throw;
 					}
 				}
@@ -1051,7 +1051,7 @@ namespace CalleRia.EgdConfig
                     }
 
                     // add to new specification set
-                    specSet.Add((IEgdFormatSpecification)this);
+                    specSet.Add(this);
 
                     return;
                 }
@@ -1061,7 +1061,7 @@ namespace CalleRia.EgdConfig
             EgdFormatSpecificationSet newSpecSet = specSetList.Add(newSpecSetName) as EgdFormatSpecificationSet;
             // A newly created set cannot already hold this measurement system, so it is added
             // directly.
-            newSpecSet.Add((IEgdFormatSpecification)this);
+            newSpecSet.Add(this);
         }
 
         /// <summary>
@@ -1226,8 +1226,8 @@ namespace CalleRia.EgdConfig
                 {
                     // The variable's own enumeration list wins when it has any, and otherwise the
                     // spec's live list is handed out rather than a copy.
-                    if (((IConfigurableSymbol)var).HasEnumerations)
-                        results.EnumList = ((IConfigurableSymbol)var).Enumerations;
+                    if (var.HasEnumerations)
+                        results.EnumList = var.Enumerations;
                     else
                         results.EnumList = ((EgdFormatSpecification)altFspec).m_Enumerations;
                 }
@@ -1366,13 +1366,13 @@ namespace CalleRia.EgdConfig
                         sb.Append(',');
                     }
 
-                    sb.Append(((ISymbol)e).Name);
+                    sb.Append(e.Name);
                     sb.Append(',');
-                    sb.Append(((ISymbol)e).Value);
+                    sb.Append(e.Value);
                     sb.Append(',');
-                    sb.Append(((ISymbol)e).Description);
+                    sb.Append(e.Description);
                     sb.Append(',');
-                    sb.Append(((ISymbol)e).DescriptionAlt);
+                    sb.Append(e.DescriptionAlt);
                 }
                 return sb.ToString();
             }

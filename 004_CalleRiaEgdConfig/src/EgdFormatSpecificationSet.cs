@@ -158,7 +158,7 @@ namespace CalleRia.EgdConfig
       EgdFormatSpecification spec = new EgdFormatSpecification(this, specName, measurementSystem
         , unitsDisplayString, engineeringMin, engineeringMax, precision, displayHigh, displayLow);
 
-      Add((IEgdFormatSpecification)spec);
+      Add(spec);
 
 			return spec;
     }
@@ -314,7 +314,7 @@ namespace CalleRia.EgdConfig
         // parent list when one is set.
         var fSpec = new EgdFormatSpecification(this);
         reader.Import(fSpec);
-        Add((IEgdFormatSpecification)fSpec);
+        Add(fSpec);
         return true;
       }
       return false;
@@ -368,7 +368,7 @@ namespace CalleRia.EgdConfig
     {
       EgdFormatSpecification fSpec = new EgdFormatSpecification(this, specName, measurementSystem
 					  , unitsDisplayString, engineeringMin, engineeringMax, precision, double.NaN, double.NaN);
-      Add((IEgdFormatSpecification)fSpec);
+      Add(fSpec);
       return fSpec;
     }
 
@@ -377,7 +377,7 @@ namespace CalleRia.EgdConfig
     {
       var fSpec = new EgdFormatSpecification(this, specName, measurementSystem,
                                              unitsDisplayString, engineeringMin, engineeringMax, precision, displayHigh, displayLow);
-      Add((IEgdFormatSpecification)fSpec);
+      Add(fSpec);
       return fSpec;
     }
 

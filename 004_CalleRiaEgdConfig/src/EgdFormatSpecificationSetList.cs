@@ -620,7 +620,7 @@ namespace CalleRia.EgdConfig
 							}
 							// Removes the placeholder set together with its spec from every
 							// collection.
-							Remove((IEgdFormatSpecificationSet)fSpecSet);
+							Remove(fSpecSet);
 						}
 					}
 					// The row is advanced here, so csvAble.CsvToObject is expected to read only
@@ -642,7 +642,7 @@ namespace CalleRia.EgdConfig
         {
           // A throwaway spec with no set supplies the column layout using this list's prefix. The
           // layout is cached, so a later prefix change does not update it.
-          EgdFormatSpecification fSpec = new EgdFormatSpecification((EgdFormatSpecificationSet)null, "", "");
+          EgdFormatSpecification fSpec = new EgdFormatSpecification(null, "", "");
           fSpec.CsvColumnDescriptorNamePrefix = CsvColumnDescriptorNamePrefix;
           m_CsvColumnDescriptor = fSpec.CsvColumnDescriptor;
         }
@@ -688,14 +688,14 @@ namespace CalleRia.EgdConfig
 
     IFormatSpecificationSet IFormatSpecificationSetList.Add(string formatSpecificationSetDescription)
     {
-      IFormatSpecificationSet specSet = (IFormatSpecificationSet)Add(formatSpecificationSetDescription);
+      IFormatSpecificationSet specSet = Add(formatSpecificationSetDescription);
       return specSet;
     }
 
 
     public IFormatSpecificationSet Add(IFormatSpecificationSet specSet)
     {
-      return (IFormatSpecificationSet)this.Add((EgdFormatSpecificationSet)specSet);
+      return this.Add((EgdFormatSpecificationSet)specSet);
     }
 
 
@@ -717,7 +717,7 @@ namespace CalleRia.EgdConfig
 
     IFormatSpecification IFormatSpecificationSetList.GetFormatSpecification(string specName)
     {
-			return (IFormatSpecification)GetFormatSpecification(specName);
+			return GetFormatSpecification(specName);
     }
 
 
@@ -828,12 +828,12 @@ namespace CalleRia.EgdConfig
 
 			// Falls back to the variable's own units, precision and display limits when its format
 			// name is unknown or empty.
-			IFormatSpecification fSpec = (IFormatSpecification)GetFormatSpecification(var.FormatSpecification);
+			IFormatSpecification fSpec = GetFormatSpecification(var.FormatSpecification);
 
 			if (fSpec != null)
 				return fSpec.Arbritrate(var, flags, measurementSystem);
 
-			return new FormatSpecGetVarSettingsResults(flags, null, var.Units, var.Precision, var.DisplayHigh, var.DisplayLow, ((IConfigurableSymbol)var).Enumerations);
+			return new FormatSpecGetVarSettingsResults(flags, null, var.Units, var.Precision, var.DisplayHigh, var.DisplayLow, var.Enumerations);
 		}
    #endregion
 

@@ -257,21 +257,21 @@ namespace CalleRia.EgdConfig
 			IEgdProfile egdProfile = (IEgdProfile)cfgRepository.GetObject(EgdConfigDocType.EGDProfile, producerId);
 			// Repository errors are read through IHasLastError after each call, so the check must
 			// follow the GetObject it belongs to.
-			if ( ((IHasLastError)cfgRepository).IsError() )
+			if ( cfgRepository.IsError() )
 			{
-				m_LastStatus = new ConfigStatus( ((IHasLastError)cfgRepository).LastError);
+				m_LastStatus = new ConfigStatus( cfgRepository.LastError);
 				m_LastStatus.DebugMsg = "Cannot get information from the device without getting EGDProfile from the repository.\r\n" +
-					((IHasLastError)cfgRepository).LastErrorMsg;
+					cfgRepository.LastErrorMsg;
 				return m_LastStatus;
 			}
 
 			// Get the Device Info out of the Repository
 			IEgdGuiDevice egdGuiDevice = (IEgdGuiDevice)cfgRepository.GetObject(EgdConfigDocType.GuiDevice, producerId);
-			if ( ((IHasLastError)cfgRepository).IsError() )
+			if ( cfgRepository.IsError() )
 			{
-				m_LastStatus = new ConfigStatus( ((IHasLastError)cfgRepository).LastError);
+				m_LastStatus = new ConfigStatus( cfgRepository.LastError);
 				m_LastStatus.DebugMsg = "Cannot get information from the device without getting GuiDevice from the repository.\r\n" +
-					((IHasLastError)cfgRepository).LastErrorMsg;
+					cfgRepository.LastErrorMsg;
 				return m_LastStatus;
 			}
 
@@ -289,12 +289,12 @@ namespace CalleRia.EgdConfig
 			m_ReturnObject = cfgRepository.GetObject(docType, producerId);
 			// If the repository also fails, the original device status is returned rather than the
 			// repository error.
-			if ( ((IHasLastError)cfgRepository).IsError() )
+			if ( cfgRepository.IsError() )
 			{
 				m_LastStatus = status as ConfigStatus;
 				return status;
 			}
-			m_LastStatus = new ConfigStatus( ((IHasLastError)cfgRepository).LastError);
+			m_LastStatus = new ConfigStatus( cfgRepository.LastError);
 			// Marks a repository copy as possibly not active: a status of 0 or 200 becomes 203,
 			// which makes ReturnIsActive false.
 			if (m_ActiveRequested && ((m_LastStatus.HttpStatusCode == 0)

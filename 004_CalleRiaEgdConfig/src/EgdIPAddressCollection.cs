@@ -118,7 +118,7 @@ namespace CalleRia.EgdConfig
                     ipAddress = EgdIPAddressBase.GetIpAddress(cfg[i].Address, cfg[i].HostName, hostNameHasPriority);
                     if (skipLocalhost && ipAddress != null)
                     {
-                        byte[] adr = ((IPAddress)ipAddress).GetAddressBytes();
+                        byte[] adr = ipAddress.GetAddressBytes();
                         // Drops any address whose first byte is 127, which covers the whole
                         // 127.x.x.x loopback range and not just 127.0.0.1.
                         if (adr[0] == 127) ipAddress = null;
@@ -128,7 +128,7 @@ namespace CalleRia.EgdConfig
                     // up with entry indexes.
                     if (ipAddress != null && !ipAddress.Equals(IPAddress.None))
                     { 
-                        socketAddrList.Add(new IPEndPoint((IPAddress)ipAddress, (int)cfg[i].CommandPort));
+                        socketAddrList.Add(new IPEndPoint(ipAddress, (int)cfg[i].CommandPort));
                     }
                 }
                 catch (Exception e)

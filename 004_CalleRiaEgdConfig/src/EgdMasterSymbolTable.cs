@@ -242,7 +242,7 @@ namespace CalleRia.EgdConfig
               if (cfgExt.InnerXml != "")
               {
                 this.m_SoundListContainer = new EgdSoundListContainer();
-                XmlDocReader.ReadString(cfgExt.InnerXml, eventHandler, (IXmlSerializable)this.m_SoundListContainer);
+                XmlDocReader.ReadString(cfgExt.InnerXml, eventHandler, m_SoundListContainer);
                 cfgExt.InnerXml = "";
               }
 
@@ -253,7 +253,7 @@ namespace CalleRia.EgdConfig
               if (cfgExt.InnerXml != "")
               {
                 this.m_SysInfo = new BrabeLorSystemInfo(this.m_Name);
-                XmlDocReader.ReadString(cfgExt.InnerXml, eventHandler, (IXmlSerializable)this.m_SysInfo);
+                XmlDocReader.ReadString(cfgExt.InnerXml, eventHandler, m_SysInfo);
                 cfgExt.InnerXml = "";
               }
 
@@ -278,7 +278,7 @@ namespace CalleRia.EgdConfig
                 // before parsing; reading the ciphertext as XML would fail.
                 string decryptedXml = XmlDocWriter.DecryptString(cfgExt.InnerXml, false);
                 this.m_UsersAndRoles = new LogonSecurityPcode();
-                XmlDocReader.ReadString(decryptedXml, eventHandler, (IXmlSerializable)this.m_UsersAndRoles);
+                XmlDocReader.ReadString(decryptedXml, eventHandler, m_UsersAndRoles);
                 cfgExt.InnerXml = "";
               }
 
@@ -290,7 +290,7 @@ namespace CalleRia.EgdConfig
               {
                 string decryptedXml = XmlDocWriter.DecryptString(cfgExt.InnerXml, false);  // RSyslogServerInfo is ALWAYS encrypted
                 this.m_RSyslogServer = new RSyslogServerInfo();
-                XmlDocReader.ReadString(decryptedXml, eventHandler, (IXmlSerializable)this.m_RSyslogServer);
+                XmlDocReader.ReadString(decryptedXml, eventHandler, m_RSyslogServer);
                 cfgExt.InnerXml = "";
               }
 
@@ -395,7 +395,7 @@ namespace CalleRia.EgdConfig
                 {
                   XmlReaderEventHandler eventHandler = new XmlReaderEventHandler(OnCfgExtensionReaderEvent);
 
-                  XmlDocReader.ReadString(cfgExt.InnerXml, eventHandler, (IXmlSerializable)this.m_SysInfo);
+                  XmlDocReader.ReadString(cfgExt.InnerXml, eventHandler, m_SysInfo);
                 }
                 catch (Exception ex)
                 {
@@ -500,7 +500,7 @@ namespace CalleRia.EgdConfig
           cfgExt.InnerXml = XmlDocWriter.WriteToString(this.m_SysInfo, null, false);
         }
 
-        if (((ICollection<IEgdAlarmStateDefinition>)this.m_AlarmStateDefinitionsList).Count > 0)
+        if (m_AlarmStateDefinitionsList.Count > 0)
         {
           IEgdConfigExtension cfgExt = this.ConfigExtensions.Add(EgdSymbolTableBase.GeEgdConfigNameSpace, "MasterAlarmStateDefinitionsList");
           cfgExt.InnerXml = XmlDocWriter.WriteToString(this.m_AlarmStateDefinitionsList, null, false);

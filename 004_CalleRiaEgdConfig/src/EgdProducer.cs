@@ -40,11 +40,11 @@ namespace CalleRia.EgdConfig
 		public void Copy(IEgdProducer other)
 		{
 
-			Name = (other as IEgdUdpIpNode).Name;
-			ProducerId = (other as IEgdUdpIpNode).ProducerId;
-			this.IPAddresses.Copy((other as IEgdUdpIpNode).IPAddresses);
+			Name = other.Name;
+			ProducerId = other.ProducerId;
+			this.IPAddresses.Copy(other.IPAddresses);
 			this.ConfigTime = new EgdTimeSpec(other.ConfigTime);
-			this.ConfigExtensions.Copy((other as IHasConfigExtensions).ConfigExtensions);
+			this.ConfigExtensions.Copy(other.ConfigExtensions);
 
 			foreach(IEgdProducerExchange exch in other.Exchanges)
 			{
@@ -60,10 +60,10 @@ namespace CalleRia.EgdConfig
 		public void Copy(IEgdRequiredProducer other)
 		{
 
-			Name = (other as IEgdUdpIpNode).Name;
-			ProducerId = (other as IEgdUdpIpNode).ProducerId;
-			this.IPAddresses.Copy((other as IEgdUdpIpNode).IPAddresses);
-			this.ConfigExtensions.Copy((other as IHasConfigExtensions).ConfigExtensions);
+			Name = other.Name;
+			ProducerId = other.ProducerId;
+			this.IPAddresses.Copy(other.IPAddresses);
+			this.ConfigExtensions.Copy(other.ConfigExtensions);
 
 			foreach(IEgdConsumedExchg exch in other.ConsumedExchanges)
 			{

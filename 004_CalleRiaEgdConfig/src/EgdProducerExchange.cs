@@ -39,7 +39,7 @@ namespace CalleRia.EgdConfig
             Page = other.Page;
             Period = new EgdTimeSpec(other.Period);
             ExchangeId = other.ExchangeId;
-            ConfigExtensions.Copy(((IHasConfigExtensions)other).ConfigExtensions);
+            ConfigExtensions.Copy(other.ConfigExtensions);
             ConfigTime = new EgdTimeSpec(other.ConfigTime);
             foreach (IEgdProducerDestination dest in other.Destinations)
             {
@@ -73,7 +73,7 @@ namespace CalleRia.EgdConfig
             Page = other.Page;
             Period = new EgdTimeSpec(other.Period);
             ExchangeId = other.ExchangeId;
-            ConfigExtensions.Copy(((IHasConfigExtensions)other).ConfigExtensions);
+            ConfigExtensions.Copy(other.ConfigExtensions);
             ConfigTime = new EgdTimeSpec(other.ConfigTime);
             foreach (IEgdProducerDestination dest in other.Destinations)
             {
@@ -884,8 +884,8 @@ namespace CalleRia.EgdConfig
                     {
                         IEgdProducerVar vx = (x as IEgdProducerVar);
                         IEgdProducerVar vy = (y as IEgdProducerVar);
-                        DateTime xdt = (vx != null) ? ((IEgdExchangeBase)vx.Exchange).Period.ToDateTime() : ((x != null) ? Convert.ToDateTime(x.ToString()) : DateTime.MinValue);
-                        DateTime ydt = (vy != null) ? ((IEgdExchangeBase)vy.Exchange).Period.ToDateTime() : ((y != null) ? Convert.ToDateTime(y.ToString()) : DateTime.MinValue);
+                        DateTime xdt = (vx != null) ? vx.Exchange.Period.ToDateTime() : ((x != null) ? Convert.ToDateTime(x.ToString()) : DateTime.MinValue);
+                        DateTime ydt = (vy != null) ? vy.Exchange.Period.ToDateTime() : ((y != null) ? Convert.ToDateTime(y.ToString()) : DateTime.MinValue);
                         return xdt.CompareTo(ydt);
                     }
                 default:
@@ -931,8 +931,8 @@ namespace CalleRia.EgdConfig
                     {
                         IEgdProducerVar vx = x as IEgdProducerVar;
                         IEgdProducerVar vy = y as IEgdProducerVar;
-                        DateTime xdt = (vx != null) ? ((IEgdExchangeBase)vx.Exchange).Period.ToDateTime() : ((x != null) ? Convert.ToDateTime(x.ToString()) : DateTime.MinValue);
-                        DateTime ydt = (vy != null) ? ((IEgdExchangeBase)vy.Exchange).Period.ToDateTime() : ((y != null) ? Convert.ToDateTime(y.ToString()) : DateTime.MinValue);
+                        DateTime xdt = (vx != null) ? vx.Exchange.Period.ToDateTime() : ((x != null) ? Convert.ToDateTime(x.ToString()) : DateTime.MinValue);
+                        DateTime ydt = (vy != null) ? vy.Exchange.Period.ToDateTime() : ((y != null) ? Convert.ToDateTime(y.ToString()) : DateTime.MinValue);
                         return xdt.CompareTo(ydt);
                     }
                 default:
@@ -941,7 +941,7 @@ namespace CalleRia.EgdConfig
         }
         int IComparer<EgdProducerVar>.Compare(EgdProducerVar x, EgdProducerVar y)
         {
-            return CompareByCriteria((IEgdVar)x, (IEgdVar)y, SortCriteria);
+            return CompareByCriteria(x, y, SortCriteria);
         }
     }
     #endregion

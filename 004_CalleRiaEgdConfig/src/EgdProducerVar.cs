@@ -67,12 +67,12 @@ namespace CalleRia.EgdConfig
         public override uint ProducerId
         {
             // A variable not attached to an exchange reports 0 for both ProducerId and ExchangeId.
-            get { return ((m_Exchange != null) ? m_Exchange.ProducerId : (uint)0);  }
+            get { return ((m_Exchange != null) ? m_Exchange.ProducerId : 0);  }
         }
 
         public override uint ExchangeId
         {
-            get { return ((m_Exchange != null) ? m_Exchange.ExchangeId : (uint)0); }
+            get { return ((m_Exchange != null) ? m_Exchange.ExchangeId : 0); }
         }
         #endregion
 
@@ -125,7 +125,7 @@ namespace CalleRia.EgdConfig
             // are read only when they are present.
             m_Name = reader.AttrToString("Name");
             DType = (EgdDataTypes)reader.AttrToObj("DType", typeof(EgdDataTypes));
-            ValueOffset = (int)reader.AttrToInt32("VOffs");
+            ValueOffset = reader.AttrToInt32("VOffs");
             if (reader.HasAttribute("Length"))
             {
                 // The argument-less AttrToInt32 follows a HasAttribute check, which suggests it

@@ -30,7 +30,7 @@ namespace CalleRia.EgdConfig
 
 		public void Copy(IEgdRequiredProducer other, bool copyUnboundVariables, bool copyExchanges)
 		{
-			this.Copy((IHasConfigExtensions)other);
+			this.Copy(other);
 			this.Name = other.Name;
 			m_ProducerId = other.ProducerId;
 
@@ -640,7 +640,7 @@ namespace CalleRia.EgdConfig
 			else
 			{
 				EgdConsumedExchg cxnTmp = new EgdConsumedExchg(this, 1);
-				ICsvAble cxnLogic = cxnTmp as ICsvAble;
+				ICsvAble cxnLogic = cxnTmp;
 				cd = cxnLogic.CsvColumnDescriptor;
 			}
 			

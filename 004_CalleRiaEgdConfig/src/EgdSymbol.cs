@@ -135,7 +135,7 @@ namespace CalleRia.EgdConfig
 					EgdSymbolEnumerationValue otherEnumVal = (EgdSymbolEnumerationValue)other.m_Enumerations[myEnumVal.Name];
 					if(myEnumVal.Description != otherEnumVal.Description ||
 						myEnumVal.Val.Equals(otherEnumVal.Val) == false ||
-						((object)myEnumVal.ConfigExtensions).Equals(otherEnumVal.ConfigExtensions) == false)
+						myEnumVal.ConfigExtensions.Equals(otherEnumVal.ConfigExtensions) == false)
 					{
 						return false;
 					}
@@ -739,8 +739,8 @@ namespace CalleRia.EgdConfig
 						return false;
 					}
 
-					string emptySymInfoString = XmlDocWriter.WriteToString(new BrabeLorSymInfo(), (Encoding)null, false);
-					string currentSymInfoString = XmlDocWriter.WriteToString(curSymbolInfo, (Encoding)null, false);
+					string emptySymInfoString = XmlDocWriter.WriteToString(new BrabeLorSymInfo(), null, false);
+					string currentSymInfoString = XmlDocWriter.WriteToString(curSymbolInfo, null, false);
 					return (String.Compare(emptySymInfoString, currentSymInfoString, false) != 0);
 				}
 				return false;
@@ -755,7 +755,7 @@ namespace CalleRia.EgdConfig
 		{
 			if (HasBrabeLorSymInfoConfigExtension)
 			{
-				string xmlTag = XmlDocWriter.WriteToString(GeSymbolInfo, (Encoding)null, false);
+				string xmlTag = XmlDocWriter.WriteToString(GeSymbolInfo, null, false);
 				IEgdConfigExtension extension = null;
 				if (HasConfigExtensions)
 				{
@@ -1532,10 +1532,10 @@ namespace CalleRia.EgdConfig
 		{
 			GEException.CheckForNullArgument(sym, "sym");
 
-			if (masterSymbols == null || sym.FormatSpecification == "" || 
-				((IEgdSymbolEnumerations)sym).HasEnumerations)
+			if (masterSymbols == null || sym.FormatSpecification == "" ||
+				sym.HasEnumerations)
 			{
-				return ((IEgdSymbolEnumerations)sym).Enumerations;
+				return sym.Enumerations;
 			}
 
 			IEgdFormatSpecification fmtSpec = null;
@@ -1565,7 +1565,7 @@ namespace CalleRia.EgdConfig
 				return ((IEgdSymbolEnumerations)fmtSpec).Enumerations;
 			}
 			// Nothing was found in format specifications.
-			return ((IEgdSymbolEnumerations)sym).Enumerations;
+			return sym.Enumerations;
 		}
 	}	// End of EgdSymbol class.
 }

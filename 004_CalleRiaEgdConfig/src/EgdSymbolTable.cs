@@ -175,7 +175,7 @@ namespace CalleRia.EgdConfig {
     public IEnumerator GetEnumerator() {
       // Dictionary value order is not specified. ExportXml sorts its own copy for a stable file
       // order.
-      return (System.Collections.IEnumerator)m_Symbols.Values.GetEnumerator();
+      return m_Symbols.Values.GetEnumerator();
     }
 
     //-------------------------------------------------------------------   XML

@@ -64,7 +64,7 @@ namespace CalleRia.EgdConfig
             }
         }
 
-        public EgdSymbolTableDelta() : this( (EgdSymbolTable)null, (EgdSymbolTable)null )
+        public EgdSymbolTableDelta() : this( null, (EgdSymbolTable)null )
         {
         }
 
@@ -73,7 +73,7 @@ namespace CalleRia.EgdConfig
         /// </summary>
         /// <param name="oldestDelta"></param>
         /// <param name="newerDelta"></param>
-        public EgdSymbolTableDelta( EgdSymbolTableDelta oldestDelta, EgdSymbolTableDelta newerDelta ) : this((EgdSymbolTable)null, (EgdSymbolTable)null)
+        public EgdSymbolTableDelta( EgdSymbolTableDelta oldestDelta, EgdSymbolTableDelta newerDelta ) : this(null, (EgdSymbolTable)null)
         {
             AccumulateDelta( oldestDelta, newerDelta );
         }

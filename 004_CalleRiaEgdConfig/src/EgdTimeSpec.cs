@@ -22,7 +22,7 @@ namespace CalleRia.EgdConfig
             // 500000000).
             if (nanoseconds > 1000000000)
             {
-                seconds += (uint)nanoseconds / (uint)1000000000;
+                seconds += (uint)nanoseconds / 1000000000;
                 nanoseconds = nanoseconds % 1000000000;
             }
 

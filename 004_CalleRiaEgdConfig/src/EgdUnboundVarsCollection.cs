@@ -25,7 +25,7 @@ namespace CalleRia.EgdConfig
 		/// <returns>The System.Collections.IEnumerator for this collection.</returns>
 		public IEnumerator GetEnumerator()
 		{
-			return(IEnumerator)m_Vars.GetEnumerator();
+			return m_Vars.GetEnumerator();
 		}
 		/// <summary>
 		/// The number of unbound variables in this collection.
@@ -214,7 +214,7 @@ namespace CalleRia.EgdConfig
 			get
 			{
 				// get some copies for the caller...
-				return (EgdConsumedVar[])m_Vars.ToArray();
+				return m_Vars.ToArray();
 			}
 		}
 

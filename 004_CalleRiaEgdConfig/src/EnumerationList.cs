@@ -48,7 +48,7 @@ namespace CalleRia.EgdConfig {
     }
     public void Add(IEnumeration en) {
       // The entry must also be an ISymbol, because its Name is the key.
-      m_Enumerations.Add(((ISymbol)en).Name, en);
+      m_Enumerations.Add(en.Name, en);
     }
     //-------------------------------------------------------------------   Subset functions
     /// <summary>
@@ -136,7 +136,7 @@ namespace CalleRia.EgdConfig {
       string[] nameArr = new string[m_Enumerations.Count];
       int i = 0;
       foreach (IEnumeration en in m_Enumerations.Values) {
-        nameArr[i] = ((ISymbol)en).Name;
+        nameArr[i] = en.Name;
         i++;
       }
       return nameArr;
@@ -271,7 +271,7 @@ namespace CalleRia.EgdConfig {
         // key, so a duplicate throws.
         EgdSymbolEnumerationValue en = new EgdSymbolEnumerationValue("tmp", 0, "");
         reader.Import(en);
-        this.Add((IEnumeration)en);
+        this.Add(en);
         return true;
       }
       return false;

@@ -28,7 +28,7 @@ namespace CalleRia.EgdConfig
 			foreach (SupportedEgdDataTypes s in this)
 			{
 				if (s.DType == type)
-					return s as ISupportedEgdDataTypes;
+					return s;
 			}
 			return null;
 		}
@@ -53,14 +53,14 @@ namespace CalleRia.EgdConfig
 				if (s1.DType == type)
 				{
 					s1.Supported = supported;
-					return s1 as ISupportedEgdDataTypes;
+					return s1;
 				}
 			}
 			// add it if not
 			s = new SupportedEgdDataTypes(type, supported);
 			List.Add(s);
 			BuildDataTypeList();
-			return s as ISupportedEgdDataTypes;
+			return s;
         }
 		/// <summary>
 		/// Rebuilds the array from scratch, sorted by name; types whose name starts with ANY are
@@ -132,7 +132,7 @@ namespace CalleRia.EgdConfig
 			{
 				// Every copied entry is marked supported, whatever the source entry held.
 				SupportedEgdDataTypes sdt = new SupportedEgdDataTypes( t.DType, true );
-				sdt.ConfigExtensions.Copy( ((IHasConfigExtensions)t).ConfigExtensions );
+				sdt.ConfigExtensions.Copy( t.ConfigExtensions );
 				Add( sdt );
 			}
 			BuildDataTypeList();

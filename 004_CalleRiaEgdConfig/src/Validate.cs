@@ -279,10 +279,10 @@ namespace CalleRia.EgdConfig
         // A failed fetch reports through the reader's last-error state, so the reader must also
         // implement IHasLastError or this cast throws, and the catch below records that exception
         // instead.
-        if(((IHasLastError)cfg).IsError())
+        if(cfg.IsError())
         {
-          SetLastError(((IHasLastError)cfg).LastError) ;
-          AddToValidationArray(((IHasLastError)cfg).LastErrorMsg) ;
+          SetLastError(cfg.LastError) ;
+          AddToValidationArray(cfg.LastErrorMsg) ;
           return ;
         }
 

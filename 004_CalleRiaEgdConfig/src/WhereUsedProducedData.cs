@@ -139,7 +139,7 @@ namespace CalleRia.EgdConfig
             ClearLastError();
             m_XMLWhereUsed = string.Empty;
             m_Consumers.Clear();
-            m_ProducerId = (uint)0;
+            m_ProducerId = 0;
             m_CurrentPd = null;
             m_Producers.Clear();
             m_Summary = new EgdCoeConfigurationSummary();
@@ -168,7 +168,7 @@ namespace CalleRia.EgdConfig
         private void
             ConvertProducerId(string producerId)
         {
-            m_ProducerId = (uint)0;
+            m_ProducerId = 0;
             // ParseProducerId reports failure through its return value, so its LastError is
             // rethrown here to stop the run.
             if (!m_Cfg.ParseProducerId(producerId, ref m_ProducerId))
@@ -207,7 +207,7 @@ namespace CalleRia.EgdConfig
             m_Summary =
                 m_Cfg.GetObject(
                     EgdConfigDocType.ConfigurationSummary,
-                    (uint)0) as EgdCoeConfigurationSummary;
+                    0) as EgdCoeConfigurationSummary;
 
             // The client reports failure through IsError, not through the returned value, so the
             // error must be checked after each GetObject call.

@@ -149,11 +149,11 @@ namespace CalleRia.EgdConfig
         public void ExportXmlAttributes(IXmlTextWriterEx writer)
         {
             writer.WriteAttributeString("Name", m_Name);
-            writer.WriteAttr("DeviceType", (object) m_DeviceType);
+            writer.WriteAttr("DeviceType", m_DeviceType);
             writer.WriteAttr("ProdSubType", m_ProductSubType);
             writer.WriteAttr("SourcedInSdb", m_SourcedInSdb);
             writer.WriteAttr("IsStatOnly", m_CareAboutLevel == CareAboutLevel.StatusOnly);
-            writer.WriteAttr("CareAboutLevel", (object) m_CareAboutLevel);
+            writer.WriteAttr("CareAboutLevel", m_CareAboutLevel);
             writer.WriteAttr("PrimaryProxy", m_PrimaryProxy);
             writer.WriteAttr("SecondaryProxy", m_SecondaryProxy);
         }

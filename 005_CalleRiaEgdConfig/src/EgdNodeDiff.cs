@@ -104,7 +104,7 @@ namespace CalleRia.EgdConfig
                 System.Collections.ArrayList arList = new System.Collections.ArrayList();
                 // With no local node the result is an empty array, never null.
                 if(m_LocNode != null)
-                    arList.AddRange((System.Collections.ICollection)m_LocNode.Documents);
+                    arList.AddRange(m_LocNode.Documents);
 
                 arDoc = arList.ToArray(typeof(IEgdNodeDocumentSummary)) as IEgdNodeDocumentSummary[];
                 return arDoc; 

@@ -114,7 +114,7 @@ namespace QuataTro.Util
             // index above 8 bits, carries into the higher fields.
             id += ((ulong)fdaaddressbase << 24);
             id += ((ulong)blockindex << 16);
-            id += (uint)relativeparameterindex;
+            id += relativeparameterindex;
 
             return id;
         }

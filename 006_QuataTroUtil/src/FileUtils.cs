@@ -273,14 +273,14 @@ namespace QuataTro.Util
             DirectoryInfo[] dirs = dirInfo.GetDirectories();
             for (int i = 0; i < dirs.Length; i++)
             {
-                DirectoryInfo d = (DirectoryInfo)dirs[i];
+                DirectoryInfo d = dirs[i];
                 foreach (FileInfo f in GetFilesRecursive(d))
                     yield return f;
             }
             FileInfo[] files = dirInfo.GetFiles();
             for (int i = 0; i < files.Length; i++)
             {
-                FileInfo f = (FileInfo)files[i];
+                FileInfo f = files[i];
                 yield return f;
             }
         }
@@ -552,9 +552,9 @@ namespace QuataTro.Util
                 FileAttributes destAttr;
                 destAttr = File.GetAttributes(destDir);
                 FileAttributes newDestAttr = destAttr;
-                if (fileAttrRemove != (FileAttributes)0)
+                if (fileAttrRemove != 0)
                     newDestAttr = newDestAttr & ~fileAttrRemove;
-                if (fileAttrAdd != (FileAttributes)0)
+                if (fileAttrAdd != 0)
                     newDestAttr = newDestAttr | fileAttrAdd;
                 if (destAttr != newDestAttr)
                     File.SetAttributes(destDir, newDestAttr);
@@ -577,9 +577,9 @@ namespace QuataTro.Util
                     FileAttributes destFileAttr;
                     destFileAttr = File.GetAttributes(destFile);
                     FileAttributes newDestFileAttr = destFileAttr;
-                    if (fileAttrRemove != (FileAttributes)0)
+                    if (fileAttrRemove != 0)
                         newDestFileAttr = newDestFileAttr & ~fileAttrRemove;
-                    if (fileAttrAdd != (FileAttributes)0)
+                    if (fileAttrAdd != 0)
                         newDestFileAttr = newDestFileAttr | fileAttrAdd;
                     if (destFileAttr != newDestFileAttr)
                         File.SetAttributes(destFile, newDestFileAttr);

@@ -66,7 +66,7 @@ namespace QuataTro.Util
                 }
                 // Ticks over frequency gives seconds, e.g. 3,000,000 ticks at 10,000,000 per
                 // second is 0.3 s; it accumulates across Start/Stop until Reset.
-                return (double)_stopWatch.ElapsedTicks / (double)Stopwatch.Frequency;
+                return _stopWatch.ElapsedTicks / (double)Stopwatch.Frequency;
             }
         }
 

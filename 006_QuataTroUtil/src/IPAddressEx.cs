@@ -44,7 +44,7 @@ namespace QuataTro.Util
 			{
 				byte []bytes = base.GetAddressBytes();
 				uint result = BitConverter.ToUInt32(bytes, 0);
-				return (long) result;
+				return result;
 			}
 		}	// end of AddressAsUInt32
 
@@ -68,13 +68,13 @@ namespace QuataTro.Util
 			if (index == 0)
 			{
 				netOrderAddress = BitConverter.ToUInt32(buff, 0);
-				return new IPAddressEx((long) netOrderAddress);
+				return new IPAddressEx(netOrderAddress);
 			}
 			byte[] addrBytes = new byte[4];
 			for (int i = 0; i < 4; i++)
 				addrBytes[i] = buff[i+index];
 			netOrderAddress = BitConverter.ToUInt32(addrBytes, 0);
-			return new IPAddressEx((long)netOrderAddress);
+			return new IPAddressEx(netOrderAddress);
 		}	// end of Parse - byte[]
 
 		public static bool TryParse(string ipString, out IPAddressEx address)
@@ -153,7 +153,7 @@ namespace QuataTro.Util
 			// The same in-memory byte order as the Address property, so comparisons between
 			// instances stay consistent.
 			uint result = BitConverter.ToUInt32(bytes, 0);
-			return new IPAddressEx((long) result);
+			return new IPAddressEx(result);
 		}	// end of InternalParseOrTryParse
 
 

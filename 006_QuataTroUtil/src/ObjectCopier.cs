@@ -746,11 +746,11 @@ namespace QuataTro.Util
 					Index = Index + NumBytes( typeof(bool) );
 					break;
 				case TypeCode.Byte:
-					RetVal = (byte) Src[Index];
+					RetVal = Src[Index];
 					Index = Index + 1;
 					break;
 				case TypeCode.Char:
-					RetVal = (char) BitConverter.ToChar(Src, Index);
+					RetVal = BitConverter.ToChar(Src, Index);
 					Index = Index + NumBytes( typeof(char) );
 					break;
 				case TypeCode.DateTime:
@@ -760,35 +760,35 @@ namespace QuataTro.Util
 					Index = Index + NumBytes( typeof(long) );
 					break;
 				case TypeCode.Double:
-					RetVal = (double) BitConverter.ToDouble(Src, Index);
+					RetVal = BitConverter.ToDouble(Src, Index);
 					Index = Index + NumBytes( typeof(double) );
 					break;
 				case TypeCode.Int16:
-					RetVal = (Int16) BitConverter.ToInt16(Src, Index);
+					RetVal = BitConverter.ToInt16(Src, Index);
 					Index = Index + NumBytes( typeof(short) );
 					break;
 				case TypeCode.Int32:
-					RetVal = (Int32) BitConverter.ToInt32(Src, Index);
+					RetVal = BitConverter.ToInt32(Src, Index);
 					Index = Index + NumBytes( typeof(Int32) );
 					break;
 				case TypeCode.Int64:
-					RetVal = (Int64) BitConverter.ToInt64(Src, Index);
+					RetVal = BitConverter.ToInt64(Src, Index);
 					Index = Index + NumBytes( typeof(Int64) );
 					break;
 				case TypeCode.Single:
-					RetVal = (float) BitConverter.ToSingle(Src, Index);
+					RetVal = BitConverter.ToSingle(Src, Index);
 					Index = Index + NumBytes( typeof(float) );
 					break;
 				case TypeCode.UInt16:
-					RetVal = (UInt16) BitConverter.ToUInt16(Src, Index);
+					RetVal = BitConverter.ToUInt16(Src, Index);
 					Index = Index + NumBytes( typeof(UInt16) );
 					break;
 				case TypeCode.UInt32:
-					RetVal = (UInt32) BitConverter.ToUInt32(Src, Index);
+					RetVal = BitConverter.ToUInt32(Src, Index);
 					Index = Index + NumBytes( typeof(UInt32) );
 					break;
 				case TypeCode.UInt64:
-					RetVal = (UInt64) BitConverter.ToUInt64(Src, Index);
+					RetVal = BitConverter.ToUInt64(Src, Index);
 					Index = Index + NumBytes( typeof(UInt64) );
 					break;
 
@@ -837,7 +837,7 @@ namespace QuataTro.Util
 		/// <returns>char value</returns>	
 		public static char ToChar( byte[] Src, ref int Index) 
 		{
-			char RetVal = (char) BitConverter.ToChar(Src, Index);
+			char RetVal = BitConverter.ToChar(Src, Index);
 			Index = Index + NumBytes( typeof(char) );
 			return RetVal;
 		}
@@ -891,7 +891,7 @@ namespace QuataTro.Util
 		/// <returns>Int16 value</returns>	
 		public static Int16 ToInt16( byte[] Src, ref int Index) 
 		{
-			Int16 RetVal = (Int16) BitConverter.ToInt16(Src, Index);
+			Int16 RetVal = BitConverter.ToInt16(Src, Index);
 			Index = Index + NumBytes( typeof(short) );
 			return RetVal;
 		}
@@ -904,7 +904,7 @@ namespace QuataTro.Util
 		/// <returns>Int32 value</returns>	
 		public static Int32 ToInt32( byte[] Src, ref int Index) 
 		{
-			Int32 RetVal = (Int32) BitConverter.ToInt32(Src, Index);
+			Int32 RetVal = BitConverter.ToInt32(Src, Index);
 			Index = Index + NumBytes( typeof(Int32) );
 			return RetVal;
 		}
@@ -917,7 +917,7 @@ namespace QuataTro.Util
 		/// <returns>Int64 value</returns>	
 		public static Int64 ToInt64( byte[] Src, ref int Index) 
 		{
-			Int64 RetVal = (Int64) BitConverter.ToInt64(Src, Index);
+			Int64 RetVal = BitConverter.ToInt64(Src, Index);
 			Index = Index + NumBytes( typeof(Int64) );
 			return RetVal;
 		}
@@ -943,7 +943,7 @@ namespace QuataTro.Util
 		/// <returns>UInt16 value</returns>	
 		public static UInt16 ToUInt16(byte[] Src, ref int Index) 
 		{
-			UInt16 RetVal = (UInt16) BitConverter.ToUInt16(Src, Index);
+			UInt16 RetVal = BitConverter.ToUInt16(Src, Index);
 			Index = Index + NumBytes( typeof(UInt16) );
 			return RetVal;
 		}
@@ -956,7 +956,7 @@ namespace QuataTro.Util
 		/// <returns>UInt32 value</returns>	
 		public static UInt32 ToUInt32( byte[] Src, ref int Index) 
 		{
-			UInt32 RetVal = (UInt32) BitConverter.ToUInt32(Src, Index);
+			UInt32 RetVal = BitConverter.ToUInt32(Src, Index);
 			Index = Index + NumBytes( typeof(UInt32) );
 			return RetVal;
 		}
@@ -969,7 +969,7 @@ namespace QuataTro.Util
 		/// <returns>UInt64 value</returns>	
 		public static UInt64 ToUInt64( byte[] Src, ref int Index) 
 		{
-			UInt64 RetVal = (UInt64) BitConverter.ToUInt64(Src, Index);
+			UInt64 RetVal = BitConverter.ToUInt64(Src, Index);
 			Index = Index + NumBytes( typeof(UInt64) );
 			return RetVal;
 		}
@@ -1964,7 +1964,7 @@ namespace QuataTro.Util
 						// The sbyte is widened to Int16 before taking its bytes, and only PlcLen /
 						// 8 of those bytes are copied. On a little-endian machine the low byte
 						// comes first, so a 1-byte copy keeps the sbyte's own bit pattern.
-						Byte[] ByteArr = BitConverter.GetBytes((Int16)tVal);
+						Byte[] ByteArr = BitConverter.GetBytes(tVal);
 						Buffer.BlockCopy(ByteArr, 0, destBuff, PlcOffset, PlcLen / 8);
 					}
 					//Array
@@ -1979,7 +1979,7 @@ namespace QuataTro.Util
 						{
 							// As in the scalar case, only SingleByteSize bytes of each widened
 							// Int16 are copied, low byte first on little-endian.
-							Byte[] ByteArr = BitConverter.GetBytes((Int16)tByteArr[i]);
+							Byte[] ByteArr = BitConverter.GetBytes(tByteArr[i]);
 							Buffer.BlockCopy(ByteArr, 0, destBuff, indArr, SingleByteSize);
 							indArr = indArr + SingleByteSize;
 						}

@@ -546,7 +546,7 @@ namespace QuataTro.Util
 
             writer.WriteAttr("OwnerPn", m_TcpRowProcessName);
 
-            writer.WriteAttr("TransType", (object)m_TransportType);
+            writer.WriteAttr("TransType", m_TransportType);
         }
 
         /// <summary>

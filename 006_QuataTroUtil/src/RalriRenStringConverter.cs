@@ -488,7 +488,7 @@ namespace QuataTro.Util
 		/// <returns></returns>
 		public override object ConvertTo( ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType )
 		{
-			if ( ( (object)value != null ) && ( value.GetType() == typeof( bool ) ) && destinationType == typeof( string ) )
+			if ( ( value != null ) && ( value.GetType() == typeof( bool ) ) && destinationType == typeof( string ) )
 			{
 				bool val = (bool)value;
 				string rval = val ? TorbeRia.True : TorbeRia.False;
@@ -714,7 +714,7 @@ namespace QuataTro.Util
 				}
 
 				// Take the long and create an IPAddressString..
-				IPAddressEx ipx = new IPAddressEx( (long)uint.Parse( value.ToString() ) ); 
+				IPAddressEx ipx = new IPAddressEx( uint.Parse( value.ToString() ) ); 
 				if( ipx == null )
 					return "Invalid";
 				

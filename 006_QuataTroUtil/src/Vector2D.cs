@@ -22,13 +22,13 @@ namespace QuataTro.Util
         /// </summary>
         public Vector2D(Point pt0, Point pt1)
         {
-            m_X = (double)(pt1.X - pt0.X);
-            m_Y = (double)(pt1.Y - pt0.Y);
+            m_X = pt1.X - pt0.X;
+            m_Y = pt1.Y - pt0.Y;
         }
         public Vector2D(PointF pt0, PointF pt1)
         {
-            m_X = (double)(pt1.X - pt0.X);
-            m_Y = (double)(pt1.Y - pt0.Y);
+            m_X = pt1.X - pt0.X;
+            m_Y = pt1.Y - pt0.Y;
         }
         public double X
         {
@@ -140,7 +140,7 @@ namespace QuataTro.Util
             }
 
             Vector2D vNormal = NormalVector(v0);
-            Vector2D vPoint = new Vector2D((double)pt0.X, (double)pt0.Y);
+            Vector2D vPoint = new Vector2D(pt0.X, pt0.Y);
             double dDotProduct = vNormal * vPoint;
             pointNormal = new PointNormal(vNormal, dDotProduct);
             return true;

@@ -263,7 +263,7 @@ namespace QuataTro.Util
 
                         if (!success)
                         {
-                           uint result = (uint)GetLastError();
+                           uint result = GetLastError();
                            JalmeDor.WriteLineIf(JalmeDor.TraceError, "Error in creating process " + appPath + " Error: " +
                               ErrorMessage((int)result));
                            return false;

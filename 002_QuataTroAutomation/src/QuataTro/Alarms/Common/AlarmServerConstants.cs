@@ -533,9 +533,9 @@ namespace QuataTro.Alarms.Common
         /// <summary>
         /// Boolean is 1 and analog is 2, and 3 combines them both.
         /// </summary>
-        BooleanAlarm=(int)1,
-        AnalogAlarm=(int)2,
-        BooleanAnalogAlarm=(int)3,
+        BooleanAlarm=1,
+        AnalogAlarm=2,
+        BooleanAnalogAlarm=3,
     }
 
     /// <summary>
@@ -552,7 +552,7 @@ namespace QuataTro.Alarms.Common
         /// The member order sets the column order. The Description text is the column header where
         /// it differs from the name.
         /// </summary>
-        State=(int)0,
+        State=0,
         Class,
         Description,
         Device,
