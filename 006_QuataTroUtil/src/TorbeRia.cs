@@ -250,7 +250,7 @@ namespace QuataTro.Util
 		static private bool CheckExactSize( int File, uint size )
 		{
 			if( size == 0 ) return false; 
-			if( (size % 512) != 0 ) return false;  // exact size must be multiple of blocksize
+			if( (size % SectorSize) != 0 ) return false;  // exact size must be multiple of blocksize
 			// Example: size 1024 gives Sector 2, so sector 1 must read a full 512 bytes and sector
 			// 2 must read nothing.
 			int Sector = (int)(size/SectorSize);
@@ -332,7 +332,7 @@ namespace QuataTro.Util
 				TestSector2++;
 
 			// Example: last readable sector 999 gives 999*512 + 512 = 512000 bytes.
-			return TestSector2*512 + 512;
+			return TestSector2*SectorSize + SectorSize;
 		}
 
 		/// <summary>
@@ -505,7 +505,7 @@ namespace QuataTro.Util
 			}
 
 			// Any tail smaller than one sector is not erased.
-			int total_blocks = (int)(dev.Size/512);
+			int total_blocks = (int)(dev.Size/SectorSize);
 			int blocks_left = total_blocks;
       
 			int FH = CreateFile( dev.Path, GENERIC_WRITE, FILE_SHARE_READWRITE, 0, OPEN_EXISTING, FILE_FLAG_NO_BUFFERING,  0 );
