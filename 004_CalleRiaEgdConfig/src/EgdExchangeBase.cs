@@ -294,7 +294,7 @@ namespace CalleRia.EgdConfig
         /// <summary>
         /// Maximum Length of a Ethernet Global Data (EGD) packet is described by the EGD Spec.
         /// </summary>
-        public static readonly UInt32 MaxDataLengthAllowedByEgdSpecification = 1400;	// implied by the specification.
+        public static readonly UInt32 MaxDataLengthAllowedByEgdSpecification = EgdConstants.MaxEgdExchangeDataLength;	// implied by the specification.
 
         /// <summary>
         /// Validate method.

@@ -190,8 +190,8 @@ namespace CalleRia.EgdConfig
 		/// <summary>
 		/// Command and configuration ports both default to 7937.
 		/// </summary>
-		private uint			m_CommandPort = 7937;
-		private uint			m_ConfigurationPort = 7937;
+		private uint			m_CommandPort = EgdConstants.DefaultEgdCommandPort;
+		private uint			m_ConfigurationPort = EgdConstants.DefaultEgdHttpPortForDevice;
 		private string			m_ConfigurationAbsPath = null;
 
 		//.. Optional Config Extension Whatevers
