@@ -265,11 +265,11 @@ namespace QuataTro.Util
 				posFirstValuePos = node.nextValue;
 			}
 		}
-		private static void WriteToXmlFromMMF(string path, 
+		private static bool WriteToXmlFromMMF(string path, 
 			MemoryMappedViewAccessor accessor)
 		{
 			if (!Directory.Exists(Path.GetDirectoryName(path)))
-				return;
+				return false;
 			XmlTextWriter xmlWriter = null;
 			try
 			{
@@ -301,6 +301,7 @@ namespace QuataTro.Util
 				if (e is UnauthorizedAccessException)
 				{
 					MessageBox.Show(string.Format(GlobalResources.ReadOnlyFile, path));
+					return false;
 				}
 				else
 				{
@@ -316,6 +317,7 @@ namespace QuataTro.Util
 					xmlWriter.Close();
 				}
 			}
+			return true;
 		}
 		/// <summary>
 		/// Returns a context with the lock still held, and the context releases it on Dispose. Only
@@ -452,11 +454,9 @@ namespace QuataTro.Util
 			out bool reBuilt)
 		{
 			reBuilt = false;
-			// The block is only reloaded when the XML file can take the current settings first.
-			if (nextFreePosition > positionMax && Directory.Exists(Path.GetDirectoryName(m_Path))
-				&& !(File.Exists(m_Path) && new FileInfo(m_Path).IsReadOnly))
+			// The block is only reloaded when the XML file took the current settings.
+			if (nextFreePosition > positionMax && WriteToXmlFromMMF(m_Path, accessor))
 			{
-				WriteToXmlFromMMF(m_Path, accessor);
 				ReadFromXml(m_Path, accessor);
 				reBuilt = true;
 			}
