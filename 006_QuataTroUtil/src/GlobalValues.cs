@@ -178,8 +178,8 @@ namespace QuataTro.Util
     /// </summary>
     /// <remarks>
     /// The persisted values are kept in an on-disk XML file and, when shared, in a memory-mapped view stream.
-    /// The view stream holds the tick count of the last write followed by the serialized dictionary; each process
-    /// keeps a cached copy of the dictionary and only deserializes it again when the tick count has changed.
+    /// The view stream holds the count of writes followed by the serialized dictionary; each process
+    /// keeps a cached copy of the dictionary and only deserializes it again when the count has changed.
     /// Access is serialized through a named mutex.  See GlobalValues.UseSharedSection().
     /// </remarks>
     public class MultiProcessGlobalValuesCollection : IGlobalValuesCollection
@@ -207,7 +207,7 @@ namespace QuataTro.Util
 
                     //the cached copy is only refreshed when another process has written since it was read
                     m_Parent.m_Stream.Position = 0;
-                    // The first 32 bits of the section are the tick count of the last write; the
+                    // The first 32 bits of the section are the count of writes; the
                     // serialized dictionary follows straight after.
                     int currentCount = m_Parent.m_Reader.ReadInt32();
                     if (currentCount != m_Parent.m_tickCountOfCache)
@@ -228,6 +228,12 @@ namespace QuataTro.Util
                     // refreshed, so it may be stale for this lock.
                     m_Parent.m_ModifiedDuringCurrentLock = false;
                 }
+                catch (Exception)
+                {
+                    // Any other failure while the mutex is held releases it before passing on.
+                    m_Parent.m_Mutex.ReleaseMutex();
+                    throw;
+                }
             }
 
             /// <summary>
@@ -236,13 +242,19 @@ namespace QuataTro.Util
             public void Dispose()
             {
                 //we only serialize if we modified; always release mutex though
-                if (m_Parent.m_ModifiedDuringCurrentLock)
+                try
                 {
-                    // Writing must happen before releasing the mutex so no other process reads a
-                    // half-written section.
-                    m_Parent.SerializeToMMF(); //re-serialize the dictionary to the MMF
+                    if (m_Parent.m_ModifiedDuringCurrentLock)
+                    {
+                        // Writing must happen before releasing the mutex so no other process reads a
+                        // half-written section.
+                        m_Parent.SerializeToMMF(); //re-serialize the dictionary to the MMF
+                    }
                 }
-                m_Parent.m_Mutex.ReleaseMutex();
+                finally
+                {
+                    m_Parent.m_Mutex.ReleaseMutex();
+                }
             }
 
 
@@ -268,10 +280,16 @@ namespace QuataTro.Util
             {
                 //We created the mutex, so this is the first instance and the shared section is initialized from the previous collection
                 m_Dictionary = ((GlobalValuesCollection)previousCollection).Dictionary;
-                SerializeToMMF(); //serialize the shared dictionary to the MMF
-                // Only the creator owns the mutex at this point, so only it releases; a
-                // non-creator did not acquire it and must not release.
-                m_Mutex.ReleaseMutex(); //release it so other instances can use it
+                try
+                {
+                    SerializeToMMF(); //serialize the shared dictionary to the MMF
+                }
+                finally
+                {
+                    // Only the creator owns the mutex at this point, so only it releases; a
+                    // non-creator did not acquire it and must not release.
+                    m_Mutex.ReleaseMutex(); //release it so other instances can use it
+                }
             }
             else
             {
@@ -285,14 +303,19 @@ namespace QuataTro.Util
         /// </summary>
         private void SerializeToMMF() //serialize the dictionary to the MMF
         {
-            //the tick count written first tells other processes that their cached copy is out of date
-            m_tickCountOfCache = Environment.TickCount;
+            BinaryFormatter bf = new BinaryFormatter();
+            MemoryStream buffer = new MemoryStream();
+            bf.Serialize(buffer, m_Dictionary);
+            // The section must be large enough for the whole serialized dictionary; the stream
+            // cannot grow past the mapped view, and a write too large fails before copying anything.
+            m_Stream.Position = sizeof(int);
+            buffer.WriteTo(m_Stream);
+            //the write count written first tells other processes that their cached copy is out of date;
+            //one more than the section's own, so it differs from every copy another process holds
+            m_Stream.Position = 0;
+            m_tickCountOfCache = m_Reader.ReadInt32() + 1;
             m_Stream.Position = 0;
             m_Writer.Write(m_tickCountOfCache); //first 32 bits
-            BinaryFormatter bf = new BinaryFormatter();
-            // The section must be large enough for the whole serialized dictionary; the stream
-            // cannot grow past the mapped view.
-            bf.Serialize(m_Stream, m_Dictionary);
         }
 
         /// <summary>
@@ -415,7 +438,7 @@ namespace QuataTro.Util
         private MemoryMappedViewStream m_Stream;
 
         /// <summary>
-        /// Tick count of the last write that the cached dictionary reflects
+        /// Count of writes that the cached dictionary reflects
         /// </summary>
         private int m_tickCountOfCache;
         /// <summary>

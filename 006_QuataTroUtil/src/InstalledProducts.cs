@@ -242,9 +242,9 @@
 			{
 				m_AppName = appname;
 				StringCollection pVersions = new StringCollection();
-				// The return value is ignored. If the key is missing, IsSingleVersion is false and
-				// GetVersions throws on the null key.
-				OpenAppKey(appname);
+				// A product with no registry key has no versions installed.
+				if(!OpenAppKey(appname))
+					return new string[0];
 				if (IsSingleVersion())
 				{
 					pVersions.Add(GetSingleVersion());

@@ -258,6 +258,11 @@ namespace QuataTro.Util
                 FieldInfo fi = (FieldInfo) mi;
                 fi.SetValue(parentObj, memberVal);
             }
+            else if (mi.MemberType == MemberTypes.Property)
+            {
+                PropertyInfo pi = (PropertyInfo) mi;
+                pi.SetValue(parentObj, memberVal, null);
+            }
 
             return true;
         }
@@ -810,10 +815,7 @@ namespace QuataTro.Util
                     object obj = iter.Current;
                     if (obj != null)
                     {
-                        if (itemName == null)
-                            itemName = GetElementName(obj.GetType());
-
-                        m_Writer.WriteStartElement(itemName);
+                        m_Writer.WriteStartElement(itemName ?? GetElementName(obj.GetType()));
                         MemberInfo[] objMembers =  GetMembers(obj.GetType(), obj);
                         WriteMembers(obj.GetType(), obj, objMembers);
                         m_Writer.WriteEndElement();

@@ -5,10 +5,12 @@ using System.ComponentModel;
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.IO.MemoryMappedFiles;
 using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading.Tasks;
 using Microsoft.Win32;
 using QuataTro.Automation;
 using QuataTro.Util;
@@ -164,6 +166,31 @@ namespace Tests.Util
             string b;
             Assert.True(mmf.TryGetValue("Mine", "B", out b));
             Assert.Equal("x", b);
+        }
+
+        [Fact]
+        public void SharedValues_FailedWriteKeepsTheSectionAndReleasesTheMutex()
+        {
+            string guid = Guid.NewGuid().ToString();
+            using (MemoryMappedFile mmf = MemoryMappedFile.CreateFromFile(Path.Combine(m_Dir, "section"), FileMode.Create, null, 1024))
+            {
+                MultiProcessGlobalValuesCollection first = new MultiProcessGlobalValuesCollection(guid, mmf.CreateViewStream(), new GlobalValuesCollection());
+                IDisposable held = first.Lock;
+                first["A\\B"] = new string('x', 4096);
+                Assert.ThrowsAny<Exception>(() => held.Dispose());
+
+                // Another process's lock is neither blocked nor handed a half-written section.
+                Task<bool> other = Task.Run(() =>
+                {
+                    MultiProcessGlobalValuesCollection second = new MultiProcessGlobalValuesCollection(guid, mmf.CreateViewStream(), null);
+                    using (second.Lock)
+                    {
+                        return second.ContainsKey("A\\B");
+                    }
+                });
+                Assert.True(other.Wait(5000));
+                Assert.False(other.Result);
+            }
         }
 
         // U10

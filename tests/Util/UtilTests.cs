@@ -246,6 +246,7 @@ namespace Tests.Util
                 {
                     Assert.Equal(20230102, InstallInfo.GetPackageHighestUpdateVersion("UtilTestPkg"));
                     Assert.Equal(0, InstallInfo.GetPackageHighestUpdateVersion("NoSuchPkg"));
+                    Assert.Equal("", new InstalledProducts().GetHighestVersionInstalled("NoSuchPkg"));
                     Assert.Equal("Released", BuildQuality.GetDVDReleaseQuality("1.0", "UtilTestPkg"));
 
                     new OSMSupport().SetIsOsm(true);

@@ -85,15 +85,18 @@ namespace QuataTro.Util.CertificateManagement {
 
                 ConsoleEx.WritelineVerbose(string.Format("Store opened - {0}", store.IsStoreOpen.ToString()));
 
-                // Matches on simple name first, then on any subject containing the service name,
-                // so the first partial match is the one deleted.
+                // Loaded before the old certificate is touched, with PersistKeySet so the private key
+                // survives after this object is gone; a wrong password or missing file throws out of this method.
+                X509Certificate2 newcertificate = new X509Certificate2(pfxfile, password, X509KeyStorageFlags.PersistKeySet);
+
+                // Matches on simple name first, then on the whole subject.
                 X509Certificate2 certificate = store.FindCertificate(servicename);
 
                 if(certificate != null) {
                     ConsoleEx.WritelineVerbose(string.Format("Cert found - {0}", certificate.Subject));
 
                     // The old certificate is removed before the new one is added; if the add then
-                    // fails, the store is left with neither.
+                    // fails, the store is left with neither and this method throws.
                     bool deleted = store.DeleteCertificate(certificate);
 
                     ConsoleEx.WritelineVerbose(string.Format("Cert deleted - {0}", deleted.ToString()));
@@ -102,11 +105,9 @@ namespace QuataTro.Util.CertificateManagement {
                     ConsoleEx.WritelineVerbose(string.Format("Cert not found - {0}", storename));
                 }
 
-                // Loaded with PersistKeySet so the private key survives after this object is gone;
-                // a wrong password or missing file throws out of this method.
-                X509Certificate2 newcertificate = store.AddCertificate(pfxfile, password);
+                bool added = store.AddCertificate(newcertificate);
 
-                if(newcertificate != null) {
+                if(added) {
                     ConsoleEx.WritelineVerbose(string.Format("Cert Added Successfully"));
                 }
                 else {
@@ -115,6 +116,9 @@ namespace QuataTro.Util.CertificateManagement {
 
                 // Closing commits the changes made while the store was open for writing.
                 store.Close();
+                if(!added) {
+                    throw new Exception(string.Format("Unable to add certificate to the store {0}\\{1}", servicename, storename));
+                }
             }
             else {
                 throw new Exception(string.Format("The store {0}\\{1} was not found, unable to add certificate", servicename, storename));
@@ -478,10 +482,8 @@ namespace QuataTro.Util.CertificateManagement {
                 if(string.Compare(name, distinguishedname, StringComparison.InvariantCultureIgnoreCase) == 0) {
                     return certificate;
                 }
-                // A certificate whose subject only contains the name also matches, e.g. "Srv"
-                // matches "CN=MySrv1", so the order of the certificates decides which one comes
-                // back.
-                if(-1 == certificate.Subject.IndexOf(distinguishedname, StringComparison.InvariantCultureIgnoreCase)) {
+                // Otherwise the whole subject must match the name.
+                if(string.Compare(certificate.Subject, distinguishedname, StringComparison.InvariantCultureIgnoreCase) != 0) {
                     continue;
                 }
 
@@ -505,7 +507,7 @@ namespace QuataTro.Util.CertificateManagement {
                         return certificate;
                     }
                 }
-                if(-1 == certificate.Subject.IndexOf(distinguishedname, StringComparison.InvariantCultureIgnoreCase)) {
+                if(string.Compare(certificate.Subject, distinguishedname, StringComparison.InvariantCultureIgnoreCase) != 0) {
                     continue;
                 }
                 if(eq == true) {
