@@ -273,15 +273,14 @@ namespace PrideRo
 
                     //Report diff underlying node
                     
-                    for (int i = 0; i < e.ix.Elements().Count(); ++i)
+                    for (int i = 0; i < Math.Max(e.ix.Elements().Count(), e.iy.Elements().Count()); ++i)
                     {
-                       // Children are compared by position, not by name; when x has more children
-                       // than y, every extra index counts as a difference, and when y has more,
-                       // the extra ones are never looked at.
-                       if (i >= e.iy.Elements().Count() || XNode.DeepEquals(e.ix.Elements().ElementAt(i), e.iy.Elements().ElementAt(i)) == false)
+                       // Children are compared by position, not by name; an index that only one
+                       // side has counts as a difference.
+                       if (i >= e.ix.Elements().Count() || i >= e.iy.Elements().Count() || XNode.DeepEquals(e.ix.Elements().ElementAt(i), e.iy.Elements().ElementAt(i)) == false)
                        {   
-                          //Report this difference directly if neither child node has child nodes
-                          if (i < e.iy.Elements().Count() && e.ix.Elements().ElementAt(i).HasElements  ==  false   &&   e.iy.Elements().ElementAt(i).HasElements == false)
+                          //Report this difference directly unless both child nodes have child nodes
+                          if (i >= e.ix.Elements().Count() || i >= e.iy.Elements().Count() || e.ix.Elements().ElementAt(i).HasElements  ==  false   ||   e.iy.Elements().ElementAt(i).HasElements == false)
                           {
                               // Assumes xP0 sits at least three levels deep; if it has fewer
                               // ancestors, this line throws a NullReferenceException, unlike
@@ -295,7 +294,7 @@ namespace PrideRo
                               string sLN = (x.Attribute("lnType") != null ? "LN:" + x.Attribute("lnType").Value : "") + (x.Attribute("lnClass") != null ? ":" + x.Attribute("lnClass").Value : "") + (x.Attribute("inst") != null ? "-" + x.Attribute("inst").Value : "") + (x.Attribute("prefix") != null ? "-" + x.Attribute("prefix").Value : "");
                               string sPath = sRelPath + e.ix.Parent.Name.LocalName + (e.ix.Parent.Attribute("name") != null ? ":" + e.ix.Parent.Attribute("name").Value.ToString() : " ") + ":" + e.ix.Name.LocalName + (e.ix.Attribute("name") != null ? ":" + e.ix.Attribute("name").Value.ToString() : " ");
 
-                              AddDiffErrorLine(sIED, sAP, sLD, sLN, sPath, e.ix.Elements().ElementAt(i).ToString(), e.iy.Elements().ElementAt(i).ToString());
+                              AddDiffErrorLine(sIED, sAP, sLD, sLN, sPath, i < e.ix.Elements().Count() ? e.ix.Elements().ElementAt(i).ToString() : "", i < e.iy.Elements().Count() ? e.iy.Elements().ElementAt(i).ToString() : "");
                           }
 
                           else if (i >= e.iy.Elements().Count() || e.iy.Elements().ElementAt(i).HasElements == true)
@@ -309,8 +308,6 @@ namespace PrideRo
                                       sTmpPath += ":" + e.ix.Elements().ElementAt(i).Attribute("name").Value.ToString();
                                   }
 
-                                  // When y has fewer children, an extra nested child in x is
-                                  // skipped without any report.
                                   if (i < e.iy.Elements().Count())
                                   {
                                       // The recursion reports its own findings; a diff line is

@@ -1,5 +1,6 @@
 #region Using Directives
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Globalization;
@@ -20,7 +21,7 @@ namespace CalleRia.EgdConfig
         /// </summary>
         public DeviceFormatSpecAccessor()
         {
-            m_DeviceFormatSpecs = new Dictionary<string, EgdSymbolTable>(StringComparer.Create(CultureInfo.InvariantCulture, true));
+            m_DeviceFormatSpecs = new ConcurrentDictionary<string, EgdSymbolTable>(StringComparer.Create(CultureInfo.InvariantCulture, true));
         }
 
         /// <summary>
@@ -89,16 +90,12 @@ namespace CalleRia.EgdConfig
                 if (deviceComponentFormatSpecs == null && deviceComponentFormatSpecsSalem != null)
                 {
                     formatSpecSetList = deviceComponentFormatSpecsSalem.FormatSpecificationSets;
-                    if(m_DeviceFormatSpecs.ContainsKey(deviceName))
-                        m_DeviceFormatSpecs.Remove(deviceName);
-                    m_DeviceFormatSpecs.Add(deviceName, deviceComponentFormatSpecsSalem);
+                    m_DeviceFormatSpecs[deviceName] = deviceComponentFormatSpecsSalem;
                 }
                 else if (deviceComponentFormatSpecsSalem == null && deviceComponentFormatSpecs != null)
                 {
                     formatSpecSetList = deviceComponentFormatSpecs.FormatSpecificationSets;
-                    if (m_DeviceFormatSpecs.ContainsKey(deviceName))
-                        m_DeviceFormatSpecs.Remove(deviceName);
-                    m_DeviceFormatSpecs.Add(deviceName, deviceComponentFormatSpecs);
+                    m_DeviceFormatSpecs[deviceName] = deviceComponentFormatSpecs;
                 }
                 else if(deviceComponentFormatSpecsSalem != null && deviceComponentFormatSpecs != null)
                 {
@@ -106,9 +103,7 @@ namespace CalleRia.EgdConfig
                     formatSpecSetList = deviceComponentFormatSpecs.FormatSpecificationSets;
                     if(deviceComponentFormatSpecsSalem.ConfigTime.Seconds > deviceComponentFormatSpecs.ConfigTime.Seconds)
                         deviceComponentFormatSpecs.ConfigTime.SetTime(deviceComponentFormatSpecsSalem.ConfigTime);
-                    if(m_DeviceFormatSpecs.ContainsKey(deviceName))
-                        m_DeviceFormatSpecs.Remove(deviceName);
-                    m_DeviceFormatSpecs.Add(deviceName, deviceComponentFormatSpecs);
+                    m_DeviceFormatSpecs[deviceName] = deviceComponentFormatSpecs;
                 }
                 return formatSpecSetList;
             }

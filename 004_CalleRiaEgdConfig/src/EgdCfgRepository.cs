@@ -877,10 +877,12 @@ namespace CalleRia.EgdConfig
                     oSymTab = ReallyReallyGetDocument(docType, producerId,
                         DocumentDestination.Object, null, false, ref oSymTab,
                         destFileName, existingInfo, false);
+                    // A missing or unreadable old table only means there is nothing to compare with.
+                    ClearLastError();
 
                     EgdSymbolTable oldSymbolTable = oSymTab as EgdSymbolTable;
 
-                    EgdSymbolTableBase newSymbolTableBase = (EgdSymbolTableBase)m_DocAcc.LoadDocument(xmlSource, false);
+                    EgdSymbolTableBase newSymbolTableBase = (EgdSymbolTableBase)m_DocAcc.LoadDocument(xmlSource, sourceIsFile);
 
                     m_VariableAliasDictionary.RemoveDeviceAliases(newSymbolTableBase.Name, docType);
 

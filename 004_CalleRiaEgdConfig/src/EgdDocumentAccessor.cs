@@ -826,10 +826,10 @@ namespace CalleRia.EgdConfig {
                 do {
                     try {
                         attempt++;
-                        // GetDirectoryName gives an empty string for a bare file name, and
-                        // Directory.CreateDirectory throws on that.
+                        // GetDirectoryName gives an empty string for a bare file name, which
+                        // is the current directory and is not created.
                         string dir = Path.GetDirectoryName(fileName);
-                        if (!Directory.Exists(dir)) {
+                        if (dir.Length > 0 && !Directory.Exists(dir)) {
                             Directory.CreateDirectory(dir);
                         }
 
@@ -888,7 +888,7 @@ namespace CalleRia.EgdConfig {
 
                         // Create the output file.
                         string dir = Path.GetDirectoryName(destFileName);
-                        if (!Directory.Exists(dir)) {
+                        if (dir.Length > 0 && !Directory.Exists(dir)) {
                             Directory.CreateDirectory(dir);
                         }
 
@@ -956,7 +956,7 @@ namespace CalleRia.EgdConfig {
         public static void WriteFile(object objToWrite, string fileName) {
             try {
                 string dir = Path.GetDirectoryName(fileName);
-                if (!Directory.Exists(dir))
+                if (dir.Length > 0 && !Directory.Exists(dir))
                     Directory.CreateDirectory(dir);
 
                 XmlOptions options = XmlOptions.None;

@@ -477,9 +477,8 @@ namespace CalleRia.EgdConfig
             EgdProducerVar v1;
             EgdProducerVar v2 = null;
             int v2ct = 0;
-            // Merge walk over two lists sorted by name with ordinal comparison; if they are not
-            // sorted this way, matching names are reported as missing. Example: ours {A,C}, theirs
-            // {A,B,C} pairs A and C and reports B as not found on our side.
+            // Merge walk over two lists sorted by name ignoring case, as SortVariables sorts them.
+            // Example: ours {A,C}, theirs {A,B,C} pairs A and C and reports B as not found on our side.
             for (int v1ct = 0; v1ct < m_Vars.Count; v1ct++)
             {
                 v1 = m_Vars[v1ct];
@@ -487,7 +486,7 @@ namespace CalleRia.EgdConfig
                 for (; v2ct < obj.m_Vars.Count; v2ct++) // it is assumed they are sorted by name.
                 {
                     v2 = obj.m_Vars[v2ct];
-                    result = string.CompareOrdinal(v1.Name, v2.Name);
+                    result = string.Compare(v1.Name, v2.Name, true);
                     if (result <= 0)
                     {
                         break;

@@ -229,6 +229,13 @@ namespace Tests.EgdReports
             // A consumer compare afterwards has no signature indications of its own.
             compare.CompareStringUsingClient(m_Client, Docs.Xml(Docs.Consumed()), "20", EgdConfigDocType.ConsumedData);
             Assert.Empty(compare.IncrementSignatureIndications);
+
+            // An added variable that sorts first only when case is ignored leaves the others paired.
+            var added = Docs.Produced();
+            added.Producer.Exchanges[0].AddVar("aux").DType = EgdDataTypes.INT;
+            compare.CompareStringUsingClient(m_Client, Docs.Xml(added), "10", EgdConfigDocType.ProducedData);
+            Assert.Contains("aux", compare.TextDifferences);
+            Assert.DoesNotContain("Spare", compare.TextDifferences);
         }
 
         [Fact]

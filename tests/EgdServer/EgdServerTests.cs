@@ -92,6 +92,16 @@ namespace Tests.EgdServer
             Assert.Equal(ConfigStatusCode.DOCUMENT_EXISTS, m_Client.LastErrorCode);
             m_Client.PutString(EgdConfigDocType.ProducedData, "5", Produced(5, "Turbine5b"), true);
             Assert.Contains("Turbine5b", m_Client.GetString(EgdConfigDocType.ProducedData, "5"));
+            string bare = "get_" + Guid.NewGuid().ToString("N") + ".xml";
+            try
+            {
+                m_Client.GetFile(EgdConfigDocType.ProducedData, "5", bare);
+                Assert.Contains("Turbine5b", File.ReadAllText(bare));
+            }
+            finally
+            {
+                File.Delete(bare);
+            }
 
             // The summary is built by the server.
             Put(6, "Turbine6");

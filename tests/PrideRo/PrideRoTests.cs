@@ -80,6 +80,16 @@ namespace Tests.PrideRo
             Assert.True(cmp.FileDiff(file1, file2, Prefs(true, false, false, true), null));
             Assert.DoesNotContain(cmp.added, r => r.details.Contains("IED2"));
             Assert.Contains(cmp.diffs, r => r.Lvaluesandattributes1 == " max=\"4\"" && r.Lvaluesandattributes2 == " max=\"8\"");
+
+            // A child with sub-elements on one side only, or on one side at all, is a difference too.
+            string withQ = Path.Combine(dir, "q.icd"), emptyQ = Path.Combine(dir, "emptyq.icd");
+            File.WriteAllText(withQ, Scl1.Replace("</DAI></DOI>", "</DAI><DAI name=\"q\"><Val/></DAI></DOI>"));
+            File.WriteAllText(emptyQ, Scl1.Replace("</DAI></DOI>", "</DAI><DAI name=\"q\"/></DOI>"));
+            foreach (string[] pair in new[] { new[] { withQ, emptyQ }, new[] { withQ, file1 }, new[] { file1, withQ } })
+            {
+                Assert.True(cmp.FileDiff(pair[0], pair[1], Prefs(true, false, false), null));
+                Assert.Contains(cmp.diffs, r => (r.Lvaluesandattributes1 + r.Lvaluesandattributes2).Contains("name=\"q\""));
+            }
         }
 
         [Fact]
