@@ -2079,7 +2079,7 @@ namespace CalleRia.EgdConfig
                     SetLastError(ex, EgdCoeConfigResources.ErrorMsgCannotWriteFile, destFileName);
                 }
             }
-            return true;
+            return !IsError();
         }
 
 

@@ -136,8 +136,7 @@ namespace QuataTro.Util
             blockindex = (uint)((id >> 16) & 0xff);
             relativeparameterindex = (ushort)(id & 0xffff);
 
-            // Always returns false, whatever the id holds.
-            return false;
+            return true;
         }
 
 

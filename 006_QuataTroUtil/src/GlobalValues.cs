@@ -752,11 +752,11 @@ namespace QuataTro.Util
                     {
                         o = this.ParseObject(typeval);
                     }
-                    catch (GEException ex)
+                    catch (Exception ex)
                     {
                         JalmeDor.WriteLine(ex.Message);
-                        // A value with an unknown type prefix is skipped so the rest of the key
-                        // can still load.
+                        // A value that fails to parse, or has an unknown type prefix, is skipped
+                        // so the rest of the key can still load.
                         continue;
                     }
 
@@ -847,9 +847,17 @@ namespace QuataTro.Util
                                     string newName = string.Format(@"{0}\{1}", category, name);
                                     string val = xmlReader.Value;
 
-                                    // Unlike the registry path, a parse failure here is not caught
-                                    // per key, so one bad value aborts the rest of the file.
-                                    object o = ParseObject(val);
+                                    // As on the registry path, a value that fails to parse is
+                                    // skipped so the rest of the file can still load.
+                                    object o = null;
+                                    try
+                                    {
+                                        o = ParseObject(val);
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        JalmeDor.WriteLine(ex.Message);
+                                    }
                                     if (o != null)
                                     {
                                         m_PersistedValues[newName] = o;
@@ -857,6 +865,11 @@ namespace QuataTro.Util
                                 }
                             }
                         }
+                    }
+                    catch (XmlParseException ex)
+                    {
+                        // The keys read before the error are kept, and the other file still loads.
+                        JalmeDor.WriteLine(ex.Message);
                     }
                     finally
                     {
@@ -1019,9 +1032,10 @@ namespace QuataTro.Util
                     {
                         string[] parts = val.Split('|');
                         // The element type name is everything before the first '[' of the array
-                        // type, e.g. 'System.Int32[]' gives 'System.Int32'.
+                        // type, e.g. 'System.Int32[]' gives 'System.Int32'. The drawing types and
+                        // Tristate are looked up in their own assemblies.
                         string typename = parts[0].Substring(0, val.IndexOf('['));
-                        Type type2 = Type.GetType(typename);
+                        Type type2 = Type.GetType(typename) ?? typeof(Point).Assembly.GetType(typename) ?? typeof(Tristate).Assembly.GetType(typename);
 
                         int rank = int.Parse(parts[1]);
                         int[] lengths = new int[rank];

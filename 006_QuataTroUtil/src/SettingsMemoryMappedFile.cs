@@ -98,14 +98,16 @@ namespace QuataTro.Util
 		
 		/// <summary>
 		/// Rebuilds the block from the XML file, appending each key and field as it is read. Any
-		/// parse failure leaves an empty block rather than a partial one.
+		/// parse failure leaves an empty block rather than a partial one, marked so that it is not
+		/// saved over the file it could not read.
 		/// </summary>
 		private static void ReadFromXml(string path, MemoryMappedViewAccessor accessor)
 		{
 			SettingsMMFHeader header = WriteInitialHeader(accessor);
 
 
-				if (!File.Exists(path))
+				// An empty file, like a missing one, holds nothing to keep, so the first save writes it.
+				if (!File.Exists(path) || new FileInfo(path).Length == 0)
 					return;
 
 				// Position of the previous key's next key link, or 0 for the first key; at offset
@@ -194,7 +196,9 @@ namespace QuataTro.Util
 			}
 			catch (Exception)
 			{
-				WriteInitialHeader(accessor);
+				header = WriteInitialHeader(accessor);
+				header.readFromXmlFailed = 1;
+				accessor.Write(0, ref header);
 			}
 			if (reader != null)
 			{
@@ -269,6 +273,10 @@ namespace QuataTro.Util
 			MemoryMappedViewAccessor accessor)
 		{
 			if (!Directory.Exists(Path.GetDirectoryName(path)))
+				return false;
+			SettingsMMFHeader header;
+			accessor.Read(0, out header);
+			if (header.readFromXmlFailed != 0)
 				return false;
 			XmlTextWriter xmlWriter = null;
 			try

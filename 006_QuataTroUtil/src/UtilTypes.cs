@@ -42,6 +42,7 @@ namespace QuataTro.Util
         public int nextFreePosition;
         public int countWriteAttemptStarted;
         public int countWriteAttemptFinished;
+        public int readFromXmlFailed;
     }
 
     /// <summary>

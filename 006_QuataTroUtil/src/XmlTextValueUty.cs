@@ -214,12 +214,14 @@ namespace QuataTro.Util
             if (mi.MemberType == MemberTypes.Field)
             {
                 FieldInfo fi = (FieldInfo) mi;
-                val = Activator.CreateInstance(fi.FieldType);
+                // An array has no parameterless constructor: its items are read into a list
+                // and copied into an array of the member's type when it is set.
+                val = fi.FieldType.IsArray ? new ArrayList() : Activator.CreateInstance(fi.FieldType);
             }
             else if (mi.MemberType == MemberTypes.Property)
             {
                 PropertyInfo pi = (PropertyInfo) mi;
-                val = Activator.CreateInstance(pi.PropertyType);
+                val = pi.PropertyType.IsArray ? new ArrayList() : Activator.CreateInstance(pi.PropertyType);
             }
 
             if (val == null)
@@ -256,11 +258,15 @@ namespace QuataTro.Util
             if (mi.MemberType == MemberTypes.Field)
             {
                 FieldInfo fi = (FieldInfo) mi;
+                if (fi.FieldType.IsArray)
+                    memberVal = ((ArrayList) memberVal).ToArray(fi.FieldType.GetElementType());
                 fi.SetValue(parentObj, memberVal);
             }
             else if (mi.MemberType == MemberTypes.Property)
             {
                 PropertyInfo pi = (PropertyInfo) mi;
+                if (pi.PropertyType.IsArray)
+                    memberVal = ((ArrayList) memberVal).ToArray(pi.PropertyType.GetElementType());
                 pi.SetValue(parentObj, memberVal, null);
             }
 

@@ -215,6 +215,7 @@ namespace Tests.Egd
                 using (var reader = new StreamReader(archive.GetEntry(archive.Entries.First(e => e.Name == "ProducedData.xml").FullName).Open()))
                     Assert.Equal(Produced, reader.ReadToEnd());
             }
+            Assert.False(new EgdCfgRepository(m_Root).BackupDocuments(Path.Combine(m_Root, "no", "backup.zip"), null, null));
         }
     }
 }

@@ -137,6 +137,20 @@ namespace Tests.Util
             {
                 Registry.CurrentUser.DeleteSubKeyTree(reg.Key.Name.Substring(Registry.CurrentUser.Name.Length + 1));
             }
+
+            // Global values: a value that fails to parse is skipped, an array of points loads back, and
+            // a user file cut short still lets the machine-wide file load.
+            string globals = Path.Combine(FileUtils.ApplicationDataPathForCurrentUser, "GlobalValues.xml");
+            string machineGlobals = Path.Combine(FileUtils.ApplicationDataPathForAllUsers, "GlobalValues.xml");
+            Global.Values.RemoveAll();
+            Global.Values.Save();
+            File.WriteAllText(globals, "<GlobalValues><Key name=\"Bad\">Int32=x</Key>\n<Key name=\"Points\">Array=System.Drawing.Point[]|1|1|Point={X=3,Y=4}</Key>");
+            File.WriteAllText(machineGlobals, "<GlobalValues><Key name=\"Machine\">Int32=7</Key></GlobalValues>");
+            Global.Values.Load();
+            File.Delete(globals);
+            File.Delete(machineGlobals);
+            Assert.Equal(new[] { new Point(3, 4) }, (Point[])Global.Values[@"CurrentUser\Points"]);
+            Assert.Equal(7, Global.Values[@"Application\Machine"]);
         }
 
         public class LegacySettings : CurrentUserSettings
@@ -166,6 +180,12 @@ namespace Tests.Util
             string b;
             Assert.True(mmf.TryGetValue("Mine", "B", out b));
             Assert.Equal("x", b);
+
+            // A file that cannot be read leaves an empty block, which a rebuild does not save over it.
+            string unreadable = Path.Combine(m_Dir, "unreadable.xml");
+            File.WriteAllText(unreadable, "<ApplicationSettings><Key name=\"Mine\"><Field name=\"B\">x</Field>");
+            new BigSettings("Mine") { A = new string('d', 950000) }.SaveFieldsToMemoryMappedFile(new SettingsMemoryMappedFile(unreadable), false);
+            Assert.Equal("<ApplicationSettings><Key name=\"Mine\"><Field name=\"B\">x</Field>", File.ReadAllText(unreadable));
         }
 
         [Fact]

@@ -296,7 +296,7 @@ namespace Tests.Util
             ExternalAlertTypeEnum type;
             uint addressBase, block;
             ushort parameter;
-            FFUtils.DecodeFFAlarmID(id, out type, out addressBase, out block, out parameter);
+            Assert.True(FFUtils.DecodeFFAlarmID(id, out type, out addressBase, out block, out parameter));
             Assert.Equal(ExternalAlertTypeEnum.DiscreteProcessAlert, type);
             Assert.Equal(0x12345678u, addressBase);
             Assert.Equal(0x42u, block);

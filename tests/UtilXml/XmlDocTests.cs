@@ -24,6 +24,7 @@ namespace Tests.UtilXml
         public string Auto { get; set; }
         public Motor Spare { get; set; }
         public System.Collections.ArrayList Parts;
+        public Motor[] Fleet;
         [NonSerialized] public int Skipped;
 
         public string B { get { return m_B; } set { m_B = value; } }
@@ -35,7 +36,7 @@ namespace Tests.UtilXml
         public void PlainObjectRoundTripsByReflection()
         {
             Plain plain = new Plain { A = 5, B = "bee", Values = new[] { 1, 2, 3 }, K = Kind.Fancy, Motor = new Motor { Rpm = 1500 }, Auto = "auto", Skipped = 9,
-                Spare = new Motor { Rpm = 900 }, Parts = new System.Collections.ArrayList { new Motor { Rpm = 7 }, new Plain { A = 3 } } };
+                Spare = new Motor { Rpm = 900 }, Parts = new System.Collections.ArrayList { new Motor { Rpm = 7 }, new Plain { A = 3 } }, Fleet = new[] { new Motor { Rpm = 11 } } };
             string xml = XmlDocWriter.WriteToString(plain);
             Plain back = (Plain)XmlDocReader.ReadString(xml, null, new Plain());
             Assert.Equal(5, back.A);
@@ -47,6 +48,7 @@ namespace Tests.UtilXml
             Assert.Equal(900, back.Spare.Rpm);
             Assert.Equal(7, ((Motor)back.Parts[0]).Rpm);
             Assert.Equal(3, ((Plain)back.Parts[1]).A);
+            Assert.Equal(11, back.Fleet[0].Rpm);
             Assert.Equal(0, back.Skipped);
 
             XmlParseException ex = Assert.ThrowsAny<XmlParseException>(() => XmlDocReader.ReadString(xml.Replace("<Motor Rpm=\"1500\" />", "<Motor>"), null, new Plain()));

@@ -86,8 +86,9 @@ namespace QuataTro.Util.CertificateManagement {
                 ConsoleEx.WritelineVerbose(string.Format("Store opened - {0}", store.IsStoreOpen.ToString()));
 
                 // Loaded before the old certificate is touched, with PersistKeySet so the private key
-                // survives after this object is gone; a wrong password or missing file throws out of this method.
-                X509Certificate2 newcertificate = new X509Certificate2(pfxfile, password, X509KeyStorageFlags.PersistKeySet);
+                // survives after this object is gone, and MachineKeySet so it is kept with the machine,
+                // where the service can read it; a wrong password or missing file throws out of this method.
+                X509Certificate2 newcertificate = new X509Certificate2(pfxfile, password, X509KeyStorageFlags.PersistKeySet | X509KeyStorageFlags.MachineKeySet);
 
                 // Matches on simple name first, then on the whole subject.
                 X509Certificate2 certificate = store.FindCertificate(servicename);
